@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public partial class RotateParticles : MonoBehaviour
+{
+    public RotateParticles() {
+        magicParticlesRotation = 10f;
+        mprSpeed = 1.75f;
+    }
+
+    public void Start() {
+    }
+
+    public void Update() {
+        this.transform.Rotate(0, mprSpeed, 0 * magicParticlesRotation * Time.deltaTime, Space.World);
+    }
+
+    public void Main() {
+    }
+}

@@ -1,0 +1,185 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class SigcCameraScript : CameraFadeBehavior
+{
+    public int Rows = 5;
+    public int Columns = 9;
+    public float ColumnSpacing = 1.0f;
+    public float RowSpacing = 1.0f;
+    public float RowStart = 6;
+    public float ColumnStart = -9;
+    public GameObject Enemy1;
+    public GameObject Enemy2;
+    public GameObject Enemy3;
+    public GameObject Player;
+    public Text highscoreText;
+    public Text scoreText;
+    public Text livesText;
+    public Text levelText;
+    public Text overText;
+
+    public GameObject[,] Enemies;
+    public int enemyCount;
+    bool levelStarted;
+    float age;
+    
+    public override void Start()
+    {
+        base.Start();
+        StatsManager.Instance.SendSIGCMaxLevel();
+        levelText.text = "LEVEL " + PlayerManager.Instance.SigcWave;
+        
+        AudioClipInfo a = AudioManager.Instance.GetClipInfo();
+        a.AlterPitch = true;
+        a.Origin = transform.position;
+        a.SoundEffect = SoundEffects.AigcStart;
+        a.Category = AudioClipCategory.Interaction;
+        AudioManager.Instance.PlayClip(a);
+
+        Enemies = new GameObject[Rows + 1, Columns];
+
+        float x = ColumnStart;
+        float y = RowStart;
+        float delay = 0.5f;
+        
+        for (int i = 0; i < 1; i++)
+        {
+            for (int j = 0; j < Columns; j++)
+            {
+                Enemies[i, j] = Instantiate(Enemy1, new Vector3(x, y), Quaternion.identity) as GameObject;
+                Enemies[i, j].GetComponent<SigcEnemyScript>().startAge = delay;
+                delay += .05f;
+                x += ColumnSpacing;
+                enemyCount++;
+            }
+            y -= RowSpacing;
+            x = ColumnStart;
+        }
+
+        x = ColumnStart;
+        delay -= .05f;
+        for (int i = 1; i < 3; i++)
+        {
+            for (int j = 0; j < Columns; j++)
+            {
+                Enemies[i, j] = Instantiate(Enemy2, new Vector3(x, y), Quaternion.identity) as GameObject;
+                Enemies[i, j].GetComponent<SigcEnemyScript>().startAge = delay;
+                delay += .05f;
+                x += ColumnSpacing;
+                enemyCount++;
+            }
+            y -= RowSpacing;
+            x = ColumnStart;
+        }
+
+        x = ColumnStart;
+        delay -= .05f;
+        for (int i = 3; i < 5; i++)
+        {
+            for (int j = 0; j < Columns; j++)
+            {
+                Enemies[i, j] = Instantiate(Enemy3, new Vector3(x, y), Quaternion.identity) as GameObject;
+                Enemies[i, j].GetComponent<SigcEnemyScript>().startAge = delay;
+                delay += .05f;
+                x += ColumnSpacing;
+                enemyCount++;
+            }
+            y -= RowSpacing;
+            x = ColumnStart;
+        }
+        levelStarted = true;
+    }
+
+    void MainMenu()
+    {
+        SceneManager.LoadScene("Stage1Levels");
+    }
+	
+    public override void Update()
+    {
+        base.Update();
+        if(PlayerManager.Instance.SigcScore > 0 && PlayerManager.Instance.SigcScore % 2000 == 0)
+        {
+            PlayerManager.Instance.SigcPlayer++; 
+            PlayerManager.Instance.SigcScore += 5;
+        }
+
+        age += Time.deltaTime;
+        if (age > 2)
+        {
+            levelText.gameObject.SetActive(false);
+            Player.SetActive(true);
+        }
+            
+        highscoreText.text = PlayerManager.Instance.persistent.SigcHighScore.ToString();
+        scoreText.text = PlayerManager.Instance.SigcScore.ToString();
+        livesText.text = PlayerManager.Instance.SigcPlayer.ToString();
+
+        UpdateWhoCanFire();
+
+        if (levelStarted)
+        {
+            if (enemyCount == 0)
+            {
+                PlayerManager.Instance.SigcWave++;
+                SceneManager.LoadScene("SIGC");
+            }
+
+            
+            if (PlayerManager.Instance.SigcPlayer == 0)
+            {
+                overText.gameObject.SetActive(true);
+                Clear();
+                AudioClipInfo a = AudioManager.Instance.GetClipInfo();
+                a.AlterPitch = true;
+                a.Origin = transform.position;
+                a.SoundEffect = SoundEffects.AigcEnd;
+                a.Category = AudioClipCategory.Interaction;
+                AudioManager.Instance.PlayClip(a);
+                Invoke("MainMenu", 3);
+                levelStarted = false;
+            }
+        }
+    }
+
+    private void UpdateWhoCanFire()
+    {
+        for (int i = 0; i < Columns; ++i)
+        {
+            for (int b = Rows; b >= 0; --b)
+            {
+                if (Enemies[b, i] != null)
+                {
+                    Enemies[b, i].GetComponent<SigcEnemyScript>().CanFire = true;
+                    break;
+                }
+            }
+        }
+    }
+
+
+    public void Clear()
+    {
+        for (int i = 0; i < Columns; ++i)
+        {
+            for (int b = Rows; b >= 0; --b)
+            {
+                if (Enemies[b, i] != null)
+                {
+                    Enemies[b, i].SetActive(false);
+                    Destroy(Enemies[b, i]);
+                    Enemies[b, i] = null;
+                }
+            }
+        }
+    }
+    
+    public void End()
+    {
+        PlayerManager.Instance.SigcPlayer = 0;
+        Player.GetComponent<SigcPlayerScript>().ApplyDamage();
+        Clear();
+    }
+}

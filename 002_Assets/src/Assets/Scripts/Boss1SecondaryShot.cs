@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Represents enemy AI shooting.
+/// </summary>
+public class Boss1SecondaryShot : EnemyShotScript
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EnemyPowerCell : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Represents a single enemy AI movement type.
+/// </summary>
+public class EnemyRamScript : EnemyBaseScript
+{
+}

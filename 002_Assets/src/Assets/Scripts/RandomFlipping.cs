@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+public class RandomFlipping : MonoBehaviour
+{
+    public SpriteRenderer sr;
+    private int updateCount;
+    private int count;
+
+    void Start()
+    {
+        count = UnityEngine.Random.Range(8, 11);
+    }
+
+    void Update()
+    {
+        updateCount++;
+        if (updateCount == count)
+        {
+            updateCount = 0;
+            sr.flipY = false;
+            sr.flipX = false;
+            if (UnityEngine.Random.Range(0, 2) == 0)
+                sr.flipX = !sr.flipX;
+            if (UnityEngine.Random.Range(0, 2) == 0)
+                sr.flipY = !sr.flipY;
+        }
+    }
+}

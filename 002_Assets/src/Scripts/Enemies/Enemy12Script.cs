@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Enemy12Script : EnemyBaseScript 
+{
+	void Awake()
+	{
+		AlternateFire = true;
+	}
+}

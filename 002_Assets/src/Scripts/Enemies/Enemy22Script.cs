@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Enemy22Script : EnemyBaseScript 
+{
+	public Enemy22Script()
+	{
+		AlternateFire = false;
+	}
+}

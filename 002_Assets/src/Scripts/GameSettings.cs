@@ -1,0 +1,4 @@
+public static class GameSettings
+{
+    public static bool GeneratingMap = true;
+}
