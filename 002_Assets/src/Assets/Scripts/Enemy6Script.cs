@@ -4,6 +4,6 @@ using UnityEngine.UI;
 /// <summary>
 /// Represents a single enemy AI movement type.
 /// </summary>
-public class EnemyBlockerScript : EnemyBaseScript
+public class Enemy6Script : EnemyBaseScript
 {
 }

@@ -1131,7 +1131,7 @@ public class LevelBase : MonoBehaviour
 		}
 	}
 
-	protected void AddEnemyOfType(GameObject enemy, int room)
+	protected void AddEnemyOfType(GameObject enemy, int room = 0)
 	{
 		if (enemy == null)
 		{

@@ -334,7 +334,7 @@ public class AudioManager
 
 
 	// play a UI clip on one of the interaction sources
-	public void PlayUIClip(AudioClipInfo aci, float pitch)
+	public void PlayUIClip(AudioClipInfo aci, float pitch = 1f)
 	{
 		AudioSource SFX = GetSESource(AudioClipCategory.Interaction);
 		if (SFX == null)

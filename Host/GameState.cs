@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+// A fresh start of the game's own static state (singletons, static flags), as a new run of the program has:
+// the first Reset records every static field of Assembly-CSharp after its type initialiser; later ones put those values back.
+public static class GameState
+{
+    static List<(FieldInfo field, object value)> initial;
+
+    public static void Reset()
+    {
+        if (initial == null)
+        {
+            initial = new List<(FieldInfo, object)>();
+            foreach (var type in typeof(PlayerManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                    {
+                        initial.Add((f, f.GetValue(null)));
+                    }
+                }
+            }
+            return;
+        }
+        foreach (var (field, value) in initial)
+        {
+            field.SetValue(null, value is IList list && !(value is Array) ? Activator.CreateInstance(value.GetType(), list) : value);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+// The start: `dotnet run --project Host [-- SCENE]` loads Title (or SCENE), then runs the commands read from standard input.
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        var host = new GameHost(Console.WriteLine);
+        host.Start(args.Length > 0 ? args[0] : "Title");
+        string line;
+        while (!host.Quit && (line = Console.ReadLine()) != null)
+        {
+            host.Command(line);
+        }
+        return 0;
+    }
+}
