@@ -37,6 +37,16 @@ namespace Steamworks
 			return SteamManager.Initialized;
 		}
 
+		public static bool ResetAllStats(bool bAchievementsToo)
+		{
+			if (!SteamManager.Initialized)
+				return false;
+			stats.Clear();
+			if (bAchievementsToo)
+				achievements.Clear();
+			return true;
+		}
+
 		// Sends the stats to Steam's servers; in memory they are already kept
 		public static bool StoreStats() => SteamManager.Initialized;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for small Unity types (UnityEngine): LayerMask, the enums KeyCode/Space/CursorMode/CursorLockMode/FontStyle/TextAnchor, inspector attributes, GUIStyle, ContactPoint2D.
+// Stand-in for small Unity types (UnityEngine): LayerMask, the enums KeyCode/Space/CursorMode/CursorLockMode/FontStyle/TextAnchor, the attributes Header/HideInInspector/SerializeField, GUIStyle, ContactPoint2D.
 using System;
 
 namespace UnityEngine
@@ -40,6 +40,11 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class SerializeField : Attribute
 	{
 	}
 
