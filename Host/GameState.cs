@@ -16,7 +16,7 @@ public static class GameState
         if (initial == null)
         {
             initial = new List<(FieldInfo, object)>();
-            foreach (var type in typeof(PlayerManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            foreach (var type in typeof(MainMenuCameraScript).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
             {
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
                 foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

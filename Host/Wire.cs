@@ -14,14 +14,20 @@ public static class Wire
 
     public static T Fill<T>(T script) where T : Component
     {
-        for (var type = script.GetType(); type != null && type.Assembly == typeof(PlayerManager).Assembly; type = type.BaseType)
+        return Fill(script, null);
+    }
+
+    // On a prefab (an asset) the blanks are the prefab's own parts, assets too; the fields named in skip stay empty.
+    public static T Fill<T>(T script, GameObject prefab, params string[] skip) where T : Component
+    {
+        for (var type = script.GetType(); type != null && type.Assembly == typeof(MainMenuCameraScript).Assembly; type = type.BaseType)
         {
             foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsDefined(typeof(HideInInspector)) && !skip.Contains(f.Name))
                 {
                     object value = f.GetValue(script);
-                    object blank = Blank(f.FieldType, f.Name, value);
+                    object blank = Blank(f.FieldType, f.Name, value, prefab);
                     if (blank != null)
                     {
                         f.SetValue(script, blank);
@@ -32,7 +38,7 @@ public static class Wire
         return script;
     }
 
-    static object Blank(Type type, string name, object value)
+    static object Blank(Type type, string name, object value, GameObject prefab)
     {
         if (IsAsset(type) && value as Object == null)
         {
@@ -40,10 +46,15 @@ public static class Wire
         }
         if (type == typeof(GameObject) && value as Object == null)
         {
-            return new GameObject(name);
+            return prefab ? Part(prefab, name) : new GameObject(name);
         }
         if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && value as Object == null)
         {
+            if (prefab)
+            {
+                // a link to another script is made at run time; Unity's own parts are the prefab's or a child's
+                return type.Assembly == typeof(MainMenuCameraScript).Assembly ? null : prefab.GetComponent(type) ?? Part(prefab, name).AddComponent(type);
+            }
             return Fill(UI.Make(type, name));
         }
         Type item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
@@ -54,7 +65,20 @@ public static class Wire
             Array.Copy(blanks, array, blanks.Length);
             return type.IsArray ? array : Activator.CreateInstance(type, array);
         }
+        if (item != null && value == null)
+        {
+            // an unassigned list or array is an empty one, as Unity deserializes it
+            return type.IsArray ? Array.CreateInstance(item, 0) : Activator.CreateInstance(type);
+        }
         return null;
+    }
+
+    // A part of a prefab: a child asset
+    public static GameObject Part(GameObject prefab, string name)
+    {
+        var part = Engine.CreatePrefab(name);
+        part.transform.parent = prefab.transform;
+        return part;
     }
 
     static bool IsAsset(Type type)

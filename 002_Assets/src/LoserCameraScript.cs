@@ -120,7 +120,7 @@ public class LoserCameraScript : CameraFadeBehavior {
 
 	string ConvertEnemyFireType(EnemyFireType ft) {
 		switch (ft) {
-		case EnemyFireType.Basic:
+		case EnemyFireType.LightBasic:
 			return Strings.Enemy_Basic;
 		case EnemyFireType.Slug:
 			return Strings.Enemy_Slug;
@@ -136,15 +136,15 @@ public class LoserCameraScript : CameraFadeBehavior {
 			return Strings.Enemy_Fire;
 		case EnemyFireType.Fire2:
 			return Strings.Enemy_Fire2;
-		case EnemyFireType.Bomb:
+		case EnemyFireType.SlugOrangeStar:
 			return Strings.Enemy_Bomb;
-		case EnemyFireType.PurplePlasma:
+		case EnemyFireType.Plasma:
 			return Strings.Enemy_PurplePlasma;
-		case EnemyFireType.BasicOrange:
+		case EnemyFireType.LightBasicOrangeStar:
 			return Strings.Enemy_BasicOrange;
-		case EnemyFireType.BasicBlackStar:
+		case EnemyFireType.LightBlackStar:
 			return Strings.Enemy_BasicBlackStar;
-		case EnemyFireType.BasicGreen2:
+		case EnemyFireType.LightBasicGreen:
 			return Strings.Enemy_BasicGreen2;
 		case EnemyFireType.Landmine:
 			return Strings.Enemy_Landmine;
@@ -162,7 +162,7 @@ public class LoserCameraScript : CameraFadeBehavior {
 			return Strings.Enemy_Radiation;
 		case EnemyFireType.Missile:
 			return Strings.Enemy_Missile;
-		case EnemyFireType.Plasma:
+		case EnemyFireType.PlasmicCell:
 			return Strings.Enemy_Plasma;
 		case EnemyFireType.BFL:
 			return Strings.Enemy_BFL;

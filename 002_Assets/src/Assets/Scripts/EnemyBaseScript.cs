@@ -58,7 +58,7 @@ public class EnemyBaseScript : MonoBehaviour
     public bool IsBlocker = false;
     public bool IsDrone = false;
     public EnemyPersonality Personality = EnemyPersonality.Normal;
-    public EnemyStrength Strength = EnemyStrength.Weak;
+    public EnemyStrength Strength = EnemyStrength.Light;
     [Header("Ammo Settings")]
     public double MaxNextFire = .6; // once applied to nextFire, it becomes counter that counts downs
     public float RamDamage = 1;
@@ -79,7 +79,7 @@ public class EnemyBaseScript : MonoBehaviour
     public SpriteRenderer RightTurrentFireIndicator;
     public bool AlternateFire = true;
     public bool AllowKickBack = true;
-    public EnemyFireType fireType = EnemyFireType.Normal;
+    public EnemyFireType fireType = EnemyFireType.LightBasic;
     public EnemyFireRate FireRate = EnemyFireRate.Normal;
 
     // Inspector Reference

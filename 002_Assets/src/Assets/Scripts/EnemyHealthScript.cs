@@ -431,7 +431,7 @@ public class EnemyHealthScript : MonoBehaviour {
         cs.ShockWave(viewPortPos.x, viewPortPos.y);
 
 
-        EventManager.Instance.FireEvent(GameEvent.TutorialEvent, (int)Tutorial.FirstEnemyKilled);
+        EventManager.Instance.FireEvent(GameEvent.TutorialEvent, (int)TutorialEventType.EnemyDeath);
 
         var colliderA = GetComponent<Collider>();
 

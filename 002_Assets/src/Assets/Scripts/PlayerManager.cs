@@ -351,7 +351,7 @@ class PlayerManager {
         UpgradeFullDescriptions[(int)AbilityType.Bubble] = Strings.Upgrade_Description_BubbleAbility;
 
         //Ship Descriptions
-        ShipDescriptions = new string[(int)PersistentData.KnownShips.Count];
+        ShipDescriptions = new string[persistent.UnlockedShip.Length];
         ShipDescriptions[(int)AbilityType.MF350] = Strings.Ship1Description;
         ShipDescriptions[(int)AbilityType.MF310] = Strings.Ship2Description;
         ShipDescriptions[(int)AbilityType.CF240] = Strings.Ship3Description;
@@ -363,10 +363,10 @@ class PlayerManager {
         AmmoTitles = new string[30];       
         AmmoTitles[(int)FireType.Basic] = Strings.Basic;
         AmmoTitles[(int)FireType.Smart] = Strings.Smart;
-        AmmoTitles[(int)FireType.Shield] = Strings.Shielded;
+        AmmoTitles[(int)FireType.Shielded] = Strings.Shielded;
         AmmoTitles[(int)FireType.Grenade] = Strings.Grenade;
         AmmoTitles[(int)FireType.Plasma] = Strings.Plasma;
-        AmmoTitles[(int)FireType.Fireball] = Strings.Fireball;
+        AmmoTitles[(int)FireType.FireBall] = Strings.Fireball;
         AmmoTitles[(int)FireType.Slug] = Strings.Slug;
         AmmoTitles[(int)FireType.Scatter] = Strings.Scatter;
         AmmoTitles[(int)FireType.Lightning] = Strings.Lightning;
@@ -381,8 +381,8 @@ class PlayerManager {
         //Ammo Descriptions
         AmmoDescriptions = new string[41];
         AmmoDescriptions[(int)FireType.Basic] = Strings.FireType_Basic;
-        AmmoDescriptions[(int)FireType.Fireball] = Strings.FireType_Fireball;
-        AmmoDescriptions[(int)FireType.Shield] = Strings.FireType_Shielded;
+        AmmoDescriptions[(int)FireType.FireBall] = Strings.FireType_Fireball;
+        AmmoDescriptions[(int)FireType.Shielded] = Strings.FireType_Shielded;
         AmmoDescriptions[(int)FireType.Smart] = Strings.FireType_Smart;
         AmmoDescriptions[(int)FireType.Shotgun] = Strings.FireType_Shotgun;
         AmmoDescriptions[(int)FireType.Scatter] = Strings.FireType_Scatter;
@@ -2160,7 +2160,7 @@ class PlayerManager {
         BossCurrentRoom = 0;
 
         //standing bonuse
-        if (Instance.persistent.Difficulty == PersistentData.DifficultyType.Easy)
+        if (Instance.persistent.Difficulty == Difficulty.Easy)
         {
             BulletDropCount += 10;
             AdditionalHealthDrop += 3;

@@ -39,7 +39,7 @@ public class InputManager
     {
         get
         {
-            if (PlayerManager.Instance.persistent.inputType == InputType.Keyboard)
+            if (PlayerManager.Instance.persistent.inputType == InputType.MouseKeyboardNoAim)
             {
                 if (keyboardInput == null)
                 {

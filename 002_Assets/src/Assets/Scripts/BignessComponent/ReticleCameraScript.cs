@@ -79,7 +79,7 @@ public class ReticleCameraScript : CameraFadeBehavior
 		AudioManager.Instance.PlayButtonClick();
 		PlayerManager.Instance.persistent.CurrentReticle = i;
 		selectionImage.position = Reticles[PlayerManager.Instance.persistent.CurrentReticle].gameObject.transform.position;
-        if (PlayerManager.Instance.persistent.inputType == InputType.Mouse)
+        if (PlayerManager.Instance.persistent.inputType == InputType.MouseKeyboardNoAim)
         {
             SetMouseCursor();
         }
@@ -134,7 +134,7 @@ public class ReticleCameraScript : CameraFadeBehavior
             i2.color = c;
         }
 
-        if (PlayerManager.Instance.persistent.inputType == InputType.Mouse)
+        if (PlayerManager.Instance.persistent.inputType == InputType.MouseKeyboardNoAim)
         {
             SetMouseCursor();
         }

@@ -2069,7 +2069,7 @@ public class LevelInstantiateScript : LevelBase
                     GameObject  go = Instantiate(WallTurretEnemy, new Vector3(fx, -fy, 0), Quaternion.Euler(0,0,-180)) as GameObject;
                     if (go)
                     {
-                        go.GetComponent<EnemyWallTurretBase>().Invert = true;
+                        go.GetComponent<EnemyWallTurret>().Invert = true;
                         c.Used = true;
                     }
                 }

@@ -167,7 +167,7 @@ public class PlayerHealthScript : MonoBehaviour
 		}
 	}
 	
-	public void ApplyDamage(float d, EnemyFireType ft, EnemyHealthScript ehs)
+	public void ApplyDamage(float d, EnemyFireType ft, EnemyHealthScript ehs = null)
 	{
 		if (DebugHelper.Invulnerable)
 			return;

@@ -1144,7 +1144,7 @@ public class LevelBase : MonoBehaviour
 		GameObject obj = UnityEngine.Object.Instantiate(enemy, Vector3.zero, Quaternion.identity);
 		EnemyBaseScript script = EnemyBaseScript.GetBaseScript(obj);
 
-		if (script.Personality == Personality.BobAndWeave)
+		if (script.Personality == EnemyPersonality.BobAndWeave)
 		{
 			cantBlock = true;
 		}

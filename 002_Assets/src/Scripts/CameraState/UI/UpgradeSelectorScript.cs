@@ -131,50 +131,50 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 
 	public static void ApplyUpgrade_Remove(int item)
 	{
-		switch ((Upgrades)item)
+		switch ((AbilityType)item)
 		{
-			case Upgrades.Radar:
+			case AbilityType.Radar:
 				PlayerManager.Instance.EnableRadar = false;
 				break;
-			case Upgrades.ThreeBombs:
+			case AbilityType.MaxBomb3:
 				PlayerManager.Instance.BombCount-=3;
 				PlayerManager.Instance.MaxBombCount-=3;
 				break;
-			case Upgrades.FiftyAmmo:
+			case AbilityType.MaxAmmo50:
 				PlayerManager.Instance.MaxAmmoCount-=50;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(-50);
 				break;
-			case Upgrades.TenSpeed:
+			case AbilityType.MaxSpeed10:
 				PlayerManager.Instance.SpeedMultiplier-=0.1f;
 				break;
-			case Upgrades.FireRate:
+			case AbilityType.FireSpeed:
 				FireRate newFireRate = (FireRate)((int)PlayerManager.Instance.GetCurrentFireRate()-1);
 				PlayerManager.Instance.SetCurrentFireRate(newFireRate);
 				PlayerManager.Instance.SetCurrentMaxFireRate(newFireRate);
 				break;
-			case Upgrades.ProximityBombs:
+			case AbilityType.ProximityBombs:
 				PlayerManager.Instance.AllowProximityBombs = false;
 				break;
-			case Upgrades.Missiles:
+			case AbilityType.Missiles:
 				PlayerManager.Instance.AllowMissiles = false;
 				break;
-			case Upgrades.OneHealth:
+			case AbilityType.Health1:
 				PlayerManager.Instance.Health-=1;
 				PlayerManager.Instance.MaxHealth-=1;
 				break;
-			case Upgrades.FireStrength:
+			case AbilityType.FireStrength2:
 				FireClass newFireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()-1);
 				PlayerManager.Instance.SetCurrentFireClass(newFireClass);
 				break;
-			case Upgrades.ThreeHealth:
+			case AbilityType.Health3:
 				PlayerManager.Instance.Health-=3;
 				PlayerManager.Instance.MaxHealth-=3;
 				break;
-			case Upgrades.HundredTwentyFiveAmmo:
+			case AbilityType.MaxAmmo125:
 				PlayerManager.Instance.MaxAmmoCount-=125;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(-125);
 				break;
-			case Upgrades.TwoFireRate:
+			case AbilityType.FireSpeed2:
 				FireRate new2FireRate = (FireRate)((int)PlayerManager.Instance.GetCurrentFireRate()-1);
 				PlayerManager.Instance.SetCurrentFireRate(new2FireRate);
 				PlayerManager.Instance.SetCurrentMaxFireRate(new2FireRate);
@@ -182,46 +182,46 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 				PlayerManager.Instance.SetCurrentFireRate(new2FireRate);
 				PlayerManager.Instance.SetCurrentMaxFireRate(new2FireRate);
 				break;
-			case Upgrades.TripleShot:
+			case AbilityType.TripleShot:
 				PlayerManager.Instance.HasTripleShot = false;
 				break;
-			case Upgrades.ImmuneToStun:
+			case AbilityType.IsImmuneToStun:
 				PlayerManager.Instance.ImmuneToStun = false;
 				break;
-			case Upgrades.TwoFireStrength:
+			case AbilityType.FireStrength:
 				FireClass new2FireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()-1);
 				PlayerManager.Instance.SetCurrentFireClass(new2FireClass);
 				new2FireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()-1);
 				PlayerManager.Instance.SetCurrentFireClass(new2FireClass);
 				break;
-			case Upgrades.MaxBombs:
+			case AbilityType.MaxBomb4:
 				PlayerManager.Instance.BombCount = PlayerManager.Instance.PlayerInstance.GetComponent<PlayerScript>().DefaultBombCount;
 				break;
-			case Upgrades.RadiationShield:
+			case AbilityType.RadiationShield:
 				PlayerManager.Instance.RadiationMultiplier += 0.4f;
 				break;
-			case Upgrades.TwentyFiveSpeed:
+			case AbilityType.MaxSpeed25:
 				PlayerManager.Instance.SpeedMultiplier -= 0.25f;
 				break;
-			case Upgrades.TwoHundredAmmo:
+			case AbilityType.MaxAmmo250:
 				PlayerManager.Instance.MaxAmmoCount-=250;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(-250);
 				break;
-			case Upgrades.FourHealth:
+			case AbilityType.Health4:
 				PlayerManager.Instance.Health-=4;
 				PlayerManager.Instance.MaxHealth-=4;
 				break;
-			case Upgrades.ImmuneToSplash:
+			case AbilityType.Shield:
 				PlayerHealthScript splashScript = PlayerManager.Instance.ShipPrefab.GetComponent<PlayerHealthScript>();
 				splashScript.ImmuneToRedBarrels = shipSplashDefult;
 					break;
-			case Upgrades.HackerAbility:
+			case AbilityType.Hack:
 					PlayerManager.Instance.AllowHacking = false;
 				break;
-			case Upgrades.BubbleAbility:
+			case AbilityType.Bubble:
 				PlayerManager.Instance.AllowBubble = false;
 				break;
-			case Upgrades.CloneAbility:
+			case AbilityType.Clone:
 					PlayerManager.Instance.AllowClone = false;
 				break;
 		}
@@ -229,92 +229,92 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 
 	public static void ApplyUpgrade_Add(int item)
 	{
-		switch ((Upgrades)item)
+		switch ((AbilityType)item)
 		{
-		case Upgrades.Radar:
+		case AbilityType.Radar:
 			PlayerManager.Instance.EnableRadar = true;
 			break;
-		case Upgrades.ThreeBombs:
+		case AbilityType.MaxBomb3:
 			PlayerManager.Instance.BombCount+=3;
 			PlayerManager.Instance.MaxBombCount+=3;
 			break;
-		case Upgrades.FiftyAmmo:
+		case AbilityType.MaxAmmo50:
 				PlayerManager.Instance.MaxAmmoCount+=50;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(50);
 			break;
-		case Upgrades.TenSpeed:
+		case AbilityType.MaxSpeed10:
 			PlayerManager.Instance.SpeedMultiplier+=0.1f;
 			break;
-		case Upgrades.FireRate:
+		case AbilityType.FireSpeed:
 			PlayerManager.Instance.IncFireRate();
 			break;
-		case Upgrades.ProximityBombs:
+		case AbilityType.ProximityBombs:
 			PlayerManager.Instance.AllowProximityBombs = true;
 			break;
-		case Upgrades.Missiles:
+		case AbilityType.Missiles:
 			PlayerManager.Instance.AllowMissiles = true;
 			break;
-		case Upgrades.OneHealth:
+		case AbilityType.Health1:
 			PlayerManager.Instance.Health+=1;
 			PlayerManager.Instance.MaxHealth+=1;
 			break;
-		case Upgrades.FireStrength:
+		case AbilityType.FireStrength2:
 			FireClass newFireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()+1);
 			PlayerManager.Instance.SetCurrentFireClass(newFireClass);
 			break;
-		case Upgrades.ThreeHealth:
+		case AbilityType.Health3:
 			PlayerManager.Instance.Health+=3;
 			PlayerManager.Instance.MaxHealth+=3;
 			break;
-		case Upgrades.HundredTwentyFiveAmmo:
+		case AbilityType.MaxAmmo125:
 				PlayerManager.Instance.MaxAmmoCount+=125;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(125);
 			break;
-		case Upgrades.TwoFireRate:
+		case AbilityType.FireSpeed2:
 			PlayerManager.Instance.IncFireRate();
 			PlayerManager.Instance.IncFireRate();
 			break;
-		case Upgrades.TripleShot:
+		case AbilityType.TripleShot:
 			PlayerManager.Instance.HasTripleShot = true;
 			break;
-		case Upgrades.TwoFireStrength:
+		case AbilityType.FireStrength:
 			FireClass new2FireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()+1);
 			PlayerManager.Instance.SetCurrentFireClass(new2FireClass);
 			new2FireClass = (FireClass)((int)PlayerManager.Instance.GetCurrentFireClass()+1);
 			PlayerManager.Instance.SetCurrentFireClass(new2FireClass);
 			break;
-		case Upgrades.ImmuneToStun:
+		case AbilityType.IsImmuneToStun:
 			PlayerManager.Instance.ImmuneToStun = true;
 			break;
-		case Upgrades.MaxBombs:
+		case AbilityType.MaxBomb4:
 			PlayerManager.Instance.BombCount = PlayerManager.Instance.MaxBombCount;
 			break;
-		case Upgrades.RadiationShield:
+		case AbilityType.RadiationShield:
 			PlayerManager.Instance.RadiationMultiplier -= 0.4f;
 			break;
-		case Upgrades.TwentyFiveSpeed:
+		case AbilityType.MaxSpeed25:
 			PlayerManager.Instance.SpeedMultiplier += 0.25f;
 			break;
-		case Upgrades.TwoHundredAmmo:
+		case AbilityType.MaxAmmo250:
 				PlayerManager.Instance.MaxAmmoCount+=250;
 				PlayerManager.Instance.AddtoCurrentAmmoCount(250);
 			break;
-		case Upgrades.FourHealth:
+		case AbilityType.Health4:
 			PlayerManager.Instance.Health+=4;
 			PlayerManager.Instance.MaxHealth+=4;
 			break;
-		case Upgrades.ImmuneToSplash:
+		case AbilityType.Shield:
 				PlayerHealthScript splashScript = PlayerManager.Instance.ShipPrefab.GetComponent<PlayerHealthScript>();
 				shipSplashDefult = splashScript.ImmuneToRedBarrels;
 				splashScript.ImmuneToRedBarrels = true;
 			break;
-		case Upgrades.HackerAbility:
+		case AbilityType.Hack:
 				PlayerManager.Instance.AllowHacking = true;
 			break;
-		case Upgrades.BubbleAbility:
+		case AbilityType.Bubble:
 				PlayerManager.Instance.AllowBubble = true;
 			break;
-		case Upgrades.CloneAbility:
+		case AbilityType.Clone:
 				PlayerManager.Instance.AllowClone = true;
 			break;
 		}

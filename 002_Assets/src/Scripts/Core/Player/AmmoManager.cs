@@ -29,7 +29,8 @@ public enum EnemyFireType {
 	Boss1			,	//17
 	Boss2			,	//18
 	Boss3			,	//19
-	SuperShot
+	SuperShot		,	//20: count of the ammo types above
+	Ramming, Explosion, Crushed, Radiation, Missile, PlasmicCell, BFL, Splash	// damage sources, no ammo
 }
 
 public class AmmoManager {

@@ -12,6 +12,8 @@ public static class Strings
     public static string UseTransferPadController = "Press <color=red>ą</color> to select power up.";
     public static string StartShipSelectorController = "Press <color=red>ą</color> to open ship selector.";
     public static string StartDailyController = "Press <color=red>ą</color> to start daily mode.";
+    public static string ChangeAmmoController = "Press <color=red>Č</color> to change your fire type.";
+    public static string ChangeBombController = "Press <color=red>ď</color> to change your alt fire type.";
 
     public static string ShipSelectControlsKeyboard = "<color=red>LMB</color> SELECT   <color=red>[TAB]</color> INFO   <color=red>[ESC]</color> BACK";
     public static string UpgradeSelectControlsKeyboard = "<color=red>LMB</color> SELECT   <color=red>[TAB]</color> INFO   <color=red>[ESC]</color> BACK";
@@ -25,6 +27,8 @@ public static class Strings
     public static string UseTransferPadKeyboard = "Press <color=red>[E]</color> to select power up.";
     public static string StartShipSelectorKeyboard = "Press <color=red>[E]</color> to open ship selector.";
     public static string StartDailyKeyboard = "Press <color=red>[E]</color> to start daily mode.";
+    public static string ChangeAmmoKeyboard = "Press <color=red>[C]</color> to change your fire type.";
+    public static string ChangeBombKeyboard = "Press <color=red>[F]</color> to change your alt fire type.";
 
     public static string Slots = "Slots available: ";
     public static string Next = "Next";

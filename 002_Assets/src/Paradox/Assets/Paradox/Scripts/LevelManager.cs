@@ -457,7 +457,7 @@ class LevelManager
 		while (counter < 2)
 		{
 			GameObject go = lis.RammerEnemy[Random.Range(0, lis.RammerEnemy.Count)];
-			if (EnemyBaseScript.GetBaseScript(go).Strength == EnemyStrength.Weak && !RammerEnemyForRun.Contains(go))
+			if (EnemyBaseScript.GetBaseScript(go).Strength == EnemyStrength.Light && !RammerEnemyForRun.Contains(go))
 			{
 				RammerEnemyForRun.Add(go);
 				counter++;
@@ -520,7 +520,7 @@ class LevelManager
 		while (counter < 2)
 		{
 			GameObject go = lis.ShooterEnemy[Random.Range(0, lis.ShooterEnemy.Count)];
-			if (go && EnemyBaseScript.GetBaseScript(go).Strength == EnemyStrength.Weak && !ShooterEnemyForRun.Contains(go))
+			if (go && EnemyBaseScript.GetBaseScript(go).Strength == EnemyStrength.Light && !ShooterEnemyForRun.Contains(go))
 			{
 				ShooterEnemyForRun.Add(go);
 				counter++;

@@ -593,7 +593,7 @@ public class PlayerScript : MonoBehaviour
         if (!hitLeft && v2.x < 0)            
             rigidBody.AddForce(Vector3.right * adjustedSpeed * v2.x * Time.deltaTime * 100);            
 
-        if (PlayerManager.Instance.persistent.inputType == InputType.Keyboard)
+        if (PlayerManager.Instance.persistent.inputType == InputType.MouseKeyboardNoAim)
         {
             if (v2 == Vector2.zero)
                 rigidBody.velocity *= 0.82f;

@@ -1,0 +1,8 @@
+public enum Music
+{
+	RandomLevel,
+	MainMenu,
+	LostLevel,
+	WonLevel,
+	None
+}

@@ -1,0 +1,9 @@
+public enum AlternateFireRate
+{
+    Bomb,
+    ProximityBomb,
+    Missile,
+    Clone,
+    Bubble,
+    Shield
+}

@@ -1,0 +1,6 @@
+public enum AccuracyModifier
+{
+    Normal,
+    Unbalanced,
+    Balanced
+}

@@ -1,0 +1,6 @@
+public enum DamageModifier
+{
+    Normal,
+    Weakened,
+    Strengthened
+}

@@ -1,0 +1,6 @@
+public enum SpeedModifier
+{
+    Normal,
+    Languishing,
+    Accelerated
+}

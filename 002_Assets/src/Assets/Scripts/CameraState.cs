@@ -1,0 +1,9 @@
+public enum CameraState
+{
+    Begin,
+    FadeIn,
+    Normal,
+    FadeOut,
+    Hidden,
+    Done
+}

@@ -1,0 +1,5 @@
+public enum ConsoleState
+{
+    Closed,
+    Open
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class Deck
+{
+    public List<Card> Cards;
+}

@@ -1,0 +1,7 @@
+public enum DoorState
+{
+	Closed,
+	Opening1,
+	Opening2,
+	Open
+}

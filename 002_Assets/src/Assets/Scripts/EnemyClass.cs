@@ -1,0 +1,6 @@
+public enum EnemyClass
+{
+    Normal,
+    Champion,
+    Elite
+}

@@ -1,0 +1,8 @@
+public enum EnemyExplosionSize
+{
+    ExtraSmall,
+    Small,
+    Medium,
+    Large,
+    ExtraLarge
+}

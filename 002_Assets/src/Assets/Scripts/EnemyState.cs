@@ -1,0 +1,6 @@
+public enum EnemyState
+{
+    Normal,
+    Stunned,
+    Dying
+}

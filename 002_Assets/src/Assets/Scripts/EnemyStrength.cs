@@ -1,0 +1,7 @@
+public enum EnemyStrength
+{
+    Light,
+    Medium,
+    Heavy,
+    Any
+}

@@ -1,0 +1,7 @@
+public enum GameMode
+{
+    Normal,
+    Tutorial,
+    Arena,
+    Daily
+}

@@ -1,0 +1,6 @@
+public enum GameStage
+{
+    Alpha,
+    Beta,
+    Gamma
+}

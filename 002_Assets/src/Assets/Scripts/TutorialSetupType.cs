@@ -1,0 +1,16 @@
+public enum TutorialSetupType
+{
+    InfPlayer,
+    RateCrates,
+    GiveUnits,
+    TypeCrates,
+    StrengthCrates,
+    GiveAltFireTypes,
+    ClearUUnits,
+    SetRadiation,
+    RadiationDrop,
+    UnlockDoor,
+    NerfBuffAmmo,
+    DropFighter,
+    DropRammer
+}

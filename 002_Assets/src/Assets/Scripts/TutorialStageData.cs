@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public class TutorialStageData
+{
+    public TutorialStageType Type;
+    public List<TutorialStepData> Steps;
+}

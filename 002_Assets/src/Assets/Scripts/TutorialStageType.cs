@@ -1,0 +1,8 @@
+public enum TutorialStageType
+{
+    Empty,
+    FireRate,
+    FireType,
+    FireStrength,
+    Scrubber
+}

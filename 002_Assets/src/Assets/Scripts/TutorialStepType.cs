@@ -1,0 +1,7 @@
+public enum TutorialStepType
+{
+    Setup,
+    Note,
+    WaitForEvent,
+    Indicator
+}

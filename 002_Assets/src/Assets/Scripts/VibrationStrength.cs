@@ -1,0 +1,10 @@
+public enum VibrationStrength
+{
+    Small,
+    Medium,
+    Large,
+    VeryLarge,
+    Fire,
+    AltFire,
+    Teleport
+}

@@ -1,0 +1,6 @@
+public enum FloorEdge
+{
+	None,
+	Black,
+	Red
+}

@@ -1,0 +1,8 @@
+public enum FloorType
+{
+	ClearFloor,
+	WallAbove,
+	WallBelow,
+	WallLeft,
+	WallRight
+}

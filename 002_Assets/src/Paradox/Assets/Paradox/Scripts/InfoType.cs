@@ -1,0 +1,7 @@
+public enum InfoType
+{
+	General,
+	Pickup,
+	Kill,
+	Danger
+}

@@ -1,0 +1,5 @@
+public enum CreatedBy
+{
+	Enemy,
+	Player	// PlayerShotBase: a burning player shot splashes
+}

@@ -1,0 +1,7 @@
+public enum FireClass
+{
+	Light,
+	Medium,
+	Heavy,
+	Count
+}

@@ -1,0 +1,9 @@
+public enum FireRate
+{
+	Single,
+	Double,
+	SemiSingle,
+	SemiDouble,
+	Full,
+	Count
+}

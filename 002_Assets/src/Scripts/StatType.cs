@@ -1,0 +1,11 @@
+public enum StatType
+{
+    Experience,
+    Attempts,
+    Deaths,
+    Escapes,
+    Victories,
+    Kills,
+    Crates,
+    Barrels
+}

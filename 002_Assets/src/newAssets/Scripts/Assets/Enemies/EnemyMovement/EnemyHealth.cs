@@ -1,0 +1,5 @@
+public enum EnemyHealth
+{
+	HighEnemyHealth,
+	LowEnemyHealth
+}

@@ -1,0 +1,5 @@
+public enum EnemySight
+{
+	SeePlayer,
+	DontSeePlayer
+}

@@ -1,0 +1,5 @@
+public enum PlayerHealth
+{
+	HighPlayerHealth,
+	LowPlayerHealth
+}

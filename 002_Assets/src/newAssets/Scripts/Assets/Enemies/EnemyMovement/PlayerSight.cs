@@ -1,0 +1,5 @@
+public enum PlayerSight
+{
+	PlayerIsSeeingMe,
+	PlayerDoesNotSeeMe
+}

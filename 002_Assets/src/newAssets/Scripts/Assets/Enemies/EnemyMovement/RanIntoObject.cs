@@ -1,0 +1,7 @@
+public enum RanIntoObject
+{
+	Wall,
+	Player,
+	AnotherEnemy,
+	Thing
+}
