@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -6,9 +7,42 @@ using UnityEngine.UI;
 // The scenes the editor held: each builder creates the objects its scripts find by name, and wires what the inspector did.
 public static class Scenes
 {
+    // Names of the two scenes that only the editor held: the end of a run (after CutScene3's NextSceneName) and the level-won screen.
+    public const string GameOver = "GameOver", LevelWon = "LevelWon";
+
+    static readonly string[] Music =
+    {
+        "MenuMusic/FutureWorld_Loading_Loop", "MenuMusic/FutureWorld_NewsReel_Loop", "MainLevelMusic/Engage", "MainLevelMusic/For glory",
+        "MainLevelMusic/Retribution", "MainLevelMusic/Darkness", "MainLevelMusic/Revenge", "MainLevelMusic/Exist", "MainLevelMusic/Nova",
+        "MainLevelMusic/The getaway", "MainLevelMusic/Solar", "MainLevelMusic/Lost star", "MainLevelMusic/Let's make a deal",
+        "MainLevelMusic/New home", "MainLevelMusic/Allies or enemies", "MainLevelMusic/Long way back", "MainLevelMusic/We all have secrets",
+    };
+
     public static void Register()
     {
+        // what the game's Resources folder held and loads without a type
+        Engine.RegisterResource("Fonts/Aero", new Font { name = "Aero" });
+        foreach (var path in Music)
+        {
+            Engine.RegisterResource(path, new AudioClip { name = path.Substring(path.IndexOf('/') + 1) });
+        }
+
         Engine.RegisterScene("Title", Title);
+        Engine.RegisterScene("Stage1Levels", Levels.Stage1Levels);
+        Engine.RegisterScene("Arena", Levels.Arena);
+        Engine.RegisterScene("Settings", () => Screen<SettingsScript>(true).EliteButtonObject.SetActive(false));
+        Engine.RegisterScene("Help", () => Screen<HelpScript>(true));
+        Engine.RegisterScene("Stats", () => Screen<StatsCamera>(false));
+        Engine.RegisterScene("AvatarSelector", () => Screen<AvatarSelectorScript>(true, ("Avatars", 42)));
+        Engine.RegisterScene("ReticleSelector", () => Screen<ReticleCameraScript>(true, ("Reticles", 20), ("Colors", 6)));
+        Engine.RegisterScene("Records", Records);
+        Engine.RegisterScene("CutScene1", () => CutScene("Stage1Levels"));
+        Engine.RegisterScene("CutScene3", () => CutScene(GameOver));
+        Engine.RegisterScene("CutScene3b", () => CutScene(GameOver));
+        Engine.RegisterScene("CutScene3c", () => CutScene(GameOver));
+        Engine.RegisterScene(GameOver, () => Screen<GameOverScript>(false));
+        Engine.RegisterScene("LevelLost", () => Screen<LoserCameraScript>(false));
+        Engine.RegisterScene("SIGC", Sigc.Build);
     }
 
     static void Title()
@@ -16,11 +50,30 @@ public static class Scenes
         var menu = Screen<MainMenuCameraScript>(true);
         menu.holographImage.gameObject.AddComponent<_2dxFX_Hologram2>();
         menu.StartShip = Prefabs.Ship(0);
+        foreach (var hidden in new[] { menu.DemoOver, menu.XboxPanel, menu.XboxEngagePanel })
+        {
+            hidden.SetActive(false);
+        }
         UI.Make(typeof(AudioSource), "MasterSoundEffectAudioSource");
     }
 
+    static void Records()
+    {
+        var records = Screen<RecordsScript>(false, ("Buttons", 10));
+        for (int i = 0; i < records.Buttons.Count; i++)
+        {
+            int record = i;
+            records.Buttons[i].AddComponent<Button>().onClick.AddListener(() => records.ShowRecord(record));
+        }
+    }
+
+    static void CutScene(string next)
+    {
+        Screen<CutSceneScript>(false).NextSceneName = next;
+    }
+
     // "Main Camera" with the screen script T, its camera filters, and the scene's EventSystem.
-    static T Screen<T>(bool isTitleScreen) where T : CameraFadeBehavior
+    static T Screen<T>(bool isTitleScreen, params (string, int)[] lists) where T : CameraFadeBehavior
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -29,6 +82,20 @@ public static class Scenes
         UI.Make(typeof(EventSystem), "EventSystem");
         var script = camera.AddComponent<T>();
         script.IsTitleScreen = isTitleScreen;
+        foreach (var (name, count) in lists)
+        {
+            // lists of objects the editor filled, e.g. one button a record, side by side
+            var f = typeof(T).GetField(name);
+            Type item = f.FieldType.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(f.FieldType);
+            for (int i = 0; i < count; i++)
+            {
+                var part = item == typeof(GameObject) ? new GameObject(name + i) : UI.Make(item, name + i).gameObject;
+                part.transform.position = new Vector3(i, 0, 0);
+                list.Add(item == typeof(GameObject) ? part : part.GetComponent(item));
+            }
+            f.SetValue(script, list);
+        }
         return Wire.Fill(script);
     }
 }
@@ -56,7 +123,6 @@ public static class Prefabs
 {
     public static GameObject Ship(int index)
     {
-        var ship = Engine.CreatePrefab("Ship" + (index + 1));
-        return ship;
+        return LevelPrefabs.Ships[index];
     }
 }

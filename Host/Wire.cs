@@ -52,8 +52,12 @@ public static class Wire
         {
             if (prefab)
             {
-                // a link to another script is made at run time; Unity's own parts are the prefab's or a child's
-                return type.Assembly == typeof(MainMenuCameraScript).Assembly ? null : prefab.GetComponent(type) ?? Part(prefab, name).AddComponent(type);
+                // the prefab's own component, else a part (a Transform is a part's); a link to another game script is made at run time
+                if (type == typeof(Transform))
+                {
+                    return Part(prefab, name).transform;
+                }
+                return prefab.GetComponent(type) ?? (type.Assembly == typeof(MainMenuCameraScript).Assembly ? null : Part(prefab, name).AddComponent(type));
             }
             return Fill(UI.Make(type, name));
         }

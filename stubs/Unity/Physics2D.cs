@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		internal Rigidbody2D Body
 		{
@@ -50,14 +49,15 @@ namespace UnityEngine
 			get
 			{
 				Transform t = transform;
-				Vector3 s = t.lossyScale;
-				Vector3 r = t.rotation * Vector3.right;
-				Vector2 c = t.position + t.rotation * new Vector3(offset.x * s.x, offset.y * s.y, 0f);
-				float sx = Math.Abs(s.x), sy = Math.Abs(s.y), cos = Math.Abs(r.x), sin = Math.Abs(r.y);
+				Vector3 s = t.lossyScale, dir = t.rotation * Vector3.right;
+				float sx = Math.Abs(s.x), sy = Math.Abs(s.y), cos = Math.Abs(dir.x), sin = Math.Abs(dir.y);
 				if (Circle)
-					return new Shape { c = c, r = Half.x * Math.Max(sx, sy), h = new Vector2(Half.x * Math.Max(sx, sy), Half.x * Math.Max(sx, sy)), circle = true };
+				{
+					float r = Half.x * Math.Max(sx, sy);
+					return new Shape { c = t.position, r = r, h = new Vector2(r, r), circle = true };
+				}
 				float hx = Half.x * sx, hy = Half.y * sy;
-				return new Shape { c = c, h = new Vector2(cos * hx + sin * hy, sin * hx + cos * hy) };
+				return new Shape { c = t.position, h = new Vector2(cos * hx + sin * hy, sin * hx + cos * hy) };
 			}
 		}
 	}

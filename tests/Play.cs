@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// A run of the game through the host, as a player gives it commands; each run has its own save folder unless it shares one.
+// A run that starts elsewhere than Title boots through Title first, as the game does.
+public sealed class Play
+{
+    public readonly List<string> Lines = new List<string>();
+    public readonly string DataPath;
+    readonly GameHost host;
+
+    public Play(string scene = "Title", string dataPath = null, Action before = null)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "hyperion-tests", Guid.NewGuid().ToString("N"));
+        host = new GameHost(Lines.Add);
+        Engine.PersistentDataPath = DataPath;
+        host.Start("Title");
+        host.Command("frames 1"); // the boot: Title loads the save and sets up the audio
+        before?.Invoke();
+        if (scene != "Title")
+        {
+            Engine.LoadScene(scene);
+        }
+    }
+
+    public Play Do(params string[] commands)
+    {
+        foreach (var c in commands)
+        {
+            host.Command(c);
+        }
+        return this;
+    }
+
+    // The lines `show FILTER` prints.
+    public string Show(string filter)
+    {
+        int from = Lines.Count;
+        host.Command("show " + filter);
+        return string.Join("\n", Lines.Skip(from));
+    }
+}
