@@ -50,7 +50,7 @@ public static class Sigc
             Body(new GameObject("Wall"), 100, x, -6).transform.localScale = new Vector3(1, 4, 1);
         }
 
-        Wire.Fill(game);   // the five texts and the fade's parts
+        Wire.Fill(game, null, "Enemies");   // the five texts and the fade's parts (Enemies: a 2D array, which Unity does not serialize)
         game.overText.text = "GAME OVER";
         game.overText.gameObject.SetActive(false);
     }

@@ -185,7 +185,7 @@ namespace UnityEngine
 					Report(pair.Value, "Exit2D");
 		}
 
-		// A dynamic body that would enter a solid collider it was not already in stops where it touches it and loses its speed into it
+		// A dynamic body that would enter a solid collider (or go deeper into one it is in) stops where it touches it and loses its speed into it
 		static void Move(Rigidbody2D body, float dt, List<(Collider2D col, Shape shape)> solids)
 		{
 			Transform t = body.transform;
@@ -236,11 +236,14 @@ namespace UnityEngine
 			{
 				Shape now = col.Shape;
 				foreach (var (solid, shape) in solids)
-					if (now.Near(shape) && Overlap(now, shape, out _, out normal) && !(before.Near(shape) && Overlap(before, shape, out _, out _)))
+					if (now.Near(shape) && Overlap(now, shape, out _, out normal) && !(before.Near(shape) && Overlap(before, shape, out _, out _) && Apart(now, shape) >= Apart(before, shape)))
 						return true;
 			}
 			return false;
 		}
+
+		// A body already in a solid may move out of it, not deeper
+		static float Apart(Shape a, Shape b) => (a.c.x - b.c.x) * (a.c.x - b.c.x) + (a.c.y - b.c.y) * (a.c.y - b.c.y);
 
 		static void Report(Contact c, string phase)
 		{

@@ -178,7 +178,7 @@ public class SigcCameraScript : CameraFadeBehavior
     
     public void End()
     {
-        PlayerManager.Instance.SigcPlayer = 0;
+        PlayerManager.Instance.SigcPlayer = 1;
         Player.GetComponent<SigcPlayerScript>().ApplyDamage();
         Clear();
     }
