@@ -32,7 +32,7 @@ public static class Scenes
         Engine.RegisterScene("Arena", Levels.Arena);
         Engine.RegisterScene("Settings", () => Screen<SettingsScript>(true).EliteButtonObject.SetActive(false));
         Engine.RegisterScene("Help", () => Screen<HelpScript>(true));
-        Engine.RegisterScene("Stats", () => Screen<StatsCamera>(false));
+        Engine.RegisterScene("Stats", () => Screen<StatsCamera>(true));
         Engine.RegisterScene("AvatarSelector", () => Screen<AvatarSelectorScript>(true, ("Avatars", 42)));
         Engine.RegisterScene("ReticleSelector", () => Screen<ReticleCameraScript>(true, ("Reticles", 20), ("Colors", 6)));
         Engine.RegisterScene("Records", Records);
@@ -59,7 +59,7 @@ public static class Scenes
 
     static void Records()
     {
-        var records = Screen<RecordsScript>(false, ("Buttons", 10));
+        var records = Screen<RecordsScript>(true, ("Buttons", 10));
         for (int i = 0; i < records.Buttons.Count; i++)
         {
             int record = i;

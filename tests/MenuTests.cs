@@ -52,11 +52,7 @@ public class MenuTests
     [Fact]
     public void StatsShowTheCountersAndResetWipesThem()
     {
-        var play = new Play("Stats", before: () =>
-        {
-            PlayerManager.Instance.SceneName = "Stage1Levels";
-            PlayerManager.Instance.persistent.Kills = 12;
-        }).Do("frames 5");
+        var play = new Play("Stats", before: () => PlayerManager.Instance.persistent.Kills = 12).Do("frames 5");
         Assert.Contains("\"12\"", play.Show("KillsText"));
         play.Do("click ResetStats");
         Assert.Equal(0, PlayerManager.Instance.persistent.Kills);
@@ -79,11 +75,7 @@ public class MenuTests
     [Fact]
     public void RecordsShowOnlyUnlockedOnesAndTheirText()
     {
-        var play = new Play("Records", before: () =>
-        {
-            PlayerManager.Instance.SceneName = "Stage1Levels";
-            PlayerManager.Instance.persistent.UnlockedRecords[0] = true;
-        }).Do("frames 5");
+        var play = new Play("Records", before: () => PlayerManager.Instance.persistent.UnlockedRecords[0] = true).Do("frames 5");
         Assert.Contains("Buttons0", play.Show("Buttons"));
         Assert.DoesNotContain("Buttons1", play.Show("Buttons"));
         Assert.Contains(Strings.Record1.Split('\n')[0], play.Show("RecordText"));
