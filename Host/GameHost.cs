@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // Does Unity's part for the game's scripts: registers the scenes, loads the first one and turns the host's commands into frames and input.
@@ -44,7 +45,7 @@ public class GameHost
             case "axis": Run(() => Engine.SetAxis(Need(arg), Number(words, 2))); break;
             case "key": Run(() => Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Need(arg), true))); break;
             case "mouse": Run(() => Engine.SetMouse(Number(words, 1), Number(words, 2))); break;
-            case "click": Run(() => Click(Need(arg), words.Length > 2 ? words[2] : null)); break;
+            case "click": Run(() => Click(Need(arg), words.Skip(2).ToArray())); break;
             case "show": Show(arg ?? ""); break;
             default: output("error: unknown command '" + words[0] + "'"); break;
         }
@@ -76,8 +77,9 @@ public class GameHost
         return float.Parse(words[i], CultureInfo.InvariantCulture);
     }
 
-    // What a press of an editor-wired UI button does: the public METHOD of the scene's screen scripts, the main camera's first.
-    void Click(string method, string arg)
+    // What a press of an editor-wired UI button does: the public METHOD of the scene's screen scripts, the main camera's first;
+    // or, for an active button of that name, what pressing it does: it is selected, then its onClick runs.
+    void Click(string method, string[] args)
     {
         var scripts = Engine.AllGameObjects().Where(g => g.activeInHierarchy)
             .OrderBy(g => g.name == "Main Camera" ? 0 : 1)
@@ -86,15 +88,21 @@ public class GameHost
         foreach (var script in scripts)
         {
             var m = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m != null)
             {
-                object[] args = arg == null ? new object[0] : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
-                m.Invoke(script, args);
+                m.Invoke(script, m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
                 return;
             }
         }
-        throw new ArgumentException("no screen script here has a public " + method + (arg == null ? "()" : "(arg)"));
+        var button = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == method)?.GetComponent<Button>();
+        if (button != null && args.Length == 0)
+        {
+            EventSystem.current.SetSelectedGameObject(button.gameObject);
+            button.onClick.Invoke();
+            return;
+        }
+        throw new ArgumentException("no screen script here has a public " + method + "(" + string.Join(", ", args.Select(a => "arg")) + ") nor a button of that name");
     }
 
     static object Convert(string value, Type type)
@@ -117,7 +125,13 @@ public class GameHost
             var audio = g.GetComponent<AudioSource>();
             if (audio != null && audio.clip != null)
             {
-                line += " clip=" + audio.clip.name + (audio.isPlaying ? " playing" : "");
+                line += string.Format(CultureInfo.InvariantCulture, " clip={0}{1} volume={2:0.###}", audio.clip.name, audio.isPlaying ? " playing" : "", audio.volume);
+            }
+            if (audio != null && audio.oneShot != null)
+            {
+                // the last sound effect played on the source, at volume x scale
+                line += string.Format(CultureInfo.InvariantCulture, " oneshot={0}{1} volume={2:0.###}x{3:0.###}", audio.oneShot.name,
+                    audio.isPlaying ? " playing" : "", audio.volume, audio.oneShotScale);
             }
             output(line);
         }

@@ -8,7 +8,8 @@ using UnityEngine;
 // art and parts are left to Wire's blanks. Built once; assets outlive scene loads.
 public static class LevelPrefabs
 {
-    const float Cell = 1.28f;   // a map cell's sprite: 128 px at 100 px a unit (MapGenerator.MapUnitSize is the wall cell's size)
+    const float Cell = 3.84f;   // a map cell's sprite: 384 px at 100 px a unit (MapGenerator.MapUnitSize is the wall cell's size; AudioManager's
+                                // cellLength; the Arena spawns enemies 20 units from the player, which its start cell allows only at this size)
     const int Wall = 10, HideBehindItems = 11, PlayerLayer = 8;   // LayerMask.NameToLayer("Wall") ...
 
     // Links made at run time, or optional parts whose presence changes a rule: Wire leaves them empty unless wired below
@@ -51,10 +52,6 @@ public static class LevelPrefabs
             return;
         }
         made.Clear();
-        try { Build2(); } catch (Exception e) { Console.WriteLine("DEBUG " + e); throw; }
-    }
-    static void Build2()
-    {
         var enemyHelper = EnemyHelper();
         var playerHelper = PlayerHelper();
         helper = Props();
@@ -90,7 +87,7 @@ public static class LevelPrefabs
     // Something the ships and shots stop at: a box on the Wall layer
     static GameObject Solid(string name, float w, float h, params Type[] components)
     {
-        var prefab = P(name, 128, components);
+        var prefab = P(name, (int)(Math.Max(w, h) * 100), components);
         prefab.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
         prefab.tag = "Wall";
         prefab.layer = Wall;
@@ -115,6 +112,14 @@ public static class LevelPrefabs
         prefab.AddComponent<CircleCollider2D>().radius = radius;
         prefab.tag = tag;
         return prefab;
+    }
+
+    // An explosion: a trigger with a kinematic body, so that it meets the props (which have none) as well as the bodies
+    static GameObject Blast(string name, float radius)
+    {
+        var blast = Trigger(name, radius, typeof(ExplosionDamage));
+        blast.AddComponent<Rigidbody2D>().isKinematic = true;
+        return blast;
     }
 
     // Crates and barrels: solid, hide enemies' sight, named for the prefix checks ("Cra", "Red", "Gre", "Yel")
@@ -155,14 +160,14 @@ public static class LevelPrefabs
 
     static LevelCreationHelper Props()
     {
-        var explosion = Art("Explosion", typeof(ExplosionDamage)).Set<ExplosionDamage>(e => e.Damage = 1);
+        var explosion = Blast("Explosion", 1.5f).Set<ExplosionDamage>(e => e.Damage = 1);
         var debris = Art("Debris", typeof(DebrisMasterScript));
         var scorch = Art("Scorch");
         var fire = Trigger("Fire", 0.4f, typeof(SetFireToAmmo));
         var ammoHelper = AmmoHelper();
         var rate = Trigger("FireRatePickup", 0.5f, typeof(GrabGunImprovementScript));
+        var strength = Trigger("AmmoStrengthPickup", 0.5f);     // its pickup script is not in the repo
         var part = Trigger("Part", 0.5f, typeof(CollectPartScript));
-        Type[] barrel(Type health) => new[] { health };
         GameObject crate(string name, float health) => Prop(name, typeof(CrateHealth)).Set<CrateHealth>(c =>
         {
             c.health = c.originalHealth = health;
@@ -171,9 +176,10 @@ public static class LevelPrefabs
             c.ScorchPrefab = scorch;
             c.AmmoHelperPrefab = ammoHelper;
         });
-        GameObject door(string name, int nextLevel) => Trigger(name, 0.5f, typeof(DoorUnlockedScript)).Set<DoorUnlockedScript>(d => d.NextLevel = nextLevel);
+        // a door fills most of its cell
+        GameObject door(string name, int nextLevel) => Trigger(name, Cell * 0.4f, typeof(DoorUnlockedScript)).Set<DoorUnlockedScript>(d => d.NextLevel = nextLevel);
         var progress = new[] { typeof(ColoredProgressBar) };
-        var padOn = Trigger("TransferPad", 0.5f, typeof(TransferPad));
+        var padOn = Trigger("TransferPadOn", 0.5f, typeof(TransferPad));
         var superPad = Trigger("SuperTransferPad", 0.5f, typeof(TransferPad)).Set<TransferPad>(t => t.isSuperPad = true);
         var brokenPad = Trigger("BrokenTransferPad", 0.5f, typeof(BrokenTransferPadScript));
         brokenPad.With<BrokenTransferPadScript>(b =>
@@ -198,17 +204,17 @@ public static class LevelPrefabs
 
         var h = Engine.CreatePrefab("LevelCreationHelper").AddComponent<LevelCreationHelper>();
         made.Add(h.gameObject);
-        h.FloorCellPrefab = P("FloorCell", 128, typeof(FloorCellScript), typeof(_2dxFX_ColorChange)).transform;
+        h.FloorCellPrefab = P("FloorCell", 384, typeof(FloorCellScript), typeof(_2dxFX_ColorChange)).transform;
         h.WallCellPrefab = Solid("WallCell", Cell, Cell, typeof(WallCellScript)).transform;
-        h.RedBarrelPrefab = Prop("RedBarrel", barrel(typeof(RedBarrelHealth))).Set<RedBarrelHealth>(b =>
+        h.RedBarrelPrefab = Prop("RedBarrel", typeof(RedBarrelHealth)).Set<RedBarrelHealth>(b =>
         {
             b.PickupPrefab = rate; b.FirePrefab = fire; b.ExplosionPrefab = explosion; b.ScorchPrefab = scorch; b.DebrisPrefab = debris;
         });
-        h.YellowBarrelPrefab = Prop("YellowBarrel", barrel(typeof(YellowBarrelHealthScript))).Set<YellowBarrelHealthScript>(b =>
+        h.YellowBarrelPrefab = Prop("YellowBarrel", typeof(YellowBarrelHealthScript)).Set<YellowBarrelHealthScript>(b =>
         {
-            b.PickupPrefab = Trigger("AmmoStrengthPickup", 0.5f); b.FirePrefab = fire; b.ExplosionPrefab = explosion; b.ScorchPrefab = scorch; b.DebrisPrefab = debris;
+            b.PickupPrefab = strength; b.FirePrefab = fire; b.ExplosionPrefab = explosion; b.ScorchPrefab = scorch; b.DebrisPrefab = debris;
         });
-        h.GreenBarrelPrefab = Prop("GreenBarrel", barrel(typeof(GreenBarrelHealthScript))).Set<GreenBarrelHealthScript>(b =>
+        h.GreenBarrelPrefab = Prop("GreenBarrel", typeof(GreenBarrelHealthScript)).Set<GreenBarrelHealthScript>(b =>
         {
             b.AmmoHelperPrefab = ammoHelper; b.FirePrefab = fire; b.ExplosionPrefab = explosion; b.ScorchPrefab = scorch; b.DebrisPrefab = debris;
         });
@@ -231,13 +237,13 @@ public static class LevelPrefabs
         h.CratePrefab = crate("Crate", 1f);
         h.Crate2Prefab = crate("Crate2", 1f);
         h.Crate3Prefab = crate("Crate3", 2f);
-        h.Crate4Prefab = crate("Crate4", 2f);
+        h.Crate4Prefab = crate("Crate4", 2f).Set<CrateHealth>(c => c.DropPrefab = strength);     // tan: a fire strength pickup
         h.Crate5Prefab = crate("Crate5", 2f);
         h.Crate6Prefab = crate("Crate6", 2f);
-        h.Crate7Prefab = crate("Crate7", 3f);
+        h.Crate7Prefab = crate("Crate7", 3f).Set<CrateHealth>(c => c.GiveAmmoDrop = true);     // gray: a fire type pickup
         h.HardenedCratePrefab = crate("CrateHardened", 4f);
         h.HackableCratePrefab = crate("CrateHackable", 2f);
-        h.HeavyCratePrefab = crate("CrateHeavy", 6f);
+        h.HeavyCratePrefab = crate("CrateHeavy", 6f).Set<CrateHealth>(c => c.DropPrefab = rate);   // blue: a fire rate pickup
         h.WallEdgePrefab = edge;
         h.WallEdgePrefabs = new List<GameObject> { edge, Solid("WallEdge2", Cell, 0.16f) };
         h.CircleWallPrefab = Solid("CircleWall", Cell, Cell);
@@ -252,7 +258,8 @@ public static class LevelPrefabs
         h.Atom1cHolder = holder;
         h.LightningDoorH = Solid("LightningDoorH", Cell, 0.16f, typeof(WallLightningScript));
         h.LightningDoorV = Solid("LightningDoorV", 0.16f, Cell, typeof(WallLightningScript));
-        h.ShellPrefab = Body("Shell", "Untagged", 0.05f, 2f);
+        h.ShellPrefab = Art("Shell");   // a spent shell slides away; it stops nothing (no collider)
+        h.ShellPrefab.AddComponent<Rigidbody2D>().drag = 2f;
         h.LightSwitchPrefab = Art("LightSwitch");
         h.WallCellOverlay = Art("WallCellOverlay");
         h.Bridge = Art("Bridge");
@@ -264,7 +271,7 @@ public static class LevelPrefabs
         h.FloorHole1E = Art("FloorHole1E");
         h.FloorHole1F = Art("FloorHole1F");
         h.FloorHole2A = Art("FloorHole2A");
-        h.TransferPad = Art("TransferPadUsed");
+        h.TransferPad = Art("TransferPad");   // used up; UpgradeConsoleScript finds it by name
         h.TransferPadOn = padOn;
         h.BrokenTransferPadOn = brokenPad;
         h.SuperTransferPadOn = superPad;
@@ -294,7 +301,7 @@ public static class LevelPrefabs
         {
             hanger.tag = "HangerWall";
         }
-        h.MenuCell = Trigger("MenuCell", 0.5f, typeof(MenuCellScript));
+        h.MenuCell = Trigger("MenuCell", Cell * 0.4f, typeof(MenuCellScript));
         h.Dust = Art("Dust");
         h.WallDoorA = Solid("WallDoorA", Cell, Cell);
         h.WallDoorB = Solid("WallDoorB", Cell, Cell);
@@ -361,10 +368,16 @@ public static class LevelPrefabs
         h.ImpactParticles = Engine.CreatePrefab("Impact").AddComponent<ParticleSystem>();
         h.scatterExplosion = Art("ScatterExplosion", typeof(ReleaseScatter));
         h.SplashRing = Trigger("SplashRing", 1f, typeof(SplashDamage));
-        h.ExplosionPrefab = Art("PlayerExplosion", typeof(ExplosionDamage));
+        h.SplashRing.AddComponent<Rigidbody2D>().isKinematic = true;   // as an explosion: it meets the props too (damageWall)
+        h.ExplosionPrefab = Blast("PlayerExplosion", 1f);
         h.BurningShipPrefab = Art("BurningShip");
         h.CorePrefab = Trigger("Atom1c", 0.4f, typeof(Atom1cScript));
-        h.ShieldPrefab = Art("PlayerShield", typeof(ShrinkShield));
+        h.ShieldPrefab = Art("PlayerShield", typeof(CircleCollider2D));
+        h.ShieldPrefab.GetComponent<CircleCollider2D>().radius = 0.6f;
+        h.ClonePrefab = P("PlayerClone", 64, typeof(CircleCollider2D));   // the decoy enemies find by tag and see on its layer
+        h.ClonePrefab.GetComponent<CircleCollider2D>().radius = 0.3f;
+        h.ClonePrefab.tag = "PlayerClone";
+        h.ClonePrefab.layer = 9;   // LayerMask.NameToLayer("PlayerClone")
         foreach (var award in new[] { "RetcileAward", "AvatarAward", "AmmoAward", "ShipAward", "LevelAward", "UpgradeAward", "RecordAward" })
         {
             typeof(PlayerHelperScript).GetField(award + "Prefab").SetValue(h, Art(award, typeof(AwardPositionScript)));
@@ -400,16 +413,19 @@ public static class LevelPrefabs
         h.Boss1 = shot("Boss1Shot", EnemyFireType.Boss1);
         h.Boss2 = shot("Boss2Shot", EnemyFireType.Boss2);
         h.Boss3 = shot("Boss3Shot", EnemyFireType.Boss3);
-        h.Boss1MainAmmo = shot("Boss1MainAmmo", EnemyFireType.Boss1, typeof(Boss1MainShot));
+        h.Boss1MainAmmo = P("Boss1MainAmmo", 64, typeof(Boss1MainShot));   // the BFL beam down from the stage-1 boss: a still trigger (OnTriggerEnter2D)
+        var beam = h.Boss1MainAmmo.AddComponent<BoxCollider2D>();
+        beam.size = new Vector2(1f, 98f);
+        beam.isTrigger = true;
         h.Boss1SecondaryAmmo = shot("Boss1SecondaryAmmo", EnemyFireType.Boss1, typeof(Boss1SecondaryShot));
         h.EnemyPointer = Art("EnemyPointer");
         var debris = Art("EnemyDebris", typeof(DebrisMasterScript));
         var chunk = Body("DebrisChunk", "Untagged", 0.05f, 2f, typeof(DebrisScript));
         debris.Set<DebrisMasterScript>(d => d.Prefab1 = d.Prefab2 = d.Prefab3 = d.Prefab4 = chunk);
         h.DebrisPrefab = debris;
-        h.SmallExplosionPrefab = Art("SmallExplosion", typeof(ExplosionDamage));
-        h.MediumExplosionPrefab = Art("MediumExplosion", typeof(ExplosionDamage));
-        h.LargeExplosionPrefab = Art("LargeExplosion", typeof(ExplosionDamage));
+        h.SmallExplosionPrefab = Blast("SmallExplosion", 0.5f);
+        h.MediumExplosionPrefab = Blast("MediumExplosion", 1f);
+        h.LargeExplosionPrefab = Blast("LargeExplosion", 1.5f);
         foreach (var fx in new[] { "BubbleEffectPrefab", "BurningEffectPrefab", "StunEffectPrefab", "ChampionEffectPrefab", "EliteEffectPrefab" })
         {
             typeof(EnemyHelperScript).GetField(fx).SetValue(h, Art(fx.Replace("Prefab", "")));
@@ -461,15 +477,26 @@ public static class LevelPrefabs
             pulser.Set<EnemyPulsarScript>(p => p.RadiationRing = ring);
         }
         var bosses = many("Boss", typeof(EnemyBossScript), EnemySquadType.MiniBoss, true, H, H, H);
-        var turret = Enemy("BossTurret", typeof(EnemyWallTurret), H, EnemySquadType.NoSquad, h, true);
+        foreach (var boss in bosses)
+        {
+            boss.Set<EnemyBossScript>(b => { b.shield = Shield(Part(boss, "shield")); b.IsBoss = true; });
+        }
+        var turret = Enemy("BossTurret", typeof(EnemyWallTurret), H, EnemySquadType.Boss, h, true);
         var stage1 = Enemy("Stage1Boss", typeof(BossStage1Script), H, EnemySquadType.Boss, h, true, 40f);
-        stage1.Set<BossStage1Script>(b => b.PowerCellPrefab = Enemy("PowerCell", typeof(EnemyEmptyScript), H, EnemySquadType.NoSquad, h));
-        var stage3 = Body("Stage3Boss", "Enemy", 0.6f, 1f, typeof(BossStage3Script), typeof(PolygonCollider2D));
+        // the BFL charges for 1.2 s (its charge sound) and its beam lasts 5 s; the boss checks its cells with `cell == false`: they are destroyed on death
+        stage1.Set<BossStage1Script>(b => { b.MaxNextFire = 8; b.PowerCellPrefab = Enemy("PowerCell", typeof(EnemyEmptyScript), H, EnemySquadType.Boss, h); });
+        stage1.GetComponent<BossStage1Script>().PowerCellPrefab.Set<EnemyHealthScript>(e => e.ActuallyDestroy = true);
+        // stage 3 flies through things (its collider, myCollider, is on only while it rests at the top) and with a heavy drag, so that
+        // FlyTo's push of 10500 does not carry it past its points
+        var stage3 = P("Stage3Boss", 64, typeof(BossStage3Script), typeof(PolygonCollider2D));
+        stage3.AddComponent<Rigidbody2D>().drag = 10f;
+        stage3.GetComponent<PolygonCollider2D>().enabled = false;
+        stage3.tag = "Enemy";
         var stage2 = Enemy("Stage2Boss", typeof(Enemy1Script), H, EnemySquadType.Boss, h, true, 40f).Set<Enemy1Script>(b =>
         {
-            b.SpiritPrefab = Art("Spirit", typeof(MoveSpiritToDestination));
+            b.SpiritPrefab = Art("Spirit", typeof(MoveSpiritToDestination), typeof(Rigidbody2D));
             b.Stage3 = stage3;
-        });
+        }).Set<EnemyHealthScript>(e => e.ActuallyDestroy = true);   // the other one finds it gone (otherBoss == null) and spawns stage 3
         stage3.Set<BossStage3Script>(b =>
         {
             b.PossibleShooters = shooters.ToList();
@@ -483,8 +510,10 @@ public static class LevelPrefabs
             ["RammerEnemy"] = rammers,
             ["RunnerEnemy"] = many("Runner", typeof(EnemyRunnerScript), EnemySquadType.Runner, false, L, M, H),
             ["BlockerEnemy"] = many("Blocker", typeof(EnemyBlockerScript), EnemySquadType.Blocker, false, M, H, H),
-            ["ShieldEnemy"] = many("Shield", typeof(EnemyShieldScript), EnemySquadType.Shield, false, H),
-            ["HealerEnemy"] = many("Healer", typeof(EnemyHealerScript), EnemySquadType.Healer, false, H),
+            ["ShieldEnemy"] = many("Shield", typeof(EnemyShieldScript), EnemySquadType.Shield, false, H)
+                .Select(e => e.Set<EnemyShieldScript>(s => s.ShieldPrefab = Shield(Art("shield", typeof(FollowPlayerScript))))).ToList(),
+            ["HealerEnemy"] = many("Healer", typeof(EnemyHealerScript), EnemySquadType.Healer, false, H)
+                .Select(e => e.Set<EnemyHealerScript>(s => s.HealPrefab = Art("Heal", typeof(FollowPlayerScript)))).ToList(),
             ["ShooterEnemy"] = shooters,
             ["PulserEnemy"] = pulsers,
             ["BomberEnemy"] = new List<GameObject> { bomber },
@@ -496,7 +525,7 @@ public static class LevelPrefabs
             ["BossRammersEnemy"] = rammers.Where(r => EnemyBaseScript.GetBaseScript(r).Strength == H).ToList(),
             ["BossMinionsEnemy"] = shooters.Take(3).ToList(),
             ["BossTurretsEnemy"] = new List<GameObject> { turret },
-            ["LevelSpecificEnemy"] = specific.Select((t, i) => Enemy("LevelEnemy" + (i + 1), t, EnemyStrength.Any, EnemySquadType.NoSquad, h, true)).ToList(),
+            ["LevelSpecificEnemy"] = specific.Select((t, i) => Enemy("LevelEnemy" + (i + 1), t, EnemyStrength.Any, EnemySquadType.Shooter, h, true)).ToList(),
             // the arena's phases, weakest first (ArenaInstantiateScript picks below Count - 1)
             ["Phase1Enemies"] = rammers.Take(3).Concat(shooters.Take(2)).ToList(),
             ["Phase2Enemies"] = rammers.Skip(3).Take(3).Concat(shooters.Skip(2).Take(2)).ToList(),
@@ -505,9 +534,25 @@ public static class LevelPrefabs
             ["Phase5Enemies"] = rammers.Skip(7).Concat(shooters.Skip(5)).Concat(pulsers).ToList(),
             ["Phase6Enemies"] = bosses.Concat(shooters.Skip(5)).ToList(),
         };
-        wallTurret = Enemy("WallTurret", typeof(EnemyWallTurret), H, EnemySquadType.NoSquad, h, true);
-        missileLauncher = Enemy("MissileLauncher", typeof(EnemyWallTurret), H, EnemySquadType.NoSquad, h, true);
-        snake = Enemy("Snake", typeof(EnemyRamScript), H, EnemySquadType.NoSquad, h);
+        // the movement personalities (MovementManager.GetMovement): rammers ram, runners run from the player, shooters keep their distance
+        foreach (var (key, personality) in new[] { ("RammerEnemy", EnemyPersonality.Ram), ("RunnerEnemy", EnemyPersonality.Coward), ("ShooterEnemy", EnemyPersonality.Lazy) })
+        {
+            lists[key].ForEach(e => e.GetComponent<EnemyBaseScript>().Personality = personality);
+        }
+        // PopulateEnemies reads [CurrentLevel - 1] up to secret level 19: levels 11-19 get levels 1-9's ([9], level 10, is not read)
+        lists["LevelSpecificEnemy"].AddRange(lists["LevelSpecificEnemy"].Skip(8).Concat(lists["LevelSpecificEnemy"]).ToList());
+        wallTurret = Enemy("WallTurret", typeof(EnemyWallTurret), H, EnemySquadType.Shooter, h, true);
+        missileLauncher = Enemy("MissileLauncher", typeof(EnemyWallTurret), H, EnemySquadType.Shooter, h, true);
+        snake = Enemy("Snake", typeof(EnemyRamScript), H, EnemySquadType.Rammer, h);
+    }
+
+    // An enemy's shield: named "shield" (shots and rams check the collider's name), it shrinks when hit
+    static GameObject Shield(GameObject shield)
+    {
+        shield.AddComponent<ShrinkShield>();
+        shield.AddComponent<CircleCollider2D>().radius = 0.5f;
+        shield.tag = "Enemy";
+        return shield;
     }
 
     // ---- the six ships of the selector (ShipTitles order), their stats from the code's ship descriptions ----
@@ -533,7 +578,7 @@ public static class LevelPrefabs
     static GameObject Ship(string name, AbilityType ability, float health, float speed, int ammo, int bombs, int maxBombs, FireRate rate,
         int upgrades, int[] stars, bool immuneToStun = false, bool immuneToSplash = false)
     {
-        var ship = Body(name, "Player", 0.3f, 1f, typeof(PlayerScript), typeof(PlayerHealthScript), typeof(AudioSource),
+        var ship = Body("Player " + name, "Player", 0.3f, 1f, typeof(PlayerScript), typeof(PlayerHealthScript), typeof(AudioSource),
             typeof(_2dxFX_DestroyedFX), typeof(_2dxFX_BlackHole), typeof(_2dxFX_Teleportation), typeof(_2dxFX_PlasmaShield), typeof(_2dxFX_Lightning));
         ship.layer = PlayerLayer;
         ship.With<PlayerScript>(p =>

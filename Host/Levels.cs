@@ -23,7 +23,9 @@ public static class Levels
     {
         var hud = Hud();
         MainCamera(hud);
-        UI.Make(typeof(AudioSource), "EngineAudioSource");
+        var engine = (AudioSource)UI.Make(typeof(AudioSource), "EngineAudioSource");
+        engine.clip = new AudioClip { name = "EngineNoise" };   // the scene's engine loop, played on awake; PlayerScript sets its volume
+        engine.Play();
         var reticle = (SpriteRenderer)UI.Make(typeof(SpriteRenderer), "Reticle");
         reticle.gameObject.tag = "Reticle";
 
@@ -41,7 +43,7 @@ public static class Levels
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        camera.AddComponent<Camera>().orthographicSize = 15f;   // about 8 by 14 map cells in view
         foreach (var filter in new[] { typeof(CameraFilterPack_Colors_Brightness), typeof(CameraFilterPack_FX_Glitch1), typeof(CameraFilterPack_Distortion_ShockWave),
             typeof(CameraFilterPack_Distortion_ShockWave1), typeof(CameraFilterPack_Distortion_ShockWave2), typeof(CameraFilterPack_Distortion_ShockWave3),
             typeof(CameraFilterPack_Distortion_ShockWave4), typeof(CameraFilterPack_Distortion_ShockWave5), typeof(CameraFilterPack_Distortion_ShockWave6),
@@ -63,6 +65,7 @@ public static class Levels
             u.BonusBox1 = Button("BonusBox1", typeof(BonusBox)).gameObject;
             u.BonusBox2 = Button("BonusBox2", typeof(BonusBox)).gameObject;
             u.BonusBox3 = Button("BonusBox3", typeof(BonusBox)).gameObject;
+            Progression.CardPick(u);
         });
         cs.PickupImagesArray = Many<Image>("PickupImagesArray", 10).ToArray();
         cs.SplatterImage = UI.Make(typeof(Image), "SplatterImage").gameObject;

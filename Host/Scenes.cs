@@ -41,8 +41,11 @@ public static class Scenes
         Engine.RegisterScene("CutScene3b", () => CutScene(GameOver));
         Engine.RegisterScene("CutScene3c", () => CutScene(GameOver));
         Engine.RegisterScene(GameOver, () => Screen<GameOverScript>(false));
-        Engine.RegisterScene("LevelLost", () => Screen<LoserCameraScript>(false));
+        Engine.RegisterScene("LevelLost", Progression.LevelLost);
+        Engine.RegisterScene(LevelWon, Progression.LevelWon);
         Engine.RegisterScene("SIGC", Sigc.Build);
+        Engine.RegisterScene("ShipSelector", Selectors.ShipSelector);
+        Engine.RegisterScene("UpgradeSelector", Selectors.UpgradeSelector);
     }
 
     static void Title()
@@ -73,7 +76,7 @@ public static class Scenes
     }
 
     // "Main Camera" with the screen script T, its camera filters, and the scene's EventSystem.
-    static T Screen<T>(bool isTitleScreen, params (string, int)[] lists) where T : CameraFadeBehavior
+    internal static T Screen<T>(bool isTitleScreen, params (string, int)[] lists) where T : CameraFadeBehavior
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

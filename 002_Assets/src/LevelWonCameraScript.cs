@@ -166,6 +166,7 @@ public class LevelWonCameraScript : CameraFadeBehavior {
 	void PopulateStats()
 	{
         float accuracy = 100.0f;
+        killedAll = LevelManager.Instance.CurrentStats.EnemiesKilled == LevelManager.Instance.CurrentStats.EnemiesCreated;   // read by SetupStage2, set nowhere else
 
 		if (LevelManager.Instance.CurrentStats.BulletsFired > 0)
 		{

@@ -6,13 +6,22 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
 		public int priority = 128;
-		public bool isPlaying;
+		bool playing;
+		double oneShotEnd;
+		// The last one-shot (and its volume scale), kept for the host to show; a one-shot overlays the source's clip
+		public AudioClip oneShot { get; private set; }
+		public float oneShotScale { get; private set; }
 
-		public void Play() => isPlaying = clip;
-		public void Stop() => isPlaying = false;
-		// A one-shot overlays the source's sound and leaves no state behind
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public bool isPlaying => playing || Time.realtimeSinceStartup < oneShotEnd;
+		public void Play() => playing = clip;
+		public void Stop() { playing = false; oneShotEnd = 0; }
+		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			oneShot = clip;
+			oneShotScale = volumeScale;
+			oneShotEnd = clip ? Time.realtimeSinceStartup + clip.length : 0;
+		}
 	}
 }
 

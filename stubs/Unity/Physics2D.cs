@@ -115,6 +115,38 @@ namespace UnityEngine
 		public bool Near(Shape o) => Math.Abs(c.x - o.c.x) < h.x + o.h.x && Math.Abs(c.y - o.c.y) < h.y + o.h.y;
 	}
 
+	// Colliders by the squares of a coarse grid that their bounds cover, so a query looks only at those near it
+	internal sealed class Grid<T>
+	{
+		const float Size = 4f;
+		readonly Dictionary<(int, int), List<T>> cells = new Dictionary<(int, int), List<T>>();
+
+		static IEnumerable<(int, int)> Cells(Shape s)
+		{
+			for (int x = (int)Math.Floor((s.c.x - s.h.x) / Size); x <= (int)Math.Floor((s.c.x + s.h.x) / Size); x++)
+				for (int y = (int)Math.Floor((s.c.y - s.h.y) / Size); y <= (int)Math.Floor((s.c.y + s.h.y) / Size); y++)
+					yield return (x, y);
+		}
+
+		public void Add(Shape s, T item)
+		{
+			foreach (var cell in Cells(s))
+			{
+				if (!cells.TryGetValue(cell, out List<T> list))
+					cells[cell] = list = new List<T>();
+				list.Add(item);
+			}
+		}
+
+		public IEnumerable<T> Query(Shape s)
+		{
+			foreach (var cell in Cells(s))
+				if (cells.TryGetValue(cell, out List<T> list))
+					foreach (T item in list)
+						yield return item;
+		}
+	}
+
 	public static class Physics2D
 	{
 		sealed class Contact
@@ -142,25 +174,34 @@ namespace UnityEngine
 			foreach (Rigidbody2D body in Engine.bodies.ToArray())
 				if (!body.destroyed && body.gameObject.activeInHierarchy && body.isKinematic)
 					Move(body, dt, null);
-			var solids = new List<(Collider2D col, Shape shape)>();
-			foreach (Collider2D col in Engine.colliders)
-				if (col.Live && !col.isTrigger && !Dynamic(col.Body))
-					solids.Add((col, col.Shape));
-			foreach (Rigidbody2D body in Engine.bodies.ToArray())
-				if (!body.destroyed && body.gameObject.activeInHierarchy && !body.isKinematic)
-					Move(body, dt, solids);
-
 			var all = new List<(Collider2D col, Shape shape, Rigidbody2D body)>();
 			foreach (Collider2D col in Engine.colliders)
 				if (col.Live)
 					all.Add((col, col.Shape, col.Body));
+			var solids = new Grid<(Collider2D col, Shape shape)>();
+			foreach (var (col, shape, body) in all)
+				if (!col.isTrigger && !Dynamic(body))
+					solids.Add(shape, (col, shape));
+			foreach (Rigidbody2D body in Engine.bodies.ToArray())
+				if (!body.destroyed && body.gameObject.activeInHierarchy && !body.isKinematic)
+					Move(body, dt, solids);
+
+			var near = new Grid<int>();
+			for (int i = 0; i < all.Count; i++)
+			{
+				if (all[i].body != null)
+					all[i] = (all[i].col, all[i].col.Shape, all[i].body);
+				near.Add(all[i].shape, i);
+			}
 			var current = new Dictionary<(int, int), Contact>();
 			for (int i = 0; i < all.Count; i++)
 			{
 				var (a, sa, ba) = all[i];
 				if (ba == null)
 					continue;
-				for (int j = 0; j < all.Count; j++)
+				// Solid colliders touch within Unity's contact offset
+				Shape grown = new Shape { c = sa.c, h = sa.h + new Vector2(Skin, Skin), r = sa.r + Skin, circle = sa.circle };
+				foreach (int j in new HashSet<int>(near.Query(grown)))
 				{
 					var (b, sb, bb) = all[j];
 					if (i == j || bb != null && j < i || ReferenceEquals(ba, bb))
@@ -169,9 +210,8 @@ namespace UnityEngine
 					if (!trigger && !Dynamic(ba) && !Dynamic(bb))
 						continue;
 					var key = a.GetInstanceID() < b.GetInstanceID() ? (a.GetInstanceID(), b.GetInstanceID()) : (b.GetInstanceID(), a.GetInstanceID());
-					// Solid colliders touch within Unity's contact offset
-					Shape grown = trigger ? sa : new Shape { c = sa.c, h = sa.h + new Vector2(Skin, Skin), r = sa.r + Skin, circle = sa.circle };
-					if (grown.Near(sb) && Overlap(grown, sb, out Vector2 point, out Vector2 normal))
+					Shape own = trigger ? sa : grown;
+					if (own.Near(sb) && Overlap(own, sb, out Vector2 point, out Vector2 normal))
 						current[key] = new Contact { a = a, b = b, trigger = trigger, point = point, normal = normal };
 				}
 			}
@@ -186,7 +226,7 @@ namespace UnityEngine
 		}
 
 		// A dynamic body that would enter a solid collider (or go deeper into one it is in) stops where it touches it and loses its speed into it
-		static void Move(Rigidbody2D body, float dt, List<(Collider2D col, Shape shape)> solids)
+		static void Move(Rigidbody2D body, float dt, Grid<(Collider2D col, Shape shape)> solids)
 		{
 			Transform t = body.transform;
 			if (!body.isKinematic)
@@ -210,10 +250,22 @@ namespace UnityEngine
 				foreach (Collider2D col in body.gameObject.GetComponents<Collider2D>())
 					if (col.Live && !col.isTrigger)
 						own.Add((col, col.Shape));
-			t.position = from + step;
-			if (!Enters(own, solids, out Vector2 normal))
-				return;
+			// in steps of at most a quarter unit, so a fast body does not pass through a thin solid
+			int parts = Math.Max(1, (int)Math.Ceiling(Math.Sqrt(step.x * step.x + step.y * step.y) / 0.25f));
+			Vector2 normal = Vector2.zero;
 			float lo = 0f, hi = 1f;
+			for (int k = 1; k <= parts; k++)
+			{
+				t.position = from + step * ((float)k / parts);
+				if (Enters(own, solids, out normal))
+				{
+					lo = (float)(k - 1) / parts;
+					hi = (float)k / parts;
+					break;
+				}
+				if (k == parts)
+					return;
+			}
 			for (int i = 0; i < 10; i++)
 			{
 				float mid = (lo + hi) / 2f;
@@ -229,13 +281,13 @@ namespace UnityEngine
 				body.velocity -= normal * into;
 		}
 
-		static bool Enters(List<(Collider2D col, Shape before)> own, List<(Collider2D col, Shape shape)> solids, out Vector2 normal)
+		static bool Enters(List<(Collider2D col, Shape before)> own, Grid<(Collider2D col, Shape shape)> solids, out Vector2 normal)
 		{
 			normal = Vector2.zero;
 			foreach (var (col, before) in own)
 			{
 				Shape now = col.Shape;
-				foreach (var (solid, shape) in solids)
+				foreach (var (solid, shape) in solids.Query(now))
 					if (now.Near(shape) && Overlap(now, shape, out _, out normal) && !(before.Near(shape) && Overlap(before, shape, out _, out _) && Apart(now, shape) >= Apart(before, shape)))
 						return true;
 			}

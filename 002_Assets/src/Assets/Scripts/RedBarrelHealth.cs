@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Sibling of GreenBarrelHealthScript; LevelInstantiateScript marks some to drop a fire-rate pickup.
+// Sibling of GreenBarrelHealthScript (and base of YellowBarrelHealthScript); LevelInstantiateScript marks some to drop a pickup.
 public class RedBarrelHealth : MonoBehaviour
 {
 	public float health = 1f;

@@ -567,6 +567,7 @@ public class TutorialManager
 
     public void Initialize()
     {
+        EventManager.Instance.TutorialEvent -= Instance_TutorialEvent;  // a second tutorial in a session must not advance twice an event
         EventManager.Instance.TutorialEvent += new EventHandler<TutorialEventArgs>(Instance_TutorialEvent);
         Stages = new List<TutorialStageData>();
         CurrentStage = TutorialStageType.Empty;

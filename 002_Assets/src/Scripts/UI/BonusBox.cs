@@ -14,5 +14,6 @@ public class BonusBox : MonoBehaviour
 		PlayerManager.Instance.GiveBonus(card.OptionalBonus3);
 		Deck deck = card.IsSuper ? PlayerManager.Instance.SuperMasterDeck : PlayerManager.Instance.MasterDeck;
 		deck.Cards.Remove(card);
+		PlayerManager.Instance.grabbedPowerup = true;   // the hub then builds its pad used up (CreateMap0)
 	}
 }

@@ -26,7 +26,7 @@ public class Atom1cScript : MonoBehaviour
 
         if (PlayerManager.Instance.EndGameOnCorePickup)
         {
-            other.gameObject.GetComponent<PlayerScript>().ChangeToLevelState(PlayerLevelState.Exiting);
+            other.gameObject.GetComponent<PlayerScript>().ChangeToLevelState(PlayerLevelState.Exiting, 1);   // leaving the hub, as its door does: GotoNextLevel ends the run
         }
         else
         {

@@ -149,7 +149,8 @@ public class LevelInstantiateScript : LevelBase
 
     private bool CreateMapFactory()
     {
-        LevelManager.Instance.ClearBarrels();
+        if (createMapStage == 0)   // CreateMap builds over several frames: keep the barrels its stage 10 registered
+            LevelManager.Instance.ClearBarrels();
         hasShipConsoleSwitch = false;
         hasSecretDoor = false;
 
@@ -533,6 +534,9 @@ public class LevelInstantiateScript : LevelBase
             fy = MapGenerator.MapUnitSize.y * 5.5f;
             go = Instantiate(creationHelper.ShipUnlockConsole, new Vector3(fx, -fy, 0), Quaternion.identity);
             go.name = "Barrier";
+            // the Arena's door (PlayerScript.GotoNextLevel: 999), which nothing else made
+            go = Instantiate(creationHelper.GreenDoorPrefab, new Vector3(MapGenerator.MapUnitSize.x * 9, -MapGenerator.MapUnitSize.y * 5, 0), Quaternion.identity);
+            go.GetComponent<DoorUnlockedScript>().NextLevel = 999;
         }
 
         if (!PlayerManager.Instance.droppedCore)

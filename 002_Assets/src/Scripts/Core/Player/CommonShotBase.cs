@@ -78,13 +78,9 @@ public class CommonShotBase : MonoBehaviour {
 		if(green)
 			green.ApplyDamage(damage);
 
-		RedBarrelHealth red = other.GetComponent<RedBarrelHealth>();
+		RedBarrelHealth red = other.GetComponent<RedBarrelHealth>();	// yellow barrels too
 		if(red)
 			red.ApplyDamage(damage);
-
-		YellowBarrelHealthScript yellow = other.GetComponent<YellowBarrelHealthScript>();
-		if(yellow)
-			yellow.ApplyDamage(damage);
 
 		return false;
 	}

@@ -1,0 +1,220 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Enemies and combat on generated levels: spawns, movement, enemy fire, the ship's shots, deaths and drops, barrels, the boss.
+public class CombatTests
+{
+    static PlayerManager PM => PlayerManager.Instance;
+
+    // A normal run (as StartMission sets it up) at the given level, its map from a fixed seed, built and the ship teleported in.
+    static Play Level(int level) => new Play("Stage1Levels", before: () =>
+    {
+        UnityEngine.Random.InitState(5);
+        LevelManager.Instance.ClearEnemies();
+        PM.SceneName = "Stage1Levels";
+        PM.ShipPrefab = Prefabs.Ship(0);
+        PM.Initialize(false);
+        PM.CurrentLevel = level;
+        LevelManager.Instance.savedSeeds[level] = 5;
+    }).Do("frames 200");
+
+    static GameObject First<T>(Func<GameObject, bool> where = null) where T : Component =>
+        Engine.AllGameObjects().First(g => g.activeInHierarchy && g.GetComponent<T>() != null && (where == null || where(g)));
+
+    static int Count<T>() where T : Component => Engine.AllGameObjects().Count(g => g.activeInHierarchy && g.GetComponent<T>() != null);
+
+    static EnemyHealthScript Health(GameObject enemy) => enemy.GetComponent<EnemyHealthScript>();
+
+    // The tests' arena: n free floor cells in a row of the map, with floor above and below, the farthest from the enemies, left to right;
+    // the ship at the left end (flown there), what it fights placed on the others.
+    static Vector3[] Row(int n)
+    {
+        var map = LevelManager.Instance.CurrentMap;
+        var unit = MapGenerator.MapUnitSize;
+        var enemies = Engine.AllGameObjects().Where(g => g.GetComponent<EnemyBaseScript>() != null).Select(g => g.transform.position).ToList();
+        var rows = from y in Enumerable.Range(1, map.BoardHeight - 2)
+                   from x in Enumerable.Range(1, map.BoardWidth - 2 - n)
+                   where Enumerable.Range(x, n).All(c => !map.Map[y, c].Used && new[] { y - 1, y, y + 1 }.All(r => map.Map[r, c].Type == '.'))
+                   select Enumerable.Range(x, n).Select(c => new Vector3(c * unit.x, -y * unit.y, 0)).ToArray();
+        var row = rows.OrderByDescending(r => r.Min(p => enemies.Min(e => (e - p).sqrMagnitude))).First();
+        PM.PlayerInstance.transform.position = row[0];
+        return row;
+    }
+
+    // The ship fires at a target, aiming at it with the mouse as it moves, until it is gone or the frames are up; each: called every frame
+    static void FireAt(Play play, GameObject target, int frames, Action<Action> each = null)
+    {
+        play.Do("hold Fire1");
+        for (int i = 0; i < frames && target.activeSelf; i++)
+        {
+            var p = Camera.main.WorldToScreenPoint(target.transform.position);
+            Action frame = () => play.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "frames 1");
+            (each ?? (f => f()))(frame);
+        }
+        play.Do("release Fire1");
+    }
+
+    [Fact]
+    public void OnLevel1TheShipShootsAnEnemyDownAndIsShotDownByAnother()
+    {
+        var play = Level(1);
+        var squads = Engine.AllGameObjects().Where(g => g.GetComponent<EnemyBaseScript>() != null).GroupBy(g => g.GetComponent<EnemyBaseScript>().GetType().Name);
+        Assert.Equal("Enemy3Script 2, EnemyRamScript 10, EnemyRunnerScript 4, EnemyShooterScript 4", string.Join(", ", squads.Select(s => s.Key + " " + s.Count()).OrderBy(s => s)));
+
+        var row = Row(4);
+        var rammer = First<EnemyRamScript>();
+        rammer.transform.position = row[2];
+        FireAt(play, rammer, 300);
+        Assert.False(rammer.activeSelf);
+        Assert.Equal(1, LevelManager.Instance.CurrentStats.EnemiesKilled);
+        Assert.Equal(1, PM.persistent.Kills);
+
+        First<EnemyShooterScript>().transform.position = row[3];
+        PM.Health = 1.5f;
+        for (int i = 0; i < 100 && !play.Lines.Contains("scene: LevelLost"); i++)
+        {
+            play.Do("frames 10");
+        }
+        Assert.Contains("scene: LevelLost", play.Lines);
+        Assert.Contains("\"1\"", play.Show("KillCount"));
+        Assert.Contains("\"" + Strings.Enemy_Basic + "\"", play.Show("KilledBy"));
+        Assert.Equal(1, PM.persistent.Deaths);
+    }
+
+    [Fact]
+    public void InSightARammerClosesInAndARunnerFlees()
+    {
+        var play = Level(1);
+        var row = Row(5);
+        PM.PlayerInstance.transform.position = row[2];
+        var rammer = First<EnemyRamScript>();
+        var runner = First<EnemyRunnerScript>();
+        rammer.transform.position = row[4];
+        runner.transform.position = row[0];
+        play.Do("frames 60");
+        Assert.True(rammer.transform.position.x < row[4].x - 1f);
+        Assert.True(runner.transform.position.x < row[0].x - 0.5f);
+    }
+
+    [Fact]
+    public void AnUnmarkedEnemyDropsAnAmmoChestOnlyWhenTheShipRunsLowOnAmmo()
+    {
+        var play = Level(1);
+        var row = Row(3);
+        var plain = First<EnemyRamScript>(g => !Health(g).GiveAmmo && !Health(g).GiveBomb && !Health(g).GiveHealth);
+        plain.transform.position = row[2];
+        FireAt(play, plain, 300);
+        Assert.False(plain.activeSelf);
+        Assert.Equal("", play.Show("EnemyAmmoChest"));
+
+        PM.AddtoCurrentAmmoCount(20 - PM.GetTotalAmmoCount());
+        var another = First<EnemyRamScript>(g => !Health(g).GiveAmmo && !Health(g).GiveBomb && !Health(g).GiveHealth);
+        another.transform.position = row[2];
+        FireAt(play, another, 300);
+        Assert.False(another.activeSelf);
+        Assert.StartsWith("EnemyAmmoChest(Clone)", play.Show("EnemyAmmoChest"));
+    }
+
+    [Fact]
+    public void AnEnemyFacingABarrelHoldsItsFireAndStepsAside()
+    {
+        var play = Level(1);
+        var row = Row(4);
+        var enemy = First<Enemy3Script>();   // it stands and watches
+        var script = enemy.GetComponent<EnemyBaseScript>();
+        enemy.transform.position = row[3];
+        var barrel = LevelManager.Instance.RedBarrels.First(b => b);   // one the level registered
+        barrel.transform.position = row[3] + new Vector3(-3f, 0.8f, 0);   // near it, in front, beside its line of fire
+        int held = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            int shots = Count<EnemyShotScript>();
+            play.Do("frames 1");
+            if (script.isFacingBarrel)
+            {
+                held++;
+                Assert.True(Count<EnemyShotScript>() <= shots);   // none fired
+            }
+        }
+        Assert.True(held > 60);
+        Assert.True(Math.Abs(enemy.transform.position.y - row[3].y) > 1f);
+    }
+
+    [Fact]
+    public void AShotRedBarrelBurnsThenExplodesHurtingWhatIsNearBy()
+    {
+        var play = Level(1);
+        var row = Row(3);
+        var barrel = First<RedBarrelHealth>();
+        barrel.transform.position = row[2];
+        var enemy = First<Enemy3Script>();   // it stands and watches
+        enemy.transform.position = row[2] + Vector3.up;
+        float health = Health(enemy).health;
+        play.Do("mouse 1800 540", "hold Fire1");   // aiming right
+        for (int i = 0; i < 120 && barrel.GetComponent<RedBarrelHealth>().health > 0; i++)
+        {
+            play.Do("frames 1");
+        }
+        play.Do("release Fire1", "frames 30");
+        Assert.True(barrel.activeSelf);   // burning for 0.6 s
+        play.Do("frames 10");
+        Assert.False(barrel.activeSelf);
+        Assert.StartsWith("Explosion(Clone)", play.Show("Explosion"));
+        Assert.Equal(health - 0.4f, Health(enemy).health, 3);   // 0.4 × the level
+    }
+
+    [Fact]
+    public void TheLevel3BossKeepsTheExitLockedUntilShotDownBetweenItsShieldTurns()
+    {
+        var play = Level(3);
+        var boss = First<EnemyBossScript>();
+        var script = boss.GetComponent<EnemyBossScript>();
+        Assert.Equal(1, LevelManager.Instance.CurrentStats.BossesRemaining);
+        boss.transform.position = Row(4)[3];
+        int shieldedFrames = 0;
+        FireAt(play, boss, 3000, frame =>
+        {
+            bool shielded = script.DoesNotTakeDamage;
+            float health = Health(boss).health;
+            frame();
+            if (shielded)
+            {
+                shieldedFrames++;
+                Assert.Equal(health, Health(boss).health);
+            }
+        });
+        Assert.True(shieldedFrames > 0);
+        Assert.False(boss.activeSelf);
+        Assert.Equal(0, LevelManager.Instance.CurrentStats.BossesRemaining);
+    }
+
+    [Fact]
+    public void OnLevel10TheCoreFallsWithItsFourPowerCellsAndTheLastOfBossAAndBossBReleasesStage3()
+    {
+        var play = Level(10);
+        var core = First<BossStage1Script>();
+        var cells = Engine.AllGameObjects().Where(g => g.GetComponent<EnemyEmptyScript>() != null).ToList();
+        Assert.Equal(4, cells.Count);
+        cells.Skip(1).ToList().ForEach(c => Health(c).ApplyEnemyDamage(1000, FireType.Basic));
+        play.Do("frames 40");
+        Assert.True(core.activeSelf);
+        Health(cells[0]).ApplyEnemyDamage(1000, FireType.Basic);
+        play.Do("frames 40");
+        Assert.False(core.activeSelf);
+
+        Health(GameObject.Find("BossA")).ApplyEnemyDamage(1000, FireType.Basic);
+        play.Do("frames 40");
+        Assert.StartsWith("Spirit(Clone)", play.Show("Spirit"));   // flying to BossB
+        Assert.Null(GameObject.Find("Stage3Boss(Clone)"));
+        Health(GameObject.Find("BossB")).ApplyEnemyDamage(1000, FireType.Basic);
+        play.Do("frames 40");
+        var stage3 = GameObject.Find("Stage3Boss(Clone)");
+        int shooters = Count<EnemyShooterScript>();
+        play.Do("frames 240");   // it flies from point to point and drops a shooter at each
+        Assert.NotNull(stage3);
+        Assert.True(Count<EnemyShooterScript>() > shooters);
+    }
+}
