@@ -19,13 +19,21 @@ public class GameHost
 
     public bool Quit => Engine.QuitRequested;
 
-    public void Start(string scene)
+    // The boot, as the game does: Title runs a frame (it loads the save and settings and sets up the audio), then SCENE loads;
+    // before runs between them.
+    public void Start(string scene, Action before = null)
     {
         Engine.Output = output;
         Engine.Reset();
         GameState.Reset();
         Scenes.Register();
-        Run(() => Engine.LoadScene(scene));
+        Run(() => Engine.LoadScene("Title"));
+        Run(() => Engine.Frames(1));
+        before?.Invoke();
+        if (scene != "Title")
+        {
+            Run(() => Engine.LoadScene(scene));
+        }
     }
 
     public void Command(string line)

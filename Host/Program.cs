@@ -1,6 +1,6 @@
 using System;
 
-// The start: `dotnet run --project Host [-- SCENE]` loads Title (or SCENE), then runs the commands read from standard input.
+// The start: `dotnet run --project Host [-- SCENE]` boots Title (then loads SCENE), then runs the commands read from standard input.
 public static class Program
 {
     public static int Main(string[] args)

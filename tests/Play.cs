@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 
 // A run of the game through the host, as a player gives it commands; each run has its own save folder unless it shares one.
-// A run that starts elsewhere than Title boots through Title first, as the game does.
+// A run that starts elsewhere than Title boots through Title first, as the game does (the host's boot); before runs between.
 public sealed class Play
 {
     public readonly List<string> Lines = new List<string>();
@@ -17,13 +17,7 @@ public sealed class Play
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "hyperion-tests", Guid.NewGuid().ToString("N"));
         host = new GameHost(Lines.Add);
         Engine.PersistentDataPath = DataPath;
-        host.Start("Title");
-        host.Command("frames 1"); // the boot: Title loads the save and sets up the audio
-        before?.Invoke();
-        if (scene != "Title")
-        {
-            Engine.LoadScene(scene);
-        }
+        host.Start(scene, before);
     }
 
     public Play Do(params string[] commands)
