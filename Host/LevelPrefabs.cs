@@ -288,7 +288,7 @@ public static class LevelPrefabs
         h.ConsoleB = Solid("ConsoleB", Cell, Cell);
         h.ConsoleC = Solid("ConsoleC", Cell, Cell);
         h.ConsoleD = Solid("ConsoleD", Cell, Cell);
-        h.ConsoleSigc = Solid("ConsoleSigc", Cell, Cell);    // its script is not in the repo
+        h.ConsoleSigc = Solid("ConsoleSigc", Cell, Cell, typeof(SigcConsole));
         h.Tube = Solid("Tube", Cell, Cell);
         h.QuadTube = Solid("QuadTube", 2 * Cell, 2 * Cell);
         h.Pipes = Solid("Pipes", Cell, Cell);

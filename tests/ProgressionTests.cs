@@ -242,6 +242,32 @@ public class ProgressionTests
     }
 
     [Fact]
+    public void HackConsoleOnLevel5GoesToSigcWhoseGameOverReturnsToLevel5()
+    {
+        var play = Level(5, pm =>
+        {
+            UpgradeSelectorScript.ApplyUpgrade_Add((int)AbilityType.Hack);   // as UpgradeSelector applies the Hack upgrade
+            pm.SigcPlayer = 1;   // SIGC's last life (its lives carry over from earlier games)
+        });
+        Assert.Null(Find("ConsoleB"));
+        MoveTo("ConsoleSigc", -1f);
+        var cell = MapGenerator.WorldSpaceToMapSpace(PM.PlayerInstance.transform.position);
+        play.Do("frames 2", "press Collect", "frames 2");
+        Assert.Equal(0, Loads(play, "SIGC"));
+        play.Do("press Collect", "frames 2");
+        Assert.Equal(1, Loads(play, "SIGC"));
+        for (int i = 0; i < 3000 && Loads(play, "Stage1Levels") == 1; i++)
+        {
+            play.Do("frames 1");   // until an enemy's shot ends the game, and 3 s on
+        }
+        play.Do("frames 150");
+        Assert.Equal(5, PM.CurrentLevel);
+        Assert.Contains("\"Level 5\"", play.Show("LevelNumberText"));
+        Assert.Equal(cell, MapGenerator.WorldSpaceToMapSpace(PM.PlayerInstance.transform.position));   // back by the console
+        Assert.NotNull(Find("ConsoleSigc"));
+    }
+
+    [Fact]
     public void ScrubberTakesRadiationAwayOnlyWhileScrubbersAreOn()
     {
         var play = Level(1, pm => pm.RadiationDamage = 2);
