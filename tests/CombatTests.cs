@@ -10,16 +10,7 @@ public class CombatTests
     static PlayerManager PM => PlayerManager.Instance;
 
     // A normal run (as StartMission sets it up) at the given level, its map from a fixed seed, built and the ship teleported in.
-    static Play Level(int level) => new Play("Stage1Levels", before: () =>
-    {
-        UnityEngine.Random.InitState(5);
-        LevelManager.Instance.ClearEnemies();
-        PM.SceneName = "Stage1Levels";
-        PM.ShipPrefab = Prefabs.Ship(0);
-        PM.Initialize(false);
-        PM.CurrentLevel = level;
-        LevelManager.Instance.savedSeeds[level] = 5;
-    }).Do("frames 200");
+    static Play Level(int level) => Play.Level(level, 5, pm => UnityEngine.Random.InitState(5)).Do("frames 200");
 
     static GameObject First<T>(Func<GameObject, bool> where = null) where T : Component =>
         Engine.AllGameObjects().First(g => g.activeInHierarchy && g.GetComponent<T>() != null && (where == null || where(g)));
@@ -58,7 +49,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void OnLevel1TheShipShootsAnEnemyDownAndIsShotDownByAnother()
+    public void OnLevel1TheShipShootsAnEnemyDownAndIsShotDownByAnotherThenTriesAgainAtLevel1()
     {
         var play = Level(1);
         var squads = Engine.AllGameObjects().Where(g => g.GetComponent<EnemyBaseScript>() != null).GroupBy(g => g.GetComponent<EnemyBaseScript>().GetType().Name);
@@ -82,6 +73,10 @@ public class CombatTests
         Assert.Contains("\"1\"", play.Show("KillCount"));
         Assert.Contains("\"" + Strings.Enemy_Basic + "\"", play.Show("KilledBy"));
         Assert.Equal(1, PM.persistent.Deaths);
+        play.Do("frames 60", "click TryAgainButton", "frames 150");
+        Assert.Equal(2, play.Lines.Count(l => l == "scene: Stage1Levels"));
+        Assert.Equal(1, PM.CurrentLevel);
+        Assert.Equal(1, PM.persistent.Attempts);
     }
 
     [Fact]

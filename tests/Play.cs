@@ -20,6 +20,23 @@ public sealed class Play
         host.Start(scene, before);
     }
 
+    // A run as StartMission sets it up (retry: as Try Again does) at the given level, its map from a fixed seed; setup runs before the
+    // level loads.
+    internal static Play Level(int level, int seed, Action<PlayerManager> setup = null, bool retry = false) => new Play("Stage1Levels", before: () =>
+    {
+        var pm = PlayerManager.Instance;
+        LevelManager.Instance.ClearEnemies();
+        pm.SceneName = "Stage1Levels";
+        pm.ShipPrefab = Prefabs.Ship(0);
+        pm.Initialize(retry);
+        pm.CurrentLevel = level;
+        if (level < LevelManager.Instance.savedSeeds.Count)
+        {
+            LevelManager.Instance.savedSeeds[level] = seed;
+        }
+        setup?.Invoke(pm);
+    });
+
     public Play Do(params string[] commands)
     {
         foreach (var c in commands)

@@ -6,14 +6,10 @@ using Xunit;
 public class SelectorTests
 {
     // The hub of a game started from Title (as StartMission leaves it), after five attempts: both menu cells are open
-    static Play Hub(Action save = null) => new Play("Stage1Levels", before: () =>
+    static Play Hub(Action save = null) => Play.Level(0, 0, pm =>
     {
-        var pm = PlayerManager.Instance;
         pm.persistent.Attempts = 5;
         save?.Invoke();
-        pm.SceneName = "Stage1Levels";
-        pm.ShipPrefab = Prefabs.Ship(0);
-        pm.Initialize(false);
     }).Do("frames 200");
 
     // The player stands on the hub's menu cell and presses Collect
@@ -102,20 +98,5 @@ public class SelectorTests
         var first = Daily();
         Assert.Equal(first, Daily());
         Assert.Equal((int)DateTime.UtcNow.Date.Ticks + 1, int.Parse(first[0]));
-    }
-
-    [Fact]
-    public void DailyLoserScreenHasNoTryAgainAndEndsTheDailyMode()
-    {
-        var play = new Play("LevelLost", before: () =>
-        {
-            PlayerManager.Instance.Mode = GameMode.Daily;
-            PlayerManager.Instance.SceneName = "Stage1Levels";
-            PlayerManager.Instance.Initialize(false);
-        }).Do("frames 60");
-        Assert.Equal("", play.Show("TryAgainButton"));
-        play.Do("click Restart", "frames 120");
-        Assert.Equal(GameMode.Normal, PlayerManager.Instance.Mode);
-        Assert.Equal("scene: Title", play.Lines.Last(l => l.StartsWith("scene:")));
     }
 }

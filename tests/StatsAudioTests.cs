@@ -7,17 +7,7 @@ using Xunit;
 public class StatsAudioTests
 {
     // Level n of a fresh run on a fixed map, after the given changes to the saved progress
-    static Play Level(int level, Action<PersistentData> progress) => new Play("Stage1Levels", before: () =>
-    {
-        var pm = PlayerManager.Instance;
-        pm.SceneName = "Stage1Levels";
-        pm.ShipPrefab = Prefabs.Ship(0);
-        pm.Initialize(true);
-        LevelManager.Instance.ClearEnemies();
-        pm.CurrentLevel = level;
-        LevelManager.Instance.savedSeeds[level] = 7;
-        progress(pm.persistent);
-    });
+    static Play Level(int level, Action<PersistentData> progress) => Play.Level(level, 7, pm => progress(pm.persistent), retry: true);
 
     // A shot's hit on the nearest object of that kind: the damage its ammo deals
     static void Hit<T>(Action<T> hit) where T : Component
