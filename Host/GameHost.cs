@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -91,6 +92,10 @@ public class GameHost
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m != null)
             {
+                if (Hidden(script, method, args))
+                {
+                    throw new ArgumentException("the button of " + method + " is hidden");
+                }
                 m.Invoke(script, m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
                 return;
             }
@@ -103,6 +108,20 @@ public class GameHost
             return;
         }
         throw new ArgumentException("no screen script here has a public " + method + "(" + string.Join(", ", args.Select(a => "arg")) + ") nor a button of that name");
+    }
+
+    static bool Hidden(MonoBehaviour script, string method, string[] args)
+    {
+        if (!Scenes.Buttons.TryGetValue(method, out string field) || !(script.GetType().GetField(field)?.GetValue(script) is object button))
+        {
+            return false;
+        }
+        if (button is IList list)
+        {
+            button = int.TryParse(args[0], out int i) && i >= 0 && i < list.Count ? list[i] : null;
+        }
+        var go = button as GameObject ?? (button as Component)?.gameObject;
+        return go == null || !go.activeInHierarchy;
     }
 
     static object Convert(string value, Type type)

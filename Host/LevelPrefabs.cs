@@ -176,8 +176,8 @@ public static class LevelPrefabs
             c.ScorchPrefab = scorch;
             c.AmmoHelperPrefab = ammoHelper;
         });
-        // a door fills most of its cell
-        GameObject door(string name, int nextLevel) => Trigger(name, Cell * 0.4f, typeof(DoorUnlockedScript)).Set<DoorUnlockedScript>(d => d.NextLevel = nextLevel);
+        // a door reaches past its cell: a shortcut door stands in a wall cell, and the edges around it stop the ship 2.3 from its centre
+        GameObject door(string name, int nextLevel) => Trigger(name, Cell * 0.6f, typeof(DoorUnlockedScript)).Set<DoorUnlockedScript>(d => d.NextLevel = nextLevel);
         var progress = new[] { typeof(ColoredProgressBar) };
         var padOn = Trigger("TransferPadOn", 0.5f, typeof(TransferPad));
         var superPad = Trigger("SuperTransferPad", 0.5f, typeof(TransferPad)).Set<TransferPad>(t => t.isSuperPad = true);
@@ -247,7 +247,16 @@ public static class LevelPrefabs
         h.WallEdgePrefab = edge;
         h.WallEdgePrefabs = new List<GameObject> { edge, Solid("WallEdge2", Cell, 0.16f) };
         h.CircleWallPrefab = Solid("CircleWall", Cell, Cell);
-        h.ElectricWallPrefab = Solid("ElectricWall", Cell, 0.16f, typeof(WallLightningScript));
+        // WallLightningScript shocks in its trigger. An electric wall is a wall edge, its trigger a little deeper so that the ship stopped
+        // at it is in it. A lightning door lets the ship through; it stands on the first of the two cells of a passage: a cell and a half each way
+        GameObject shock(GameObject prefab, float w, float height)
+        {
+            var trigger = prefab.AddComponent<BoxCollider2D>();
+            trigger.size = new Vector2(w, height);
+            trigger.isTrigger = true;
+            return prefab;
+        }
+        h.ElectricWallPrefab = shock(Solid("ElectricWall", Cell, 0.16f, typeof(WallLightningScript)), Cell, 0.3f);
         h.DoorWallPrefab = Solid("DoorWall", Cell, 0.16f);
         h.WallInnerCornerPrefab = Solid("WallInnerCorner", 0.16f, 0.16f);
         h.WallOuterCornerPrefab = Solid("WallOuterCorner", 0.16f, 0.16f);
@@ -256,8 +265,8 @@ public static class LevelPrefabs
         h.ExitPointerPrefab = Art("ExitPointer", typeof(ExitPointer)).Set<ExitPointer>(e => e.ShowExit = true);
         h.Atom1c = Trigger("Atom1c", 0.4f, typeof(Atom1cScript));
         h.Atom1cHolder = holder;
-        h.LightningDoorH = Solid("LightningDoorH", Cell, 0.16f, typeof(WallLightningScript));
-        h.LightningDoorV = Solid("LightningDoorV", 0.16f, Cell, typeof(WallLightningScript));
+        h.LightningDoorH = shock(P("LightningDoorH", 384, typeof(WallLightningScript)), 3 * Cell, 0.16f);
+        h.LightningDoorV = shock(P("LightningDoorV", 384, typeof(WallLightningScript)), 0.16f, 3 * Cell);
         h.ShellPrefab = Art("Shell");   // a spent shell slides away; it stops nothing (no collider)
         h.ShellPrefab.AddComponent<Rigidbody2D>().drag = 2f;
         h.LightSwitchPrefab = Art("LightSwitch");

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,6 +20,15 @@ public static class Scenes
         "MainLevelMusic/New home", "MainLevelMusic/Allies or enemies", "MainLevelMusic/Long way back", "MainLevelMusic/We all have secrets",
     };
 
+    // The buttons the editor wired to screen methods, by the screen's field through which its script shows or hides them
+    // (a list: one button a first argument); `click METHOD` is refused while the button is hidden
+    public static readonly Dictionary<string, string> Buttons = new Dictionary<string, string>
+    {
+        ["StartMission"] = "startButton", ["StartTutorial"] = "tutorialButton", ["Next"] = "Button", ["ToggleElite"] = "EliteButtonObject",
+        ["TryAgain"] = "TryAgainButton", ["StartNextLevel"] = "NextButton", ["AvatarSelected"] = "Avatars", ["SelectReticle"] = "Reticles",
+        ["ShowRecord"] = "Buttons", ["AmmoSelector"] = "AmmoImages", ["SelectUpgrade"] = "UpgradeSlots",
+    };
+
     public static void Register()
     {
         // what the game's Resources folder held and loads without a type
@@ -30,9 +41,9 @@ public static class Scenes
         Engine.RegisterScene("Title", Title);
         Engine.RegisterScene("Stage1Levels", Levels.Stage1Levels);
         Engine.RegisterScene("Arena", Levels.Arena);
-        Engine.RegisterScene("Settings", () => Screen<SettingsScript>(true).EliteButtonObject.SetActive(false));
+        Engine.RegisterScene("Settings", () => Screen<SettingsScript>(true));
         Engine.RegisterScene("Help", () => Screen<HelpScript>(true));
-        Engine.RegisterScene("Stats", () => Screen<StatsCamera>(true));
+        Engine.RegisterScene("Stats", () => Screen<StatsCamera>(true).AvatarImages = Enumerable.Range(0, 42).Select(i => new Sprite { name = "AvatarImages" + i }).ToList());
         Engine.RegisterScene("AvatarSelector", () => Screen<AvatarSelectorScript>(true, ("Avatars", 42)));
         Engine.RegisterScene("ReticleSelector", () => Screen<ReticleCameraScript>(true, ("Reticles", 20), ("Colors", 6)));
         Engine.RegisterScene("Records", Records);

@@ -15,13 +15,13 @@ public class FlyingTests
         var play = new Play(before: () => Pm.SkipIntroLevel = true).Do("frames 30", "click StartMission");
         LevelManager.Instance.savedSeeds[1] = 7;
         Pm.GiveBonus(LevelBonus.HUD);
-        return play.Do("frames 120", "click Next", "frames 250");
+        return play.Do("frames 200", "click Next", "frames 250");
     }
 
     // The hub of a new run, the ship in it; with the HUD card when asked
     static Play Hub(bool hud = false, Action before = null)
     {
-        var play = new Play(before: before).Do("frames 30", "click StartMission", "frames 120", "click Next", "frames 300");
+        var play = new Play(before: before).Do("frames 30", "click StartMission", "frames 200", "click Next", "frames 300");
         if (hud)
         {
             Pm.GiveBonus(LevelBonus.HUD);

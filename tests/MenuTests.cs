@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class MenuTests
@@ -9,6 +10,16 @@ public class MenuTests
         var play = new Play().Do("frames 60");
         Assert.Contains("scene: Title", play.Lines);
         Assert.Contains("missionTextBlock (0, 0) [Text] \"Start\"", play.Show("missionTextBlock"));
+    }
+
+    [Fact]
+    public void ADemoThatIsOverHidesStartAndNoGameStarts()
+    {
+        var play = new Play("Settings", before: () => PlayerManager.Instance.ValidToPlay = false).Do("frames 30", "click GoBack", "frames 90");
+        Assert.Contains("DemoOver", play.Show("DemoOver"));
+        play.Do("click StartMission", "frames 120");
+        Assert.Contains("error: the button of StartMission is hidden", play.Lines);
+        Assert.Equal("scene: Title", play.Lines.Last(l => l.StartsWith("scene:")));
     }
 
     [Fact]
@@ -52,7 +63,8 @@ public class MenuTests
     [Fact]
     public void StatsShowTheCountersAndResetWipesThem()
     {
-        var play = new Play("Stats", before: () => PlayerManager.Instance.persistent.Kills = 12).Do("frames 5");
+        // with the last of the 42 avatars
+        var play = new Play("Stats", before: () => (PlayerManager.Instance.persistent.Kills, PlayerManager.Instance.persistent.CurrentAvatar) = (12, 41)).Do("frames 5");
         Assert.Contains("\"12\"", play.Show("KillsText"));
         play.Do("click ResetStats");
         Assert.Equal(0, PlayerManager.Instance.persistent.Kills);
@@ -67,7 +79,7 @@ public class MenuTests
         play.Do("click Back", "frames 120");
         Assert.Contains("scene: Stats", play.Lines);
 
-        var avatar = new Play("AvatarSelector", dataPath: play.DataPath).Do("frames 5", "click AvatarSelected 0");
+        var avatar = new Play("AvatarSelector", play.DataPath, () => PlayerManager.Instance.persistent.UnlockedAvatar[0] = true).Do("frames 5", "click AvatarSelected 0");
         Assert.Equal(3, PlayerManager.Instance.persistent.CurrentReticle);
         Assert.Equal(0, PlayerManager.Instance.persistent.CurrentAvatar);
     }

@@ -275,8 +275,8 @@ public class ProgressionTests
     public void ShortcutDoorOnLevel1LeadsToLevel4()
     {
         var play = Level(1, pm => pm.persistent.Has1To4Door = true);
-        MoveTo("GreenDoorUnlocked");
-        play.Do("frames 250");
+        MoveTo("GreenDoorUnlocked", -MapGenerator.MapUnitSize.y);   // it stands in a wall cell; the ship flies into it from the floor below
+        play.Do("axis Vertical 1", "frames 250");
         Assert.Equal(4, PM.CurrentLevel);
         Assert.True(LevelManager.Instance.usedShortcut);
     }
