@@ -369,7 +369,14 @@ public static class LevelPrefabs
         h.scatterExplosion = Art("ScatterExplosion", typeof(ReleaseScatter));
         h.SplashRing = Trigger("SplashRing", 1f, typeof(SplashDamage));
         h.SplashRing.AddComponent<Rigidbody2D>().isKinematic = true;   // as an explosion: it meets the props too (damageWall)
-        h.ExplosionPrefab = Blast("PlayerExplosion", 1f);
+        h.ExplosionPrefab = Blast("PlayerExplosion", 1f).Set<ExplosionDamage>(e => e.Damage = 10);   // a bomb kills a light enemy on level 1 (0.4 x level x 10 >= 4)
+        // the alternate fire: a still bomb on a fuse, a proximity bomb that waits for an enemy in its reach, a missile and a bubble that fly
+        GameObject alt(GameObject shot, AlternateFireRate type, float lifeTime = 5f) =>
+            shot.Set<PlayerAlternateShot>(s => { s.Type = type; s.ExplosionPrefab = h.ExplosionPrefab; s.LifeTime = lifeTime; });
+        h.BombPrefab = alt(Art("Bomb", typeof(PlayerAlternateShot)), AlternateFireRate.Bomb, 2f);   // its fuse
+        h.ProximityBombPrefab = alt(Trigger("ProximityBomb", 1.5f, typeof(PlayerAlternateShot)), AlternateFireRate.ProximityBomb, float.PositiveInfinity);
+        h.MissilePrefab = alt(Shot("Missile", typeof(PlayerAlternateShot), 600f), AlternateFireRate.Missile);
+        h.BubblePrefab = alt(Shot("Bubble", typeof(PlayerAlternateShot), 600f), AlternateFireRate.Bubble);
         h.BurningShipPrefab = Art("BurningShip");
         h.CorePrefab = Trigger("Atom1c", 0.4f, typeof(Atom1cScript));
         h.ShieldPrefab = Art("PlayerShield", typeof(CircleCollider2D));

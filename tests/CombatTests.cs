@@ -79,7 +79,7 @@ public class CombatTests
             play.Do("frames 10");
         }
         Assert.Contains("scene: LevelLost", play.Lines);
-        Assert.Contains("\"1\"", play.Show("KillCount"));
+        Assert.Contains("\"2\"", play.Show("KillCount"));   // and the rammer at the ship, in its death blast
         Assert.Contains("\"" + Strings.Enemy_Basic + "\"", play.Show("KilledBy"));
         Assert.Equal(1, PM.persistent.Deaths);
     }
@@ -164,6 +164,34 @@ public class CombatTests
         Assert.False(barrel.activeSelf);
         Assert.StartsWith("Explosion(Clone)", play.Show("Explosion"));
         Assert.Equal(health - 0.4f, Health(enemy).health, 3);   // 0.4 × the level
+    }
+
+    [Fact]
+    public void ADroppedBombBlowsUpAfterItsFuseAndDestroysTheCrateBesideIt()
+    {
+        var play = Level(1);
+        var row = Row(2);
+        var crate = First<CrateHealth>();
+        crate.transform.position = row[0] + Vector3.right;
+        play.Do("press Fire2", "frames 110");
+        Assert.True(crate.activeSelf);   // the fuse: 2 s
+        play.Do("frames 60");   // the blast; the crate burns for 0.6 s
+        Assert.False(crate.activeSelf);
+        Assert.Equal(2, PM.BombCount);
+    }
+
+    [Fact]
+    public void WithTheBubbleUpgradeTheAlternateFireTrapsTheEnemyItHits()
+    {
+        var play = Level(1);
+        PM.AllowBubble = true;   // bought in the upgrade selector (UpgradeSelectorScript.ApplyUpgrade_Add)
+        var row = Row(3);
+        var enemy = First<Enemy3Script>();   // it stands and watches
+        enemy.transform.position = row[2];
+        play.Do("mouse 1800 540", "press ChangeAlternate", "frames 20", "press Fire2", "frames 60");   // aiming right
+        Assert.Equal(AlternateFireRate.Bubble, PM.AlternateFire);
+        Assert.True(enemy.GetComponent<EnemyBaseScript>().IsStunned);
+        Assert.StartsWith("BubbleEffect(Clone)", play.Show("BubbleEffect"));
     }
 
     [Fact]

@@ -97,10 +97,10 @@ public class FlyingTests
 
         play.Do("press ChangeAlternate", "frames 2", "press Fire2", "frames 2");
         Assert.Equal(AlternateFireRate.Bomb, Pm.AlternateFire);
-        Assert.Equal(1, Count("BombPrefab"));
+        Assert.Equal(1, Count("Bomb"));
         // the last bomb, then none
         play.Do("press Fire2", "frames 2", "press Fire2", "frames 2");
-        Assert.Equal(2, Count("BombPrefab"));
+        Assert.Equal(2, Count("Bomb"));
         Assert.Equal(0, Pm.BombCount);
     }
 

@@ -123,8 +123,11 @@ public class ProgressionTests
     public void BombedPadDropsAPartAndWithThreePartsIsRepairedIntoASuperPad()
     {
         var play = Level(2, pm => { pm.CanHaveUpgrade = true; pm.TransferPadPartCount = 2; });
-        Find("TransferPadOn").GetComponent<TransferPad>().HitWithBomb();   // what the player's bomb does (its script is not in the repo)
-        play.Do("frames 2");
+        MoveTo("TransferPadOn", -0.5f);
+        play.Do("press Fire2", "frames 2");   // a bomb dropped by the pad; the ship flies off
+        MoveTo("TransferPadOn", 4f);
+        play.Do("frames 200");   // the fuse and the blast
+        Assert.NotNull(Find("BrokenTransferPad(Clone)"));
         Assert.True(PM.destroyedPowerup);
         MoveTo("Part(Clone)");
         play.Do("frames 5");

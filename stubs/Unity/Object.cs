@@ -1,4 +1,4 @@
-// Stand-in for Unity's Object (UnityEngine): name, instance id, the destroyed-is-null rule, Instantiate (with Unity's field copy), Destroy, DontDestroyOnLoad.
+// Stand-in for Unity's Object (UnityEngine): name, instance id, the destroyed-is-null rule, Instantiate (with Unity's field copy), Destroy, DontDestroyOnLoad, FindObjectsOfType.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +48,16 @@ namespace UnityEngine
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
 			if (go)
 				go.transform.root.gameObject.keep = true;
+		}
+
+		// The components of type T on active scene objects
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			var found = new List<T>();
+			foreach (GameObject g in Engine.AllGameObjects())
+				if (g.activeInHierarchy && g.GetComponent<T>() is T c)
+					found.Add(c);
+			return found.ToArray();
 		}
 
 		// Unity's copy: a new hierarchy "NAME(Clone)", fresh components whose serialized fields are copied, references into the hierarchy remapped
