@@ -55,6 +55,7 @@ public static class LevelPrefabs
         var enemyHelper = EnemyHelper();
         var playerHelper = PlayerHelper();
         helper = Props();
+        playerHelper.GetComponent<PlayerHelperScript>().AmmoChestPrefab = helper.AmmoChestPrefab;   // dropped at the start when the ammo runs out
         Enemies(enemyHelper);
         MakeShips(playerHelper);
         foreach (var prefab in made)
@@ -103,6 +104,9 @@ public static class LevelPrefabs
         collider.isTrigger = true;
         return prefab;
     }
+
+    // A chest or a drop: PickupScript gives what type says
+    static GameObject Pickup(string name, PickupType type) => Trigger(name, 0.5f, typeof(PickupScript)).Set<PickupScript>(p => p.Type = type);
 
     // A moving thing: a body and a solid circle
     static GameObject Body(string name, string tag, float radius, float drag, params Type[] components)
@@ -166,7 +170,7 @@ public static class LevelPrefabs
         var fire = Trigger("Fire", 0.4f, typeof(SetFireToAmmo));
         var ammoHelper = AmmoHelper();
         var rate = Trigger("FireRatePickup", 0.5f, typeof(GrabGunImprovementScript));
-        var strength = Trigger("AmmoStrengthPickup", 0.5f);     // its pickup script is not in the repo
+        var strength = Pickup("AmmoStrengthPickup", PickupType.AmmoStrength);
         var part = Trigger("Part", 0.5f, typeof(CollectPartScript));
         GameObject crate(string name, float health) => Prop(name, typeof(CrateHealth)).Set<CrateHealth>(c =>
         {
@@ -224,9 +228,9 @@ public static class LevelPrefabs
         h.BridgePlasmaPrefab = Art("BridgePlasma");
         h.GreenPlasmaPrefab = Art("GreenPlasma");
         h.CyanPlasmaPrefab = Art("CyanPlasma");
-        h.AmmoChestPrefab = Trigger("AmmoChest", 0.5f);     // the chests' pickup scripts are not in the repo
-        h.BombPrefab = Trigger("BombChest", 0.5f);
-        h.HealthPrefab = Trigger("Health", 0.5f);
+        h.AmmoChestPrefab = Pickup("AmmoChest", PickupType.Ammo);
+        h.BombPrefab = Pickup("BombChest", PickupType.Bomb);
+        h.HealthPrefab = Pickup("Health", PickupType.Health);
         h.DoorSwitchPrefab = doorSwitch;
         h.DoorLockedPrefab = Solid("DoorLocked", Cell, Cell);
         h.DoorUnlockedPrefab = door("DoorUnlocked", -1);
@@ -321,7 +325,7 @@ public static class LevelPrefabs
     {
         var prefab = Engine.CreatePrefab("AmmoHelper");
         prefab.AddComponent<AmmoHelper>().Pickups = Enumerable.Range(0, (int)FireType.Count)
-            .Select(i => Trigger("Ammo" + (FireType)i, 0.5f)).ToArray();
+            .Select(i => Pickup("Ammo" + (FireType)i, PickupType.AmmoType).Set<PickupScript>(p => p.FireType = (FireType)i)).ToArray();
         made.Add(prefab);
         return prefab;
     }
@@ -432,10 +436,10 @@ public static class LevelPrefabs
         }
         h.NerfPrefab = Art("Nerf", typeof(FollowPlayerScript));
         h.BuffPrefab = Art("Buff", typeof(FollowPlayerScript));
-        h.LifePrefab = Trigger("Life", 0.5f);
-        h.HealthImprovementPrefab = Trigger("HealthImprovement", 0.5f);
-        h.AmmoChestPrefab = Trigger("EnemyAmmoChest", 0.5f);
-        h.BombChestPrefab = Trigger("EnemyBombChest", 0.5f);
+        h.LifePrefab = Pickup("Life", PickupType.Life);
+        h.HealthImprovementPrefab = Pickup("HealthImprovement", PickupType.Health);   // an anti-radiation drop
+        h.AmmoChestPrefab = Pickup("EnemyAmmoChest", PickupType.Ammo);
+        h.BombChestPrefab = Pickup("EnemyBombChest", PickupType.Bomb);
         return prefab;
     }
 

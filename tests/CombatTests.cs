@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Enemies and combat on generated levels: spawns, movement, enemy fire, the ship's shots, deaths and drops, barrels, the boss.
+// Enemies and combat on generated levels: spawns, movement, enemy fire, the ship's shots, deaths and drops, the pickups, barrels, the boss.
 public class CombatTests
 {
     static PlayerManager PM => PlayerManager.Instance;
@@ -116,6 +116,63 @@ public class CombatTests
         FireAt(play, another, 300);
         Assert.False(another.activeSelf);
         Assert.StartsWith("EnemyAmmoChest(Clone)", play.Show("EnemyAmmoChest"));
+    }
+
+    // The level's ammo chest and an enemy's drops on the ship's row: flying over each gives what it holds; the first universal unit ever shows its card
+    [Fact]
+    public void FlyingOverChestsAndDropsGivesAmmoUnitsAntiRadiationAndALife()
+    {
+        var play = Level(1);
+        var row = Row(7);
+        var drops = Health(First<EnemyHealthScript>()).EnemyHelperPrefab.GetComponent<EnemyHelperScript>();
+        GameObject.Find("AmmoChest(Clone)").transform.position = row[1];
+        var prefabs = new[] { drops.BombChestPrefab, drops.HealthImprovementPrefab, drops.LifePrefab, drops.BombChestPrefab };
+        for (int i = 0; i < prefabs.Length; i++)
+        {
+            UnityEngine.Object.Instantiate(prefabs[i], row[i + 2], Quaternion.identity);
+        }
+        PM.AddtoCurrentAmmoCount(-100);
+        PM.BombCount = 0;
+        PM.Health = 2f;
+        PM.RadiationDamage = 3f;
+        PM.GiveBonus(LevelBonus.HUD);
+        play.Do("axis Horizontal 1", "frames 150");   // paused by the card
+        Assert.Contains(string.Format("\"{0}\"", 50 + PM.BulletDropCount), play.Show("Ammo"));
+        Assert.Contains("\"" + Strings.Bomb + "\"", play.Show("nameText"));
+        Assert.Equal(0f, Time.timeScale);
+        play.Do("press Back", "frames 200");
+        Assert.Contains("\"2\"", play.Show("Bombs"));
+        Assert.Contains("\"10.0 / 10.0\"", play.Show("HealthText"));
+        Assert.Equal(0f, PM.RadiationDamage);
+        Assert.Equal(2, PM.Lives);
+        Assert.Equal("", play.Show("ammoInfoScreen"));
+        Assert.True(PM.persistent.ShownBombInfo);
+    }
+
+    // A crate's ammo type is taken with Collect, not by flying over: the first adds the second slot, which SwitchFire switches to and from;
+    // a later one replaces the current type
+    [Fact]
+    public void CollectingAnAmmoTypeAddsTheSecondSlotThenReplacesTheCurrentType()
+    {
+        var play = Level(1);
+        var at = Row(1)[0];
+        var pickups = First<CrateHealth>().GetComponent<CrateHealth>().AmmoHelperPrefab.GetComponent<AmmoHelper>().Pickups;
+        UnityEngine.Object.Instantiate(pickups[(int)FireType.Smart], at, Quaternion.identity);
+        play.Do("frames 5");
+        Assert.Contains("\"" + Strings.AmmoTypeKeyPickup + "\"", play.Show("panelText"));
+        Assert.False(PM.CanHaveTwoFireTypes);
+        play.Do("press Collect", "frames 5");
+        Assert.True(PM.IsOnSecondType);
+        Assert.Equal(FireType.Smart, PM.GetSecondaryFireType());
+        Assert.Equal(PM.BulletDropCount, PM.GetCurrentAmmoCount());
+        Assert.Contains("\"" + Strings.Smart + "\"", play.Show("nameText"));
+
+        play.Do("press Back", "frames 5", "press SwitchFire", "frames 2");
+        Assert.False(PM.IsOnSecondType);
+        UnityEngine.Object.Instantiate(pickups[(int)FireType.Shielded], at, Quaternion.identity);
+        play.Do("frames 5", "press Collect", "frames 5");
+        Assert.Equal(FireType.Shielded, PM.GetPrimaryFireType());
+        Assert.Equal(FireType.Smart, PM.GetSecondaryFireType());
     }
 
     [Fact]

@@ -180,15 +180,17 @@ public class FlyingTests
     }
 
     [Fact]
-    public void WithoutAmmoFireOnlyClicksAndAChestDropsAtTheStartAfterFiveSeconds()
+    public void WithoutAmmoFireOnlyClicksAndAChestDropsAtTheStartAfterFiveSecondsThatRefills()
     {
-        var play = Hub();
+        var play = Hub(hud: true);
         Pm.AddtoCurrentAmmoCount(-150);
-        play.Do("hold Fire1", "frames 30");
+        play.Do("hold Fire1", "frames 30", "release Fire1");
         Assert.Equal(0, PlayerShots());
-        Assert.Equal(0, Count("AmmoChestPrefab"));
-        play.Do("frames 290");
-        Assert.Equal((Vector3)Pm.PlayerStartPostion, Engine.AllGameObjects().Single(g => g.name == "AmmoChestPrefab(Clone)").transform.position);
+        play.Do("frames 240");
+        Assert.Contains("\"0\"", play.Show("Ammo"));
+        play.Do("frames 50");   // it drops where the ship waits, at the start, and the ship takes it
+        Assert.Contains(string.Format("\"{0}\"", Pm.BulletDropCount), play.Show("Ammo"));
+        Assert.Equal(0, Count("AmmoChest"));
     }
 
     [Fact]

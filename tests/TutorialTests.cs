@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,56 +24,78 @@ public class TutorialTests
     // Map 700: down the passage from the start (7, 5), then to the door at (15, 11)
     static Play ThroughDoor700(Play play) => FlyTo(FlyTo(play, 7, 9), 15, 11).Do("frames 300");
 
-    // Map 701: below the first blue crate (7, 4), shoot it up until it breaks
-    static Play BreakCrate701(Play play) => FlyTo(play, 7, 7).Do("mouse 960 1000", "frames 60", "hold Fire1", "frames 500", "release Fire1", "frames 60");
+    // From map cell (x, y), shoots up at the crate above until it breaks
+    static Play BreakCrateFrom(Play play, float x, float y) => FlyTo(play, x, y).Do("mouse 960 1000", "frames 60", "hold Fire1", "frames 500", "release Fire1", "frames 60");
 
-    // The tutorial started from Title, with the game put at a later map before the level loads (as reaching it would)
-    static Play At(int level)
+    // Map 701: below the first blue crate (7, 4)
+    static Play BreakCrate701(Play play) => BreakCrateFrom(play, 7, 7);
+
+    // Shoots the enemy that a step dropped until it is dead, aiming at it with the mouse
+    static Play ShootDown(Play play)
     {
-        var play = new Play().Do("frames 30", "click StartTutorial");
-        UnityEngine.Random.InitState(7);    // the shots' spread
-        PlayerManager.Instance.CurrentLevel = level;
-        for (int i = 701; i < level; i++)
+        var enemy = Engine.AllGameObjects().First(g => g.activeInHierarchy && g.GetComponent<EnemyBaseScript>() != null);
+        play.Do("hold Fire1");
+        for (int i = 0; i < 1000 && enemy.activeSelf; i++)
         {
-            TutorialManager.Instance.NextStage();   // LevelInstantiateScript.Start takes the last step
+            var p = Camera.main.WorldToScreenPoint(enemy.transform.position);
+            play.Do(FormattableString.Invariant($"mouse {p.x} {p.y}"), "frames 1");
         }
-        return play.Do("frames 240");
+        return play.Do("release Fire1");
     }
 
+    static int Map => PlayerManager.Instance.CurrentLevel;
+
+    // Each map's steps wait for what its notes ask (the pickups among them); its door opens when they are done and leads to the next
     [Fact]
-    public void FromTitleTheFirstMapShowsItsNoteAndItsDoorLoadsTheNextMap()
+    public void FromTitleTheTutorialRunsThroughItsEightMapsToTitle()
     {
         var play = new Play().Do("frames 30", "click StartTutorial", "frames 240");
+        UnityEngine.Random.InitState(7);    // the shots' spread
         Assert.Contains("\"To complete a level, find the door.\"", play.Show("TutorialText"));
         Assert.Contains("DoorUnlocked(Clone)", play.Show("Door"));
-
         ThroughDoor700(play);
-        Assert.Equal(2, play.Lines.FindAll(l => l == "scene: Stage1Levels").Count);
-        Assert.Equal(701, PlayerManager.Instance.CurrentLevel);
-        Assert.Contains("These shiny blue crates always drop fire rate pickups", play.Show("TutorialText"));
-    }
 
-    [Fact]
-    public void AStageWaitsForWhatItsNotesAskThenOpensTheDoor()
-    {
-        var play = At(701);
-        Assert.Contains("DoorLocked(Clone)", play.Show("Door"));
+        Assert.Equal(701, Map);   // fire rate: a blue crate's pickup, then FireRate
         BreakCrate701(play);
         Assert.Contains("\"Fly over the item to collect it.\"", play.Show("TutorialText"));
         FlyTo(play, 7, 4).Do("frames 60");
         Assert.Contains("To change your fire rate press <color=red>[Q]</color>", play.Show("TutorialText"));
         Assert.DoesNotContain("DoorUnlocked", play.Show("Door"));
-
         play.Do("press FireRate", "frames 30");
         Assert.Contains("DoorUnlocked(Clone)", play.Show("Door"));
-        Assert.True(PlayerManager.Instance.InfiniteBullets);
-    }
+        FlyTo(FlyTo(play, 13, 9), 13, 10).Do("frames 300");
 
-    [Fact]
-    public void TheLastMapWaitsForCollectOnEachNoteAndItsDoorReturnsToTitle()
-    {
-        var play = At(707);
-        Assert.Contains("As you play you will earn upgrades", play.Show("TutorialText"));
+        Assert.Equal(702, Map);   // fire type: a gray crate's type taken with Collect (its card), SwitchFire, another type
+        BreakCrateFrom(play, 7, 7);
+        FlyTo(play, 7, 4).Do("frames 5", "press Collect", "frames 5", "press Back", "frames 60");
+        Assert.Contains("Change it now.", play.Show("TutorialText"));
+        play.Do("press SwitchFire", "frames 60");
+        BreakCrateFrom(play, 9, 7);
+        FlyTo(play, 9, 4).Do("frames 5", "press Collect", "frames 5", "press Back", "frames 60");
+        FlyTo(FlyTo(play, 15, 9), 15, 10).Do("frames 300");
+
+        Assert.Equal(703, Map);   // fire strength: a tan crate's pickup
+        BreakCrateFrom(FlyTo(FlyTo(play, 9, 9), 9, 6), 7, 6);
+        FlyTo(play, 7, 4).Do("frames 60");
+        Assert.Equal(FireClass.Medium, PlayerManager.Instance.GetCurrentFireClass());
+        FlyTo(FlyTo(FlyTo(play, 9, 6), 9, 9), 16, 10).Do("frames 300");
+
+        Assert.Equal(704, Map);   // universal units: a chest (the first ever shows its card), then the alt fire type
+        FlyTo(FlyTo(play, 5, 5), 7, 4).Do("frames 5", "press Back", "frames 60", "press ChangeAlternate", "frames 60");
+        FlyTo(FlyTo(FlyTo(play, 5, 5), 5, 10), 14, 10).Do("axis Vertical -1", "frames 300");
+
+        Assert.Equal(705, Map);   // radiation: the scrubber, then an anti-radiation drop
+        FlyTo(play, 13, 8).Do("frames 60");
+        FlyTo(play, 9, 4).Do("frames 60");
+        Assert.Equal(0f, PlayerManager.Instance.RadiationDamage);
+        FlyTo(FlyTo(play, 4, 9), 4, 10).Do("frames 300");
+
+        Assert.Equal(706, Map);   // nerfs and buffs: the two enemies the steps drop, shot down
+        ShootDown(play.Do("frames 200"));
+        ShootDown(play.Do("frames 200")).Do("frames 60");
+        FlyTo(FlyTo(play, 16, 7), 17, 7).Do("frames 300");
+
+        Assert.Equal(707, Map);   // the last notes each wait for Collect
         play.Do("frames 120");
         Assert.Contains("As you play you will earn upgrades", play.Show("TutorialText"));
         for (int i = 0; i < 5; i++)
@@ -82,7 +105,6 @@ public class TutorialTests
         Assert.Contains("If you ever completely run out of ammo", play.Show("TutorialText"));
         play.Do("press Collect", "frames 5");
         Assert.Contains("\"That covers the basics. Good luck.\"", play.Show("TutorialText"));
-
         FlyTo(play, 9, 11).Do("frames 300");
         Assert.Equal("scene: Title", play.Lines[^1]);
     }
