@@ -456,9 +456,12 @@ public static class LevelPrefabs
                 e.rightTurret = Part(enemy, "RightTurret").GetComponent<SpriteRenderer>();
             }
         });
-        enemy.With<EnemyHealthScript>(e => { e.Squad = squad; e.EnemyHelperPrefab = helper; e.health = health * (1 + (int)strength); });
-        return enemy;
+        return Health(enemy, squad, helper, health * (1 + (int)strength));
     }
+
+    // An enemy's EnemyHealthScript: its squad, the helper and its health
+    static GameObject Health(GameObject enemy, EnemySquadType squad, GameObject helper, float health) =>
+        enemy.Set<EnemyHealthScript>(e => { e.Squad = squad; e.EnemyHelperPrefab = helper; e.health = health; });
 
     static void Enemies(GameObject h)
     {
@@ -487,11 +490,12 @@ public static class LevelPrefabs
         stage1.Set<BossStage1Script>(b => { b.MaxNextFire = 8; b.PowerCellPrefab = Enemy("PowerCell", typeof(EnemyEmptyScript), H, EnemySquadType.Boss, h); });
         stage1.GetComponent<BossStage1Script>().PowerCellPrefab.Set<EnemyHealthScript>(e => e.ActuallyDestroy = true);
         // stage 3 flies through things (its collider, myCollider, is on only while it rests at the top) and with a heavy drag, so that
-        // FlyTo's push of 10500 does not carry it past its points
-        var stage3 = P("Stage3Boss", 64, typeof(BossStage3Script), typeof(PolygonCollider2D));
+        // FlyTo's push of 10500 does not carry it past its points; its death opens the hangar walls
+        var stage3 = P("Stage3Boss", 64, typeof(BossStage3Script), typeof(PolygonCollider2D), typeof(EnemyHealthScript), typeof(_2dxFX_DestroyedFX));
         stage3.AddComponent<Rigidbody2D>().drag = 10f;
         stage3.GetComponent<PolygonCollider2D>().enabled = false;
         stage3.tag = "Enemy";
+        Health(stage3, EnemySquadType.Boss, h, 40f * (1 + (int)H)).Set<EnemyHealthScript>(e => e.DestroyHangerWall = true);
         var stage2 = Enemy("Stage2Boss", typeof(Enemy1Script), H, EnemySquadType.Boss, h, true, 40f).Set<Enemy1Script>(b =>
         {
             b.SpiritPrefab = Art("Spirit", typeof(MoveSpiritToDestination), typeof(Rigidbody2D));

@@ -192,7 +192,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void OnLevel10TheCoreFallsWithItsFourPowerCellsAndTheLastOfBossAAndBossBReleasesStage3()
+    public void OnLevel10TheCoreFallsWithItsFourPowerCellsAndTheLastOfBossAAndBossBReleasesStage3WhoseFallOpensTheHangar()
     {
         var play = Level(10);
         var core = First<BossStage1Script>();
@@ -216,5 +216,24 @@ public class CombatTests
         play.Do("frames 240");   // it flies from point to point and drops a shooter at each
         Assert.NotNull(stage3);
         Assert.True(Count<EnemyShooterScript>() > shooters);
+
+        // as a save and earlier play leave the run (Easy; health, ammo and fire pickups): shot down while it rests at the top (its
+        // collider on) from below the hangar walls, it opens them, and the ship flies out through a 'D' cell
+        PM.persistent.Difficulty = Difficulty.Easy;
+        PM.Health = PM.MaxHealth;
+        PM.MaxAmmoCount = 1000;
+        PM.AddtoCurrentAmmoCount(1000);
+        PM.SetCurrentFireClass(FireClass.Heavy);
+        for (int i = 0; i < 4; i++)
+        {
+            PM.IncFireRate();
+        }
+        PM.PlayerInstance.transform.position = new Vector3(10.5f * MapGenerator.MapUnitSize.x, -4 * MapGenerator.MapUnitSize.y, 0);
+        Assert.Equal(8, GameObject.FindGameObjectsWithTag("HangerWall").Length);
+        FireAt(play, stage3, 1800);
+        Assert.False(stage3.activeSelf);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("HangerWall"));
+        play.Do("axis Vertical 1", "frames 120");
+        Assert.Contains("scene: CutScene3", play.Lines);
     }
 }
