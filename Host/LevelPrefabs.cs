@@ -413,7 +413,9 @@ public static class LevelPrefabs
         h.Boss1 = shot("Boss1Shot", EnemyFireType.Boss1);
         h.Boss2 = shot("Boss2Shot", EnemyFireType.Boss2);
         h.Boss3 = shot("Boss3Shot", EnemyFireType.Boss3);
-        h.Boss1MainAmmo = P("Boss1MainAmmo", 64, typeof(Boss1MainShot));   // the BFL beam down from the stage-1 boss: a still trigger (OnTriggerEnter2D)
+        // the BFL beam down from the stage-1 boss: a still trigger (OnTriggerEnter2D); spent, it goes to AmmoManager's cache of its FireType,
+        // the boss's (not LightBasic, which the shooters draw from)
+        h.Boss1MainAmmo = P("Boss1MainAmmo", 64, typeof(Boss1MainShot)).Set<EnemyShotScript>(s => s.FireType = EnemyFireType.Boss1);
         var beam = h.Boss1MainAmmo.AddComponent<BoxCollider2D>();
         beam.size = new Vector2(1f, 98f);
         beam.isTrigger = true;
