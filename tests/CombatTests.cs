@@ -272,7 +272,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void OnLevel10TheCoreFallsWithItsFourPowerCellsAndTheLastOfBossAAndBossBReleasesStage3WhoseFallOpensTheHangar()
+    public void OnLevel10TheCoreFallsWithItsFourPowerCellsAndTheLastOfBossAAndBossBReleasesStage3WhoseFallOpensTheHangarOutToCutScene3AndGameOver()
     {
         var play = Level(10);
         var core = First<BossStage1Script>();
@@ -315,5 +315,12 @@ public class CombatTests
         Assert.Empty(GameObject.FindGameObjectsWithTag("HangerWall"));
         play.Do("axis Vertical 1", "frames 120");
         Assert.Contains("scene: CutScene3", play.Lines);
+        Assert.Equal(1, PM.persistent.RunsCompleted);
+        Assert.True(PM.persistent.UnlockedShip[3]);
+        play.Do("frames 150", "click Next", "frames 120");
+        Assert.Contains("scene: GameOver", play.Lines);
+        Assert.Equal(100f, PM.persistent.GameCompletion);
+        play.Do("click ReturnToMainMenu", "frames 120");
+        Assert.Equal("scene: Title", play.Lines.Last(l => l.StartsWith("scene:")));
     }
 }

@@ -283,22 +283,6 @@ public class ProgressionTests
     }
 
     [Fact]
-    public void HangarDoorsOfLevel10EndTheRunThroughCutScene3AndGameOverToTitle()
-    {
-        var play = Level(10);
-        PM.PlayerInstance.transform.position = new Vector3(10 * MapGenerator.MapUnitSize.x, -2 * MapGenerator.MapUnitSize.y, 0);   // a hangar door cell
-        play.Do("frames 120");
-        Assert.Contains("scene: CutScene3", play.Lines);
-        Assert.Equal(1, PM.persistent.RunsCompleted);
-        Assert.True(PM.persistent.UnlockedShip[3]);
-        play.Do("frames 150", "click Next", "frames 120");
-        Assert.Contains("scene: GameOver", play.Lines);
-        Assert.Equal(100f, PM.persistent.GameCompletion);
-        play.Do("click ReturnToMainMenu", "frames 120");
-        Assert.Equal("scene: Title", play.Lines.Last(l => l.StartsWith("scene:")));
-    }
-
-    [Fact]
     public void CutSceneGoesOnByItselfAfter25Seconds()
     {
         var play = new Play("CutScene3", before: () => PM.SceneName = "Stage1Levels").Do("frames 1450");
