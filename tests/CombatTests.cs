@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,19 +34,6 @@ public class CombatTests
         return row;
     }
 
-    // The ship fires at a target, aiming at it with the mouse as it moves, until it is gone or the frames are up; each: called every frame
-    static void FireAt(Play play, GameObject target, int frames, Action<Action> each = null)
-    {
-        play.Do("hold Fire1");
-        for (int i = 0; i < frames && target.activeSelf; i++)
-        {
-            var p = Camera.main.WorldToScreenPoint(target.transform.position);
-            Action frame = () => play.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "frames 1");
-            (each ?? (f => f()))(frame);
-        }
-        play.Do("release Fire1");
-    }
-
     [Fact]
     public void OnLevel1TheShipShootsAnEnemyDownAndIsShotDownByAnotherThenTriesAgainAtLevel1()
     {
@@ -58,7 +44,7 @@ public class CombatTests
         var row = Row(4);
         var rammer = First<EnemyRamScript>();
         rammer.transform.position = row[2];
-        FireAt(play, rammer, 300);
+        play.FireAt(rammer, 300);
         Assert.False(rammer.activeSelf);
         Assert.Equal(1, LevelManager.Instance.CurrentStats.EnemiesKilled);
         Assert.Equal(1, PM.persistent.Kills);
@@ -101,14 +87,14 @@ public class CombatTests
         var row = Row(3);
         var plain = First<EnemyRamScript>(g => !Health(g).GiveAmmo && !Health(g).GiveBomb && !Health(g).GiveHealth);
         plain.transform.position = row[2];
-        FireAt(play, plain, 300);
+        play.FireAt(plain, 300);
         Assert.False(plain.activeSelf);
         Assert.Equal("", play.Show("EnemyAmmoChest"));
 
         PM.AddtoCurrentAmmoCount(20 - PM.GetTotalAmmoCount());
         var another = First<EnemyRamScript>(g => !Health(g).GiveAmmo && !Health(g).GiveBomb && !Health(g).GiveHealth);
         another.transform.position = row[2];
-        FireAt(play, another, 300);
+        play.FireAt(another, 300);
         Assert.False(another.activeSelf);
         Assert.StartsWith("EnemyAmmoChest(Clone)", play.Show("EnemyAmmoChest"));
     }
@@ -255,7 +241,7 @@ public class CombatTests
         Assert.Equal(1, LevelManager.Instance.CurrentStats.BossesRemaining);
         boss.transform.position = Row(4)[3];
         int shieldedFrames = 0;
-        FireAt(play, boss, 3000, frame =>
+        play.FireAt(boss, 3000, frame =>
         {
             bool shielded = script.DoesNotTakeDamage;
             float health = Health(boss).health;
@@ -310,7 +296,7 @@ public class CombatTests
         }
         PM.PlayerInstance.transform.position = new Vector3(10.5f * MapGenerator.MapUnitSize.x, -4 * MapGenerator.MapUnitSize.y, 0);
         Assert.Equal(8, GameObject.FindGameObjectsWithTag("HangerWall").Length);
-        FireAt(play, stage3, 1800);
+        play.FireAt(stage3, 1800);
         Assert.False(stage3.activeSelf);
         Assert.Empty(GameObject.FindGameObjectsWithTag("HangerWall"));
         play.Do("axis Vertical 1", "frames 120");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -44,6 +45,19 @@ public sealed class Play
             host.Command(c);
         }
         return this;
+    }
+
+    // The ship fires at a target, aiming at it with the mouse as it moves, until it is gone or the frames are up; each: called every frame
+    public Play FireAt(GameObject target, int frames, Action<Action> each = null)
+    {
+        Do("hold Fire1");
+        for (int i = 0; i < frames && target.activeSelf; i++)
+        {
+            var p = Camera.main.WorldToScreenPoint(target.transform.position);
+            Action frame = () => Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "frames 1");
+            (each ?? (f => f()))(frame);
+        }
+        return Do("release Fire1");
     }
 
     // The lines `show FILTER` prints.

@@ -31,17 +31,7 @@ public class TutorialTests
     static Play BreakCrate701(Play play) => BreakCrateFrom(play, 7, 7);
 
     // Shoots the enemy that a step dropped until it is dead, aiming at it with the mouse
-    static Play ShootDown(Play play)
-    {
-        var enemy = Engine.AllGameObjects().First(g => g.activeInHierarchy && g.GetComponent<EnemyBaseScript>() != null);
-        play.Do("hold Fire1");
-        for (int i = 0; i < 1000 && enemy.activeSelf; i++)
-        {
-            var p = Camera.main.WorldToScreenPoint(enemy.transform.position);
-            play.Do(FormattableString.Invariant($"mouse {p.x} {p.y}"), "frames 1");
-        }
-        return play.Do("release Fire1");
-    }
+    static Play ShootDown(Play play) => play.FireAt(Engine.AllGameObjects().First(g => g.activeInHierarchy && g.GetComponent<EnemyBaseScript>() != null), 1000);
 
     static int Map => PlayerManager.Instance.CurrentLevel;
 
