@@ -205,6 +205,21 @@ public class CombatTests
     }
 
     [Fact]
+    public void TheProtonBeamTakenFromItsPickupBreaksACrate()
+    {
+        var play = Level(1);
+        var row = Row(3);
+        var crate = First<CrateHealth>();
+        var pickups = crate.GetComponent<CrateHealth>().AmmoHelperPrefab.GetComponent<AmmoHelper>().Pickups;
+        UnityEngine.Object.Instantiate(pickups[(int)FireType.Lightning], row[0], Quaternion.identity);
+        play.Do("frames 5", "press Collect", "frames 5", "press Back", "frames 5");
+        Assert.Equal(FireType.Lightning, PM.GetSecondaryFireType());
+        crate.transform.position = row[2];
+        play.Do("mouse 1800 540", "hold Fire1", "frames 120", "release Fire1", "frames 60");   // aiming right; the crate burns for 0.6 s
+        Assert.False(crate.activeSelf);
+    }
+
+    [Fact]
     public void ADroppedBombBlowsUpAfterItsFuseAndDestroysTheCrateBesideIt()
     {
         var play = Level(1);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The moving end of a lightning bolt: stops where it strikes and shocks the enemy it hits.
+// The moving end of a lightning bolt: stops where it strikes, shocks the enemy it hits and damages a crate or barrel.
 public class LightningEnd : MonoBehaviour
 {
 	public LightningBulletScript bullet;
@@ -36,6 +36,7 @@ public class LightningEnd : MonoBehaviour
 			info.Category = AudioClipCategory.Impact;
 			AudioManager.Instance.PlayClip(info);
 		}
+		CommonShotBase.DamageProp(other.gameObject, bullet.Damage);
 		StopPhysics();
 	}
 }
