@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-// The SIGC mini-game (nothing in the game loads it: the host starts it by name). Sizes follow the scripts' coordinates:
+// The SIGC mini-game, which the level-5 hack console (SigcConsole) loads. Sizes follow the scripts' coordinates:
 // 9 columns from x -9, 1 apart, marching 3 either way; rows from y 6 down to the end line at y -7; barriers sweep 9 either way.
 public static class Sigc
 {
@@ -17,7 +17,7 @@ public static class Sigc
         camera.AddComponent<CameraFilterPack_Colors_Brightness>();
         UI.Make(typeof(EventSystem), "EventSystem");
         var game = camera.AddComponent<SigcCameraScript>();
-        game.IsTitleScreen = true;   // started by name, without a PlayerManager.SceneName
+        game.IsTitleScreen = true;   // also started by name (the tests' shortcut), without a PlayerManager.SceneName
 
         if (enemies == null || !enemies[0])
         {

@@ -21,6 +21,13 @@ public class ProgressionTests
 
     static void MoveTo(string name, float dy = 0) => MoveTo(Find(name), dy);
 
+    // the ship flown up into a console (a cell high, a floor below it) from just clear of it, where the shortcut leaves it
+    static Play FlyInto(Play play, GameObject console)
+    {
+        MoveTo(console, -MapGenerator.MapUnitSize.y / 2 - 1);
+        return play.Do("axis Vertical 1", "frames 60", "axis Vertical 0", "frames 2");
+    }
+
     static int Loads(Play play, string scene) => play.Lines.Count(l => l == "scene: " + scene);
 
     // ---- the hub ----
@@ -83,8 +90,8 @@ public class ProgressionTests
         Assert.False(PM.ShowShipChanger);
         Assert.Null(Find("BonusBox2"));
 
-        MoveTo(Engine.AllGameObjects().Single(g => g.GetComponent<ShipUnlockConsole>() != null), -1f);   // the stats console, and back
-        play.Do("frames 2", "press Collect", "frames 60", "click GoBack", "frames 200");
+        FlyInto(play, Engine.AllGameObjects().Single(g => g.GetComponent<ShipUnlockConsole>() != null));   // the stats console, and back
+        play.Do("press Collect", "frames 60", "click GoBack", "frames 200");
         Assert.Equal(2, Loads(play, "Stage1Levels"));
         Assert.NotNull(Find("TransferPad(Clone)"));
         Assert.Null(Find("TransferPadOn"));
@@ -189,17 +196,16 @@ public class ProgressionTests
         var play = Level(1);
         var console = Engine.AllGameObjects().Single(g => g.GetComponent<ShipUnlockConsole>() != null);
         float y = console.transform.position.y;
-        MoveTo(console, -1f);
+        FlyInto(play, console);
         bool lights = LevelManager.Instance.CurrentStats.LightsOn, scrubbers = LevelManager.Instance.CurrentStats.ScrubbersOn;
-        play.Do("frames 2", "press Collect", "frames 2", "press Ability", "frames 2");
+        play.Do("press Collect", "frames 2", "press Ability", "frames 2");
         Assert.Equal(!lights, LevelManager.Instance.CurrentStats.LightsOn);
         play.Do("press Collect", "frames 2", "press Ability", "frames 2");
         Assert.Equal(!scrubbers, LevelManager.Instance.CurrentStats.ScrubbersOn);
         play.Do("press Collect", "frames 2", "press Ability", "frames 2");
         Assert.Equal(1, PM.ComputeStates[1]);
         Assert.Equal(y - 1, console.transform.position.y, 3);
-        MoveTo(console, -6f);
-        play.Do("frames 2");
+        play.Do("axis Horizontal 1", "frames 90");   // away along the floor below it
         Assert.Equal(y, console.transform.position.y, 3);
     }
 
@@ -208,11 +214,9 @@ public class ProgressionTests
     {
         var play = Level(9, pm => new[] { 0, 0, 1, 2, 1, 2, 0, 2, 0, 0 }.CopyTo(pm.ComputeStates, 0));
         var console = Engine.AllGameObjects().Single(g => g.GetComponent<ShipUnlockConsole>() != null);
-        MoveTo(console, -1f);
-        play.Do("frames 2", "press Collect", "frames 2", "press Collect", "frames 2", "press Collect", "frames 2", "press Ability", "frames 2");
+        FlyInto(play, console).Do("press Collect", "frames 2", "press Collect", "frames 2", "press Collect", "frames 2", "press Ability", "frames 2");
         Assert.False(PM.persistent.UnlockedShip[5]);
-        MoveTo(console, -6f);
-        play.Do("frames 2");
+        play.Do("axis Horizontal 1", "frames 90");   // away along the floor below it
         Assert.True(PM.persistent.UnlockedShip[5]);
     }
 
@@ -225,17 +229,26 @@ public class ProgressionTests
             pm.SigcPlayer = 1;   // SIGC's last life (its lives carry over from earlier games)
         });
         Assert.Null(Find("ConsoleB"));
-        MoveTo("ConsoleSigc", -1f);
+        FlyInto(play, Find("ConsoleSigc"));
+        Assert.Contains(Strings.OpenConsoleKeyboard, play.Show("panelText"));
         var cell = MapGenerator.WorldSpaceToMapSpace(PM.PlayerInstance.transform.position);
-        play.Do("frames 2", "press Collect", "frames 2");
+        play.Do("press Collect", "frames 2");
         Assert.Equal(0, Loads(play, "SIGC"));
         play.Do("press Collect", "frames 2");
         Assert.Equal(1, Loads(play, "SIGC"));
-        for (int i = 0; i < 3000 && Loads(play, "Stage1Levels") == 1; i++)
+        play.Do("frames 125", "press Fire1", "frames 60");
+        int score = PM.SigcScore;
+        Assert.True(score > 0);
+        for (int i = 0; i < 3000 && PM.SigcPlayer > 0; i++)
         {
-            play.Do("frames 1");   // until an enemy's shot ends the game, and 3 s on
+            play.Do("frames 1");   // until an enemy's shot hits the ship
         }
-        play.Do("frames 150");
+        Assert.Contains("\"GAME OVER\"", play.Show("overText"));
+        Assert.Contains("highscoreText (0, 0) [Text] \"" + score + "\"", play.Show("highscoreText"));
+        play.Do("frames 175");
+        Assert.Equal(1, Loads(play, "Stage1Levels"));   // not before 3 s
+        play.Do("frames 160");
+        Assert.Equal(score, PM.persistent.SigcHighScore);
         Assert.Equal(5, PM.CurrentLevel);
         Assert.Contains("\"Level 5\"", play.Show("LevelNumberText"));
         Assert.Equal(cell, MapGenerator.WorldSpaceToMapSpace(PM.PlayerInstance.transform.position));   // back by the console

@@ -21,28 +21,4 @@ public class SigcTests
         Assert.Contains("\"" + PlayerManager.Instance.SigcScore + "\"", play.Show("scoreText"));
         Assert.True(PlayerManager.Instance.SigcScore > score);
     }
-
-    [Fact]
-    public void LosingTheLastLifeShowsGameOverThenGoesToStage1LevelsAfter3sKeepingTheHighScore()
-    {
-        var play = new Play("SIGC", before: () =>
-        {
-            Random.InitState(7);
-            PlayerManager.Instance.SigcPlayer = 1;   // the last life
-        }).Do("frames 125", "press Fire1", "frames 60");
-        int score = PlayerManager.Instance.SigcScore;
-        Assert.True(score > 0);
-        for (int i = 0; i < 3000 && PlayerManager.Instance.SigcPlayer > 0; i++)
-        {
-            play.Do("frames 1");   // until an enemy's shot hits the player
-        }
-        Assert.Contains("\"GAME OVER\"", play.Show("overText"));
-        Assert.Contains("highscoreText (0, 0) [Text] \"" + score + "\"", play.Show("highscoreText"));
-
-        play.Do("frames 175");
-        Assert.DoesNotContain("scene: Stage1Levels", play.Lines);
-        play.Do("frames 10");
-        Assert.Contains("scene: Stage1Levels", play.Lines);
-        Assert.Equal(score, PlayerManager.Instance.persistent.SigcHighScore);
-    }
 }
