@@ -211,7 +211,7 @@ public class CameraScript : CameraFadeBehavior {
 		}
 	}
 
-	public void OnDestroyed()
+	public void OnDestroy()
 	{
 		EventManager.Instance.NewAmmoChanged -= Instance_NewAmmoChanged;
 		EventManager.Instance.BonusChanged -= Instance_BonusChanged;

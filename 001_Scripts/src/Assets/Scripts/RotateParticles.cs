@@ -13,7 +13,7 @@ public partial class RotateParticles : MonoBehaviour
     }
 
     public void Update() {
-        this.transform.Rotate(0, mprSpeed, 0 * magicParticlesRotation * Time.deltaTime, Space.World);
+        this.transform.Rotate(0, mprSpeed * magicParticlesRotation * Time.deltaTime, 0, Space.World);
     }
 
     public void Main() {

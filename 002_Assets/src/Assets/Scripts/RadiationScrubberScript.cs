@@ -69,7 +69,7 @@ public class RadiationScrubberScript : MonoBehaviour
 
     private void Heal()
     {
-        if (LevelManager.Instance.CurrentStats.ScrubbersOn && PlayerManager.Instance.RadiationDamage >= 0.0f)
+        if (LevelManager.Instance.CurrentStats.ScrubbersOn && PlayerManager.Instance.RadiationDamage > 0.0f)
         {
             EventManager.Instance.FireEvent(GameEvent.TutorialEvent, 7);
             health.ApplySelfDamage(0.05f);

@@ -37,7 +37,7 @@ public class TransferPad : MonoBehaviour
         }
     }
 
-    public void OnDestroyed()
+    public void OnDestroy()
     {
         PlayerManager.Instance.ClearGrabbed();
     }

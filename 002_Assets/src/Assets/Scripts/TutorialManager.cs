@@ -588,7 +588,7 @@ public class TutorialManager
 
     void Instance_TutorialEvent(object sender, TutorialEventArgs e)
     {
-        if (e.Event == eventWaitingOn)
+        if (waitingOnEvent && e.Event == eventWaitingOn)
         {
             waitingOnEvent = false;
             CurrentStep++;

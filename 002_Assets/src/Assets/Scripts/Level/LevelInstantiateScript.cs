@@ -2051,7 +2051,7 @@ public class LevelInstantiateScript : LevelBase
                 count--;
                 c = mapGenerator.SingleWallMapCellList[UnityEngine.Random.Range(0, mapGenerator.SingleWallMapCellList.Count)];
             }
-            if (c != null)
+            if (c != null && !c.Used && c.floorType == FloorType.WallBelow)
             {
                 float fx = MapGenerator.MapUnitSize.x * c.X;
                 float fy = MapGenerator.MapUnitSize.x * ((float)c.Y+0.47f);
@@ -2075,6 +2075,7 @@ public class LevelInstantiateScript : LevelBase
                     {
                         go.GetComponent<EnemyWallTurret>().Invert = true;
                         c.Used = true;
+                        break;
                     }
                 }
 

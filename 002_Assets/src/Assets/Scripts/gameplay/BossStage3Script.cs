@@ -232,6 +232,7 @@ public class BossStage3Script : MonoBehaviour
 			myCollider.enabled = false;
 
 			DotsScript.DisableDots();
+			HeadDotsScript.DisableDots();
 
 			myRigidBody.isKinematic = false;
 			FlyTo(leftLocation);

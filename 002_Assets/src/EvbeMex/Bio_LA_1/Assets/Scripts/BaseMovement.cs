@@ -319,7 +319,7 @@ public abstract class BaseMovement : IEnemyMovement
     }
 
     if(oldLocation.y >= LevelManager.Instance.CurrentMap.BoardHeight || oldLocation.y < 0 || 
-        newLocation.y >= LevelManager.Instance.CurrentMap.BoardWidth || newLocation.y < 0)
+        newLocation.y >= LevelManager.Instance.CurrentMap.BoardHeight || newLocation.y < 0)
       return;
 
     LevelManager.Instance.CurrentMap.Map[(int)newLocation.y, (int)newLocation.x].EnemyCount ++;

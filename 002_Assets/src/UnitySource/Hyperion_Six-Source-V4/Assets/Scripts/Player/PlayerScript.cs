@@ -98,9 +98,10 @@ public class PlayerScript : MonoBehaviour
 
     #region unity calls
 
-    public void OnDestroyed()
+    public void OnDestroy()
     {
         EventManager.Instance.BonusChanged -= Instance_BonusChanged;
+        EventManager.Instance.PlayerFireRateChanged -= Instance_PlayerFireRateChanged;
     }
 
     public void Awake()
@@ -932,9 +933,10 @@ public class PlayerScript : MonoBehaviour
         return null;
     }
 
+    float turnSmoothVelocity = 0;
+
     void UpdateRotation()
     {        
-        float turnSmoothVelocity = 0;
         float heading = InputManager.Current.AimDirection(transform);
         if (float.IsNaN(heading))
             return;
