@@ -62,6 +62,7 @@ public class StatsAudioTests
             am.PlayClip(aci);
         }
         AudioSource Source(int i) => am.SoundEffectAudioSourceArray[(int)AudioClipCategory.Impact, i];
+        am.audioList.EnemyMediumFireSound.length = 5f;   // the first is a long one
         foreach (var se in Enum.GetValues<SoundEffects>().Take(8))
         {
             Sound(se);
@@ -69,7 +70,7 @@ public class StatsAudioTests
         Assert.Equal(7, Enumerable.Range(0, 10).Count(i => Source(i).isPlaying));   // more than 6 at once: the 8th is dropped
         Sound(SoundEffects.HitWall);
         Assert.Null(Source(7).oneShot);
-        play.Do("frames 70");   // the first sounds have ended
+        play.Do("frames 70");   // the short sounds have ended, the long first one plays on
         Sound(SoundEffects.HitWall);
         Assert.Equal("PlayerHitWall", Source(7).oneShot.name);
     }
@@ -77,7 +78,7 @@ public class StatsAudioTests
     [Fact]
     public void MusicIsTheMenuLoopOnTitleARandomLevelTrackInALevelAndBackOnLosing()
     {
-        var play = new Play().Do("frames 520");   // Title's crossfade from the silent first source; no new track starts before its end
+        var play = new Play().Do("frames 520");   // Title's crossfade from the silent first source
         var am = AudioManager.Instance;
         Assert.Equal(("FutureWorld_Loading_Loop", 0.3f), (am.GetPrimarySource().clip.name, am.GetPrimarySource().volume));
         var pm = PlayerManager.Instance;
@@ -92,5 +93,16 @@ public class StatsAudioTests
         Engine.LoadScene("LevelLost");
         play.Do("frames 200");
         Assert.Equal("FutureWorld_Loading_Loop", am.GetPrimarySource().clip.name);
+    }
+
+    [Fact]
+    public void ALevelStartedDuringTitlesCrossfadeGetsItsTrackAndStopMusicStopsIt()
+    {
+        var play = Play.Level(1, 7).Do("frames 600");   // the level asks for its track while Title's crossfade runs
+        var am = AudioManager.Instance;
+        var track = am.GetPrimarySource().clip;
+        Assert.Same(track, Resources.Load("MainLevelMusic/" + track.name));
+        am.StopMusic();
+        Assert.DoesNotContain("playing", play.Show("musicSource"));
     }
 }

@@ -557,6 +557,7 @@ public class AudioManager
 
 	public void StopMusic()
 	{
+		GetPrimarySource().Stop();
 		GetSecondarySource().Stop();
 	}
 
@@ -643,17 +644,15 @@ public class AudioManager
 
 	private void PlayMusic(AudioClip clip)
 	{
-		if (!crossFade)
+		// during a crossfade the new clip takes the place of the one fading in
+		// if the clip is null then playing it will stop playing the current loaded clip
+		GetSecondarySource().clip = clip;
+		if (clip != null)
 		{
-			// if the clip is null then playing it will stop playing the current loaded clip
-			GetSecondarySource().clip = clip;
-			if (clip != null)
-			{
-				GetSecondarySource().Play();
-			}
-
-			BeginCrossFade();
+			GetSecondarySource().Play();
 		}
+
+		BeginCrossFade();
 	}
 
 	public void Update()
@@ -682,14 +681,23 @@ public class AudioManager
 				onFirstMusicSource = !onFirstMusicSource;
 			}
 		}
-		if (effectEndtime.Count > 0)
+		// every ended effect is released, a long one queued earlier does not hold back the ones behind it
+		for (int i = effectEndtime.Count; i > 0; i--)
 		{
-			if (Time.realtimeSinceStartup >= effectEndtime.Peek())
+			float endTime = effectEndtime.Dequeue();
+			int index = effectIndex.Dequeue();
+			int category = effectCategory.Dequeue();
+			if (Time.realtimeSinceStartup >= endTime)
 			{
-				effectEndtime.Dequeue();
-				soundEffectCount[effectIndex.Dequeue()]--;
-				soundCatergoryCount[effectCategory.Dequeue()]--;
+				soundEffectCount[index]--;
+				soundCatergoryCount[category]--;
 				soundCount--;
+			}
+			else
+			{
+				effectEndtime.Enqueue(endTime);
+				effectIndex.Enqueue(index);
+				effectCategory.Enqueue(category);
 			}
 		}
 	}
