@@ -76,6 +76,8 @@ public class MenuTests
         var play = new Play("ReticleSelector", before: () =>
             PlayerManager.Instance.persistent.UnlockedReticle[3] = true).Do("frames 30", "click SelectReticle 3");
         Assert.StartsWith("selectionImage (3, 0)", play.Show("selectionImage"));
+        var saved = PlayerManager.Instance.persistent;
+        Assert.Equal((0f, 1f, 0f), (saved.ReticleColorR, saved.ReticleColorG, saved.ReticleColorB));   // a new save's green is kept
         play.Do("click Back", "frames 120");
         Assert.Contains("scene: Stats", play.Lines);
 

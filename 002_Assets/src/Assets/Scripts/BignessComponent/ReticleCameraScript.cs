@@ -8,7 +8,8 @@ public class ReticleCameraScript : CameraFadeBehavior
     public System.Collections.Generic.List<Image> Colors;
     public System.Collections.Generic.List<Sprite> ReticleImages;
     public Transform selectionImage;
-	private int lastColor;
+	private int lastColor = -1;	// -1: the saved color, until one is chosen
+    private Texture2D cursorTexture;
 	
 	public override void Start()
 	{
@@ -70,8 +71,11 @@ public class ReticleCameraScript : CameraFadeBehavior
             }
         }
         xxl.Apply();
+        Destroy(tex);
 
         Cursor.SetCursor(xxl, new Vector2(32, 32), CursorMode.Auto);
+        Destroy(cursorTexture);
+        cursorTexture = xxl;
     }
 
     public void SelectReticle(int i)
@@ -96,7 +100,8 @@ public class ReticleCameraScript : CameraFadeBehavior
 	{
 		lastColor = i;
 		
-		Color c = Color.white;
+		Color c = new Color(PlayerManager.Instance.persistent.ReticleColorR, PlayerManager.Instance.persistent.ReticleColorG,
+			PlayerManager.Instance.persistent.ReticleColorB);
 		
 		switch (i)
 		{
