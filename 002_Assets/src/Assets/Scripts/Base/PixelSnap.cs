@@ -6,9 +6,9 @@ public class PixelSnap : MonoBehaviour {
 
 	private void LateUpdate()
 	{
-		Vector3 v = Vector3.zero;
+		Vector3 v = transform.position;
 		v.x = Mathf.Round(transform.position.x * pixelsPerUnit)/pixelsPerUnit;
 		v.y = Mathf.Round(transform.position.y * pixelsPerUnit)/pixelsPerUnit;
-		transform.localPosition = v;
+		transform.position = v;
 	}
 }
