@@ -23,7 +23,9 @@ public static class GameState
                 {
                     if (!f.IsLiteral && !f.IsInitOnly)
                     {
-                        initial.Add((f, f.GetValue(null)));
+                        object value = f.GetValue(null);
+                        // a list is kept as a copy: the game's own one fills up during a run
+                        initial.Add((f, value is IList list && !(value is Array) ? Activator.CreateInstance(value.GetType(), list) : value));
                     }
                 }
             }
