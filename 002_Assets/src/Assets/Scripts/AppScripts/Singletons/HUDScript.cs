@@ -362,7 +362,11 @@ public class HUDScript : MonoBehaviour
             }
         }
         else
+        {
             Health.color = Color.green;
+            if (healthNoteText.text != string.Empty)
+                healthNoteText.SetText(string.Empty);
+        }
 
         HealthText.text = PlayerManager.Instance.Health.ToString("F1") + " / " + PlayerManager.Instance.MaxHealth.ToString("F1");
 
@@ -462,7 +466,6 @@ public class HUDScript : MonoBehaviour
     {
         if (canUseRandom && ShowTexts)
         {
-            shownNoEnemiesRemain = true;
             canUseRandom = false;
             randomText.gameObject.SetActive(true);
             randomText.SetText(note);
