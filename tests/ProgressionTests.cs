@@ -269,13 +269,19 @@ public class ProgressionTests
 
     // ---- next level, the end of a run ----
 
+    // with the restore-ammo card, spent ammo is full again on the next level, and the health is not restored
     [Fact]
-    public void LeavingLevel1BuildsLevel2WithXpAndNoCardForEnemiesLeftAlive()
+    public void LeavingLevel1BuildsLevel2WithXpAndNoCardForEnemiesLeftAliveAndTheRestoreAmmoCardRefillsTheAmmo()
     {
         var play = Level(1);
         float xp = PM.persistent.ExperiencePoints;
+        PM.GiveBonus(LevelBonus.RestoreAmmoAfterLevel);
+        PM.AddtoCurrentAmmoCount(-PM.GetCurrentAmmoCount());
+        PM.Health = 2f;
         MoveTo("DoorUnlocked");
         play.Do("frames 250");
+        Assert.Equal(PM.MaxAmmoCount, PM.GetCurrentAmmoCount());
+        Assert.True(PM.Health < 3f);   // regenerating slowly, not restored
         Assert.Equal(2, Loads(play, "Stage1Levels"));
         Assert.Equal(2, PM.CurrentLevel);
         Assert.True(PM.persistent.ExperiencePoints > xp);

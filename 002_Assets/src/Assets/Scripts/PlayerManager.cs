@@ -1137,13 +1137,13 @@ class PlayerManager {
                     PlayerHasHUD = true;
                     break;
                 }
-            case LevelBonus.RestoreAmmoAfterLevel:
+            case LevelBonus.RestoreHealthAfterLevel:
                 {
                     RestoreHealthAfterLevel = true;
                     Health = GetMaxHealth();
                     break;
                 }
-            case LevelBonus.RestoreHealthAfterLevel:
+            case LevelBonus.RestoreAmmoAfterLevel:
                 {
                     RestoreAmmoAfterLevel = true;
                     primaryAmmoCount = MaxAmmoCount;
