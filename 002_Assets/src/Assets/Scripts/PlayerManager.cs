@@ -894,7 +894,7 @@ class PlayerManager {
 
     public void AddtoCurrentAmmoCount(int value)
     {
-        if (DebugHelper.InfiniteBullets && InfiniteBullets) {
+        if (DebugHelper.InfiniteBullets || InfiniteBullets) {
             return;
         }
         if (IsOnSecondType)
@@ -920,7 +920,7 @@ class PlayerManager {
 
     public void AddtoSecondaryAmmoCount(int value)
     {
-        if (DebugHelper.InfiniteBullets && InfiniteBullets) {
+        if (DebugHelper.InfiniteBullets || InfiniteBullets) {
             return;
         }
         if (!IsOnSecondType)
