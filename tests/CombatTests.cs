@@ -65,6 +65,18 @@ public class CombatTests
         Assert.Equal(1, PM.persistent.Attempts);
     }
 
+    // Enemies grow stronger past their level: a level-2 enemy takes more hits of the ship's light rounds (1 each) than its level-1 health of 16
+    [Fact]
+    public void OnLevel2AnEnemyTakesMoreHitsThanOnLevel1()
+    {
+        var play = Level(2);
+        var enemy = First<EnemyBaseScript>(g => g.GetComponent<EnemyBaseScript>().Strength == EnemyStrength.Any);   // the level's own, as strong as a light one
+        enemy.transform.position = Row(3)[2];
+        play.FireAt(enemy, 600);
+        Assert.False(enemy.activeSelf);
+        Assert.True(LevelManager.Instance.CurrentStats.BulletsHit > 16);
+    }
+
     [Fact]
     public void InSightARammerClosesInAndARunnerFlees()
     {

@@ -345,7 +345,7 @@ public class EnemyHealthScript : MonoBehaviour {
 
         if (incrementCount >= 1 && PlayerManager.Instance.Mode != GameMode.Tutorial)
         {
-            health *= incrementCount * 0.35f;
+            health *= 1 + incrementCount * 0.35f;
         }
 
         originalHealth = health;
