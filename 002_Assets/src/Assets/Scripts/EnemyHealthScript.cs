@@ -803,7 +803,7 @@ public class EnemyHealthScript : MonoBehaviour {
                 {
                     return "ultra fighter X";
                 }
-                if (PlayerManager.Instance.CurrentLevel == 3)
+                if (PlayerManager.Instance.CurrentLevel == 6)
                 {
                     return "ultra fighter X-2";
                 }
@@ -834,6 +834,8 @@ public class EnemyHealthScript : MonoBehaviour {
                 return;
             }
         }
+
+        var instantKill = d == float.MaxValue;
 
         // scale damage based on diffculty
         switch (PlayerManager.Instance.persistent.Difficulty)
@@ -974,7 +976,7 @@ public class EnemyHealthScript : MonoBehaviour {
             clipInfo.Category = AudioClipCategory.Ambient;
             AudioManager.Instance.PlayClip(clipInfo);
 
-            if (d == float.MaxValue)
+            if (instantKill)
             {
                 Die();
             }
@@ -1071,7 +1073,7 @@ public class EnemyHealthScript : MonoBehaviour {
 
             foreach (var destroy in OtherDestroyFxArray)
             {
-                destroy.enabled = false;
+                destroy.enabled = true;
                 destroy.Destroyed = destroyed;
             }
         }
