@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -166,6 +167,42 @@ public class CombatTests
         play.Do("frames 5", "press Collect", "frames 5");
         Assert.Equal(FireType.Shielded, PM.GetPrimaryFireType());
         Assert.Equal(FireType.Smart, PM.GetSecondaryFireType());
+    }
+
+    // With the fire-splash card the ship's rounds catch fire in a floor fire and splash where they hit: on the crate beside the ship the
+    // splash spares the ship; fired on in bursts past the 256 rings that AmmoManager keeps, no ring is taken again before its 0.5 s are up
+    [Fact]
+    public void BurningRoundsSplashWithoutHurtingTheShipAndEachSplashRingLastsItsHalfSecond()
+    {
+        var play = Level(1);
+        var at = Row(2)[0];
+        var drops = Health(First<EnemyHealthScript>()).EnemyHelperPrefab.GetComponent<EnemyHelperScript>();
+        UnityEngine.Object.Instantiate(drops.Fire.GetComponent<EnemyFireBall>().FireBall, at + new Vector3(0.5f, 0, 0), Quaternion.identity);   // an enemy fireball's fire
+        First<CrateHealth>().transform.position = at + Vector3.right;
+        PM.GiveBonus(LevelBonus.FireCausesSplash);
+        float health = PM.Health;
+        play.Do("mouse 1800 540", "hold Fire1", "frames 20");   // aiming right
+        Assert.StartsWith("SplashRing(Clone)", play.Show("SplashRing"));
+        play.Do("release Fire1", "frames 30");
+        Assert.Equal(health, PM.Health);
+
+        PM.MaxAmmoCount = 1000;
+        PM.AddtoCurrentAmmoCount(1000);
+        for (int i = 0; i < 4; i++)
+        {
+            PM.IncFireRate();
+        }
+        var life = new Dictionary<GameObject, int>();
+        for (int f = 0; f < 1200; f++)
+        {
+            play.Do(f % 120 < 90 ? "hold Fire1" : "release Fire1", "frames 1");
+            foreach (var ring in Engine.AllGameObjects().Where(g => f > 700 && g.name.StartsWith("SplashRing")))
+            {
+                life[ring] = ring.activeSelf ? life.GetValueOrDefault(ring) + 1 : 0;
+                Assert.True(life[ring] <= 31);
+            }
+        }
+        Assert.Equal(256, life.Count);
     }
 
     [Fact]

@@ -358,8 +358,8 @@ public class AmmoManager {
 		}
 
 		SplashDamage splash = go.GetComponent<SplashDamage>();
-		splash.DamageEnemy = true;
-		splash.DamagePlayer = true;
+		splash.DamageEnemy = damageEnemy;
+		splash.DamagePlayer = damagePlayer;
 		splash.UseLevelMultiplier = levelMult;
 		splash.damageWall = damgeWall;
 		splash.TripleBlockerDamage = tripleDamage;
@@ -380,18 +380,10 @@ public class AmmoManager {
 
 	public void ReleaseSplash(GameObject go){
 		go.SetActive(false);
-		splashObjects[splashIdx] = go;
-		splashIdx++;
-		if(splashIdx == MaxSystems)
-			splashIdx = 0;
 	}
 
 	public void ReleaseScatterExplosion(GameObject go){
 		go.SetActive(false);
-		scatterExplosion[scatterIdx] = go;
-		scatterIdx++;
-		if(scatterIdx == MaxSystems)
-			scatterIdx = 0;
 	}
 
 	public GameObject GetAmmo(GameObject turret, Vector3 pos, Quaternion q){
