@@ -16,6 +16,7 @@ public class GameObjectPool {
         if(objectsArray != null)
             for(int i = 0; i < MaxObjects; i++)
                 objectsArray[i] = null;
+        objectCount = objectIndex = 0;
     }
 
     public void Prepopulate(int count){
@@ -23,8 +24,10 @@ public class GameObjectPool {
             return;
         if(count > MaxObjects) count = MaxObjects;
 
-        for(int i = 0; i < MaxObjects; i++)
+        for(int i = 0; i < count; i++)
             objectsArray[i] = GameObject.Instantiate(Prefab);
+        objectCount = count;
+        objectIndex = count < MaxObjects ? count : 0;
     }
 
     public GameObject GetObject(Vector3 pos, Quaternion q){
@@ -51,9 +54,5 @@ public class GameObjectPool {
 
     public void ReleaseObject(GameObject go){
         go.SetActive(false);
-        objectsArray[objectIndex] = go;
-        objectIndex++;
-        if(objectIndex == MaxObjects)
-            objectIndex = 0;
     }
 }
