@@ -20,6 +20,8 @@ public class PlayerAlternateShot : CommonShotBase
         GameObject go = other.gameObject;
         if (go.CompareTag("Player") || go.CompareTag("PlayerClone") || go.CompareTag("AmmoShot"))
             return;
+        if (Type == AlternateFireRate.Bomb || Type == AlternateFireRate.ProximityBomb)
+            return;   // a bomb waits for its fuse, a proximity bomb for an enemy in its trigger
 
         EnemyHealthScript ehs = go.GetComponent<EnemyHealthScript>();
         if (Type == AlternateFireRate.Bubble && ehs)
