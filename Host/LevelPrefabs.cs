@@ -552,7 +552,7 @@ public static class LevelPrefabs
             ["BossMinionsEnemy"] = shooters.Take(3).ToList(),
             ["BossTurretsEnemy"] = new List<GameObject> { turret },
             ["LevelSpecificEnemy"] = specific.Select((t, i) => Enemy("LevelEnemy" + (i + 1), t, EnemyStrength.Any, EnemySquadType.Shooter, h, true)).ToList(),
-            // the arena's phases, weakest first (ArenaInstantiateScript picks below Count - 1)
+            // the arena's phases, weakest first
             ["Phase1Enemies"] = rammers.Take(3).Concat(shooters.Take(2)).ToList(),
             ["Phase2Enemies"] = rammers.Skip(3).Take(3).Concat(shooters.Skip(2).Take(2)).ToList(),
             ["Phase3Enemies"] = rammers.Skip(4).Concat(shooters.Skip(3)).ToList(),

@@ -39,6 +39,7 @@ public class ArenaTests
         Assert.All(Enemies(), e => Assert.True(AtACorner(e.transform.position)));
 
         var seen = Enemies().ToList();
+        float xp = PlayerManager.Instance.persistent.ExperiencePoints;
         for (int frame = 0; frame < 600; frame++)
         {
             play.Do("frames 1");
@@ -50,6 +51,9 @@ public class ArenaTests
             }
         }
         Assert.InRange(seen.Count - 4, 1, 6);   // at most one per 1.5 s in 10 s
+        Assert.Equal(2.6f * (seen.Count - 4), PlayerManager.Instance.persistent.ExperiencePoints - xp, 3);   // 2 XP (x1.3 on level 1) a spawn
+        var last = GameObject.Find("CreationObject").GetComponent<ArenaInstantiateScript>().Phase1Enemies.Last();   // comes too
+        Assert.Contains(seen, e => e.GetComponent<SpriteRenderer>().sprite.name == last.name);
         var stats = LevelManager.Instance.CurrentStats;
         Assert.Equal(seen.Count, stats.EnemiesCreated);
 

@@ -63,10 +63,10 @@ public class ArenaInstantiateScript : LevelBase
 
 			LevelManager.Instance.CurrentStats.StartTime = Time.time;
 
-			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count - 1)], location1); 
-			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count - 1)], location2); 
-			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count - 1)], location3); 
-			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count - 1)], location4); 
+			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location1); 
+			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location2); 
+			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location3); 
+			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location4); 
 
 			screenlocation1 = new Vector3(MapGenerator.MapUnitSize.x * location1.x, -MapGenerator.MapUnitSize.y * location1.y, 0);
 			screenlocation2 = new Vector3(MapGenerator.MapUnitSize.x * location2.x, -MapGenerator.MapUnitSize.y * location2.y, 0);
@@ -157,29 +157,35 @@ public class ArenaInstantiateScript : LevelBase
 			return true;
 		}
 
+		Vector2 location = GetLocation();
+		if(location == Vector2.zero)
+		{
+			return false;
+		}
+
 		StatsManager.Instance.IncrementStat(StatType.Experience, 2);
 
 		int enemyNumber = 0;
 		switch(currentPhase)
 		{
 		case 1:
-			enemyNumber = UnityEngine.Random.Range(0, Phase1Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase1Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase1Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase1Enemies[enemyNumber], location);
 		case 2:
-			enemyNumber = UnityEngine.Random.Range(0, Phase2Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase2Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase2Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase2Enemies[enemyNumber], location);
 		case 3:
-			enemyNumber = UnityEngine.Random.Range(0, Phase3Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase3Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase3Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase3Enemies[enemyNumber], location);
 		case 4:
-			enemyNumber = UnityEngine.Random.Range(0, Phase4Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase4Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase4Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase4Enemies[enemyNumber], location);
 		case 5:
-			enemyNumber = UnityEngine.Random.Range(0, Phase5Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase5Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase5Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase5Enemies[enemyNumber], location);
 		case 6:
-			enemyNumber = UnityEngine.Random.Range(0, Phase6Enemies.Count - 1);
-			return AddEnemyOfTypeAtLocation(Phase6Enemies[enemyNumber], GetLocation());
+			enemyNumber = UnityEngine.Random.Range(0, Phase6Enemies.Count);
+			return AddEnemyOfTypeAtLocation(Phase6Enemies[enemyNumber], location);
 		}
 		
 		return false;
