@@ -59,6 +59,12 @@ public class LevelTests
         {
             Assert.Contains(part, play.Show(part));
         }
+        foreach (var prop in Named("Crate(Clone)").Concat(Named("Barrel(Clone)")))   // each on a floor cell, at most 0.05 off its centre
+        {
+            var p = prop.transform.position;
+            int x = (int)Math.Round(p.x / MapGenerator.MapUnitSize.x), y = (int)Math.Round(-p.y / MapGenerator.MapUnitSize.y);
+            Assert.True(Near(prop, At(x, y)) && Map.Map[y, x].Type == '.', prop.name + " " + p);
+        }
         Assert.True(LevelManager.Instance.CurrentStats.EnemiesCreated > 0);
         Assert.Contains("EnemyHealthScript", play.Show("(Clone)"));
 

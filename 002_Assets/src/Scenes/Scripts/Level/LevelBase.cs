@@ -1227,8 +1227,8 @@ public class LevelBase : MonoBehaviour
 				mapGenerator.Map[yCell, xCell].Used = true;
 				Vector3 vec = Vector3.zero;
 
-				vec.x = ((MapGenerator.MapUnitSize.x + UnityEngine.Random.Range(-.05f, .05f)) * xCell);
-				vec.y = ((-MapGenerator.MapUnitSize.x + UnityEngine.Random.Range(-.05f, .05f)) * yCell);
+				vec.x = (MapGenerator.MapUnitSize.x * xCell) + UnityEngine.Random.Range(-.05f, .05f);
+				vec.y = (-MapGenerator.MapUnitSize.x * yCell) + UnityEngine.Random.Range(-.05f, .05f);
 
 				for (int ii = 0; ii < clusterCount; ii++)
 				{
