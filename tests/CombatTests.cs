@@ -159,7 +159,7 @@ public class CombatTests
     [Fact]
     public void AnEnemyFacingABarrelHoldsItsFireAndStepsAside()
     {
-        var play = Level(1);
+        var play = Level(1).Do("frames 600");   // it has lived 13 s out of sight when it comes into view
         var row = Row(4);
         var enemy = First<Enemy3Script>();   // it stands and watches
         var script = enemy.GetComponent<EnemyBaseScript>();

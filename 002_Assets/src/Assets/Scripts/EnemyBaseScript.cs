@@ -228,9 +228,9 @@ public class EnemyBaseScript : MonoBehaviour
         realAge += Time.deltaTime;
         onScreenAge += Time.deltaTime;
 
-        if (onScreenAge >= (lastBarrelCheck + 0.1))
+        if (realAge >= (lastBarrelCheck + 0.1))
         {
-            lastBarrelCheck = onScreenAge;
+            lastBarrelCheck = realAge;
             CheckIfFacingBarrel();
         }
 
