@@ -181,6 +181,27 @@ public class CombatTests
         Assert.True(Math.Abs(enemy.transform.position.y - row[3].y) > 1f);
     }
 
+    // A run with healers (level 8 without shields): one that waited 10 s with none to heal keeps its beam on a hurt enemy beside it
+    [Fact]
+    public void AHealerThatWaitedAloneKeepsItsBeamOnAHurtEnemyBesideIt()
+    {
+        var play = Level(8);
+        var row = Row(5);
+        var healer = First<EnemyHealerScript>();
+        healer.transform.position = row[4];
+        play.Do("frames 600");
+        var hurt = First<EnemyShooterScript>();
+        Health(hurt).health /= 4;
+        float health = Health(hurt).health;
+        hurt.transform.position = row[4] + new Vector3(-2.5f, 0, 0);
+        for (int i = 0; i < 240; i++)
+        {
+            play.Do("frames 1");
+            Assert.True(healer.GetComponent<EnemyHealerScript>().Beam.activeSelf);
+        }
+        Assert.True(Health(hurt).health > health);
+    }
+
     [Fact]
     public void AShotRedBarrelBurnsThenExplodesHurtingWhatIsNearBy()
     {

@@ -109,7 +109,7 @@ public class EnemyHealerScript : EnemyBaseScript
                 if (moveManager.targetEnemy != null)
                 {
                     Beam.SetActive(true);
-                    lastLookTime += 5;
+                    lastLookTime = 5;
 
                     moveManager.StayStill = true;
                     moveManager.movement.SetPlayer(moveManager.targetEnemy);
