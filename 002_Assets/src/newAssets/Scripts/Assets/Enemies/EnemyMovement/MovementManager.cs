@@ -241,6 +241,7 @@ public class MovementManager
 
 	public void Update()
 	{
+		timeToNextChange -= Time.deltaTime;
 		if(timeToNextChange <= 0 || GetStats() || clonePlaced)
 		{
 			clonePlaced = false;
