@@ -131,6 +131,13 @@ namespace UnityEngine
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+		// The shortest difference from current to target, in degrees (-180 to 180)
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = (target - current) % 360f;
+			if (d < 0f) d += 360f;
+			return d > 180f ? d - 360f : d;
+		}
 		public static int Min(int a, int b) => a < b ? a : b;
 		// Unity rounds halves to even, as Math.Round does
 		public static float Round(float f) => (float)Math.Round(f);

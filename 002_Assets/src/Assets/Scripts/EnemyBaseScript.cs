@@ -314,7 +314,7 @@ public class EnemyBaseScript : MonoBehaviour
 
         var checkAngle = (objectsAngle + 360.0f) % 360.0f;
 
-        return ((enemyAngle > (checkAngle - 45.0f)) && (enemyAngle < (checkAngle + 45.0f)));
+        return Mathf.Abs(Mathf.DeltaAngle(enemyAngle, checkAngle)) < 45.0f;
     }
 
     protected virtual void UpdateThrobbing()

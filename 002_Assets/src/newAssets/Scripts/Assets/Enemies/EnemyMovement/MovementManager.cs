@@ -213,7 +213,7 @@ public class MovementManager
 	// Create the next enemy object with the last enemy objects' stats, and use this to update the state of the current enemy
 	private void SetupNextMovement(EnemyMovement m)
 	{
-		int originalLayerMask = 1 << LayerMask.NameToLayer("PlayerClone");
+		int originalLayerMask = 1 << LayerMask.NameToLayer("PlayerClone") | 1 << LayerMask.NameToLayer("Wall");
 		GameObject playerLocation = PlayerManager.Instance.PlayerInstance;
 		
 		if(clone != null)
@@ -289,7 +289,7 @@ public class MovementManager
 			// Enemies facing the player with their barrel get an extra push towards where they are facing.
 			
 			float angleToPlayer = (movement.AngleToPlayer() + 360) % 360;
-			enemyBaseScript.isFacingPlayer = zAngle > (angleToPlayer - 20) && zAngle < (angleToPlayer + 20);
+			enemyBaseScript.isFacingPlayer = Mathf.Abs(Mathf.DeltaAngle(zAngle, angleToPlayer)) < 20;
 			if(enemyBaseScript.isFacingBarrel && enemyBaseScript.isFacingPlayer) 
 			{
 				enemyRigidBody.AddForce(enemyRigidBody.gameObject.transform.right * ActualSpeed() * 0.5f);
