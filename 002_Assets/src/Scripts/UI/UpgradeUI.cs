@@ -65,6 +65,7 @@ public class UpgradeUI : MonoBehaviour
 		} 
 		else
 		{
+			BonusBox1.SetActive (true);
 			BonusBox1.GetComponent<BonusBox>().card = bonus1;
 			BonusBox1.GetComponent<BonusBox>().Index = 1;
 			BonusBox1.GetComponent<Image>().sprite = GetSprite(bonus1.MainBonus);
@@ -91,6 +92,7 @@ public class UpgradeUI : MonoBehaviour
 		} 
 		else
 		{
+			BonusBox3.SetActive (true);
 			BonusBox3.GetComponent<BonusBox>().card = bonus3;
 			BonusBox3.GetComponent<BonusBox>().Index = 3;
 			BonusBox3.GetComponent<Image>().sprite = GetSprite(bonus3.MainBonus);
