@@ -208,7 +208,7 @@ public class CombatTests
     [Fact]
     public void AnEnemyFacingABarrelHoldsItsFireAndStepsAside()
     {
-        var play = Level(1);
+        var play = Level(1).Do("frames 600");   // it has lived 13 s out of sight when it comes into view
         var row = Row(4);
         var enemy = First<Enemy3Script>();   // it stands and watches
         var script = enemy.GetComponent<EnemyBaseScript>();
@@ -228,6 +228,27 @@ public class CombatTests
         }
         Assert.True(held > 60);
         Assert.True(Math.Abs(enemy.transform.position.y - row[3].y) > 1f);
+    }
+
+    // A run with healers (level 8 without shields): one that waited 10 s with none to heal keeps its beam on a hurt enemy beside it
+    [Fact]
+    public void AHealerThatWaitedAloneKeepsItsBeamOnAHurtEnemyBesideIt()
+    {
+        var play = Level(8);
+        var row = Row(5);
+        var healer = First<EnemyHealerScript>();
+        healer.transform.position = row[4];
+        play.Do("frames 600");
+        var hurt = First<EnemyShooterScript>();
+        Health(hurt).health /= 4;
+        float health = Health(hurt).health;
+        hurt.transform.position = row[4] + new Vector3(-2.5f, 0, 0);
+        for (int i = 0; i < 240; i++)
+        {
+            play.Do("frames 1");
+            Assert.True(healer.GetComponent<EnemyHealerScript>().Beam.activeSelf);
+        }
+        Assert.True(Health(hurt).health > health);
     }
 
     [Fact]
