@@ -146,10 +146,7 @@ namespace UnityEngine
 		// Critically damped spring toward target (shortest way round), stepped by Time.deltaTime
 		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			float delta = (target - current) % 360f;
-			if (delta > 180f) delta -= 360f;
-			else if (delta < -180f) delta += 360f;
-			target = current + delta;
+			target = current + DeltaAngle(current, target);
 			float dt = Time.deltaTime;
 			smoothTime = Math.Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime, k = omega * dt;

@@ -159,6 +159,8 @@ public class EnemyBaseScript : MonoBehaviour
             Destroy(pointer);
             pointer = null;
         }
+        if (moveManager != null)
+            moveManager.OnDestroyed();
     }
 
     private void CheckIfFacingBarrel()
