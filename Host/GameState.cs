@@ -23,9 +23,7 @@ public static class GameState
                 {
                     if (!f.IsLiteral && !f.IsInitOnly)
                     {
-                        object value = f.GetValue(null);
-                        // a list is kept as a copy: the game's own one fills up during a run
-                        initial.Add((f, value is IList list && !(value is Array) ? Activator.CreateInstance(value.GetType(), list) : value));
+                        initial.Add((f, Copy(f.GetValue(null))));
                     }
                 }
             }
@@ -33,7 +31,10 @@ public static class GameState
         }
         foreach (var (field, value) in initial)
         {
-            field.SetValue(null, value is IList list && !(value is Array) ? Activator.CreateInstance(value.GetType(), list) : value);
+            field.SetValue(null, Copy(value));
         }
     }
+
+    // a list is kept and handed out as a copy: the game's own one fills up during a run
+    static object Copy(object value) => value is IList list && !(value is Array) ? Activator.CreateInstance(value.GetType(), list) : value;
 }
