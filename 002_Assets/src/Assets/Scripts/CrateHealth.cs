@@ -42,8 +42,8 @@ public class CrateHealth : MonoBehaviour
 		sr = GetComponent<SpriteRenderer>();
 		if ((bool)sr)
 		{
-			float num = UnityEngine.Random.Range(0.7f, 1f);
-			sr.color = new Color(num, num, num);
+			float shade = UnityEngine.Random.Range(0.7f, 1f);
+			sr.color = new Color(shade, shade, shade);
 		}
 		originalHealth = health;
 	}
@@ -72,17 +72,17 @@ public class CrateHealth : MonoBehaviour
 		}
 		if (GiveAmmoDrop)
 		{
-			int num = 0;
-			int num2 = (int)PlayerManager.Instance.GetCurrentFireType();
+			int fireType = 0;
+			int currentFireType = (int)PlayerManager.Instance.GetCurrentFireType();
 			for (int j = 500; j > 0; j--)
 			{
-				num = (int)GetRandomFireType();
-				if (num != num2)
+				fireType = (int)GetRandomFireType();
+				if (fireType != currentFireType)
 				{
 					break;
 				}
 			}
-			AmmoHelper.CreatePickupType((FireType)num, base.transform.position, ammoHelperScript);
+			AmmoHelper.CreatePickupType((FireType)fireType, base.transform.position, ammoHelperScript);
 		}
 		base.gameObject.SetActive(false);
 	}
@@ -176,19 +176,19 @@ public class CrateHealth : MonoBehaviour
 		}
 		else
 		{
-			float num = 0f;
-			float num2 = health / originalHealth;
-			if (num2 < 1f)
+			float destroyed = 0f;
+			float healthPercent = health / originalHealth;
+			if (healthPercent < 1f)
 			{
-				num = 0.2f + 0.2f * (1f - num2);
+				destroyed = 0.2f + 0.2f * (1f - healthPercent);
 			}
-			if (num2 > 0f)
+			if (healthPercent > 0f)
 			{
-				Mathf.Clamp(num, 0f, 1f);
+				Mathf.Clamp(destroyed, 0f, 1f);
 				if (DestroyedScript != null)
 				{
 					DestroyedScript.enabled = true;
-					DestroyedScript.Destroyed = num;
+					DestroyedScript.Destroyed = destroyed;
 				}
 			}
 		}
