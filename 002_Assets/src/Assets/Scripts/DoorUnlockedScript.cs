@@ -80,17 +80,17 @@ public class DoorUnlockedScript : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool playerNear = false;
 		if (PlayerManager.Instance.PlayerInstance != null)
 		{
-			flag = (PlayerManager.Instance.PlayerInstance.transform.position - base.transform.position).sqrMagnitude < 18f;
+			playerNear = (PlayerManager.Instance.PlayerInstance.transform.position - base.transform.position).sqrMagnitude < 18f;
 		}
 		if (LevelManager.Instance.CurrentStats.BossesRemaining > 0)
 		{
-			flag = false;
+			playerNear = false;
 		}
 		nextStateChange -= Time.deltaTime;
-		if (flag)
+		if (playerNear)
 		{
 			UpdateNear();
 		}
@@ -126,10 +126,10 @@ public class DoorUnlockedScript : MonoBehaviour
 			clipInfo.Category = AudioClipCategory.Interaction;
 			AudioManager.Instance.PlayClip(clipInfo);
 		}
-		if (state != 0 && nextStateChange <= 0f)
+		if (state != DoorState.Closed && nextStateChange <= 0f)
 		{
 			state--;
-			nextStateChange = 0.033f;
+			nextStateChange = StateLength;
 		}
 	}
 
@@ -147,7 +147,7 @@ public class DoorUnlockedScript : MonoBehaviour
 		if (state != DoorState.Open && nextStateChange <= 0f)
 		{
 			state++;
-			nextStateChange = 0.033f;
+			nextStateChange = StateLength;
 		}
 	}
 
@@ -193,34 +193,34 @@ public class DoorUnlockedScript : MonoBehaviour
 		{
 			NextLevel = PlayerManager.Instance.CurrentLevel + 1;
 		}
-		Rigidbody2D component = other.gameObject.GetComponent<Rigidbody2D>();
-		if ((bool)component)
+		Rigidbody2D body = other.gameObject.GetComponent<Rigidbody2D>();
+		if ((bool)body)
 		{
-			component.velocity = Vector3.zero;
-			component.angularVelocity = 0f;
+			body.velocity = Vector3.zero;
+			body.angularVelocity = 0f;
 		}
 		PlayerManager.Instance.Save();
-		PlayerScript component2 = other.gameObject.GetComponent<PlayerScript>();
-		if ((bool)component2)
+		PlayerScript playerScript = other.gameObject.GetComponent<PlayerScript>();
+		if ((bool)playerScript)
 		{
-			component2.ChangeToLevelState(PlayerLevelState.Exiting, NextLevel);
+			playerScript.ChangeToLevelState(PlayerLevelState.Exiting, NextLevel);
 		}
 	}
 
 	public void OnGUI()
 	{
-		if (state != 0 || PlayerManager.Instance.Mode == GameMode.Tutorial)
+		if (state != DoorState.Closed || PlayerManager.Instance.Mode == GameMode.Tutorial)
 		{
 			return;
 		}
-		Vector3 vector = Camera.main.WorldToScreenPoint(base.transform.position);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(base.transform.position);
 		if (NextLevel < 0)
 		{
-			GUI.Label(new Rect(vector.x - 40f, (float)Screen.height - vector.y - 40f, 80f, 80f), (PlayerManager.Instance.CurrentLevel + 1).ToString(), guiStyle);
+			GUI.Label(new Rect(screenPos.x - 40f, (float)Screen.height - screenPos.y - 40f, 80f, 80f), (PlayerManager.Instance.CurrentLevel + 1).ToString(), guiStyle);
 		}
 		else
 		{
-			GUI.Label(new Rect(vector.x - 40f, (float)Screen.height - vector.y - 40f, 80f, 80f), NextLevel.ToString(), guiStyle);
+			GUI.Label(new Rect(screenPos.x - 40f, (float)Screen.height - screenPos.y - 40f, 80f, 80f), NextLevel.ToString(), guiStyle);
 		}
 	}
 }
