@@ -43,10 +43,10 @@ public class DoorSwitchScript : MonoBehaviour
 	public void Update()
 	{
 		UpdateText();
-		bool flag = InputManager.Current.IsButtonHeld(InputManager.ButtonType.Interact);
-		bool flag2 = InputManager.Current.IsButtonUp(InputManager.ButtonType.Interact);
-		bool flag3 = InputManager.Current.IsButtonDown(InputManager.ButtonType.Interact);
-		if (showText && unlockedAmount < 100 && (flag3 || flag))
+		bool held = InputManager.Current.IsButtonHeld(InputManager.ButtonType.Interact);
+		bool released = InputManager.Current.IsButtonUp(InputManager.ButtonType.Interact);
+		bool pressed = InputManager.Current.IsButtonDown(InputManager.ButtonType.Interact);
+		if (showText && unlockedAmount < 100 && (pressed || held))
 		{
 			hackTime -= Time.deltaTime;
 			if (hackTime <= 0f)
@@ -84,7 +84,7 @@ public class DoorSwitchScript : MonoBehaviour
 		{
 			distanceToPlayer = (PlayerManager.Instance.PlayerInstance.transform.position - base.transform.position).sqrMagnitude;
 			showText = distanceToPlayer < 4f;
-			if (showText && !flag3 && !flag && unlockedAmount < 100)
+			if (showText && !pressed && !held && unlockedAmount < 100)
 			{
 				showText = PlayerManager.Instance.CanIBeGrabbed(base.gameObject, distanceToPlayer, "doorswitch");
 			}
