@@ -16,8 +16,8 @@ public class DebrisScript : MonoBehaviour
 	{
 		base.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-180, 180));
 		Vector3 localScale = base.transform.localScale;
-		float num = Random.Range(MinScale, MaxScale);
-		base.transform.localScale = new Vector3(localScale.x - num, localScale.y - num, localScale.z - num);
+		float shrink = Random.Range(MinScale, MaxScale);
+		base.transform.localScale = new Vector3(localScale.x - shrink, localScale.y - shrink, localScale.z - shrink);
 		switch (Random.Range(0, 4))
 		{
 		case 0:
@@ -35,10 +35,10 @@ public class DebrisScript : MonoBehaviour
 		}
 		if (ChangeColor)
 		{
-			num = Random.Range(0f, 0.9f);
-			SpriteRenderer component = GetComponent<SpriteRenderer>();
-			Color color = component.color;
-			component.color = new Color(color.r + num, color.g + num, color.b + num);
+			float shade = Random.Range(0f, 0.9f);
+			SpriteRenderer sr = GetComponent<SpriteRenderer>();
+			Color color = sr.color;
+			sr.color = new Color(color.r + shade, color.g + shade, color.b + shade);
 		}
 	}
 }
