@@ -39,7 +39,7 @@ public class EnemyHealthScript : MonoBehaviour {
     private bool setHealthForClass;
     private float healthPercent;
     private float nextColorChange;
-    private CameraScript cs;
+    private CameraScript cameraScript;
     private Camera mainCamera;
     #endregion
 
@@ -239,7 +239,7 @@ public class EnemyHealthScript : MonoBehaviour {
         }
 
         // find the camera
-        cs = GameObject.Find("Main Camera").GetComponent<CameraScript>();
+        cameraScript = GameObject.Find("Main Camera").GetComponent<CameraScript>();
 
         // setup the countdown gui style
         guiStyle = new GUIStyle();
@@ -428,7 +428,7 @@ public class EnemyHealthScript : MonoBehaviour {
 
 
         var viewPortPos = Camera.main.WorldToViewportPoint(transform.position);
-        cs.ShockWave(viewPortPos.x, viewPortPos.y);
+        cameraScript.ShockWave(viewPortPos.x, viewPortPos.y);
 
 
         EventManager.Instance.FireEvent(GameEvent.TutorialEvent, (int)TutorialEventType.EnemyDeath);
@@ -943,28 +943,28 @@ public class EnemyHealthScript : MonoBehaviour {
             }
 
             PlayerManager.Instance.persistent.DeathsByFireType[(int)ft]++;
-            var firetyp = fireType;
+            var weaponType = fireType;
 
             if (fireType == FireType.ScatterPellet)
             {
-                firetyp = FireType.Scatter;
+                weaponType = FireType.Scatter;
             }
             else if (fireType == FireType.ShotgunPellet)
             {
-                firetyp = FireType.Shotgun;
+                weaponType = FireType.Shotgun;
             }
 
-            if ((int)firetyp < (int)FireType.TimedSlowNotUpdated)
+            if ((int)weaponType < (int)FireType.TimedSlowNotUpdated)
             {
-                StatsManager.Instance.SendAmmoKillCount(fireType, firetyp);
+                StatsManager.Instance.SendAmmoKillCount(fireType, weaponType);
                 StatsManager.Instance.IncrementStat(StatType.Kills, 1);
                 StatsManager.Instance.IncrementStat(StatType.Experience, GetXP());
 
-                if (PlayerManager.Instance.persistent.DeathsByFireType[(int)firetyp] == PlayerManager.Instance.AmmoUnlockCount && 
-                    (int)firetyp < (int)FireType.TimedSlowNotUpdated && firetyp != FireType.Basic)
+                if (PlayerManager.Instance.persistent.DeathsByFireType[(int)weaponType] == PlayerManager.Instance.AmmoUnlockCount && 
+                    (int)weaponType < (int)FireType.TimedSlowNotUpdated && weaponType != FireType.Basic)
                 {
                     PlayerManager.Instance.persistent.ShowAmmoSelector = true;
-                    PlayerManager.Instance.ShowAchievement(PlayerManager.AchievementType.UnlockInitialAmmo, (int)firetyp);
+                    PlayerManager.Instance.ShowAchievement(PlayerManager.AchievementType.UnlockInitialAmmo, (int)weaponType);
                 }
             }
 
@@ -1098,9 +1098,9 @@ public class EnemyHealthScript : MonoBehaviour {
                     DestroyedScript3.Destroyed += increment;
                 }
 
-                foreach (var destroyey in OtherDestroyFxArray)
+                foreach (var destroy in OtherDestroyFxArray)
                 {
-                    destroyey.Destroyed += increment;
+                    destroy.Destroyed += increment;
                 }
 
                 var scale = transform.localScale.x + (0.7f * Time.deltaTime);
@@ -1309,11 +1309,11 @@ public class EnemyHealthScript : MonoBehaviour {
     #region Internal
     float GetAmmoScale(EnemySquadType est, FireType ft)
     {
-        var ids = PlayerManager.Instance.ammoMapping[est];
+        var scales = PlayerManager.Instance.ammoMapping[est];
 
-        if (ids.ContainsKey(ft))
+        if (scales.ContainsKey(ft))
         {
-            return ids[ft];
+            return scales[ft];
         }
         
         return 1.0f;
@@ -1403,11 +1403,11 @@ public class EnemyHealthScript : MonoBehaviour {
                 LevelManager.Instance.CurrentStats.EnemiesCreated++;
 
                 var go = Instantiate(EnemyPrefab, spawn.transform.position, Quaternion.identity) as GameObject;
-                var base_ = EnemyBaseScript.GetBaseScript(go);
+                var enemyBase = EnemyBaseScript.GetBaseScript(go);
 
-                if (base_)
+                if (enemyBase)
                 {
-                    base_.ImmuneToDamageLength = 0.55f;
+                    enemyBase.ImmuneToDamageLength = 0.55f;
                 }
             }
         }
