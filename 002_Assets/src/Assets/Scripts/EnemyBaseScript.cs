@@ -165,7 +165,7 @@ public class EnemyBaseScript : MonoBehaviour
 
     private void CheckIfFacingBarrel()
     {
-        var barrelPosition = 16.0f;
+        var barrelRangeSqr = 16.0f;
         isFacingBarrel = false;
 
         for (var i = 0; i < LevelManager.Instance.RedBarrels.Length; ++i)
@@ -176,7 +176,7 @@ public class EnemyBaseScript : MonoBehaviour
             {
                 var length = (this.transform.position - Barrel.transform.position).sqrMagnitude;
 
-                if (length < (barrelPosition))
+                if (length < (barrelRangeSqr))
                 {
                     isFacingBarrel = CanSeeObject(Barrel);
                     return;
@@ -192,7 +192,7 @@ public class EnemyBaseScript : MonoBehaviour
             {
                 var length = (this.transform.position - Barrel.transform.position).sqrMagnitude;
 
-                if (length < (barrelPosition))
+                if (length < (barrelRangeSqr))
                 {
                     isFacingBarrel = CanSeeObject(Barrel);
                     return;
@@ -208,7 +208,7 @@ public class EnemyBaseScript : MonoBehaviour
             {
                 var length = (this.transform.position - Barrel.transform.position).sqrMagnitude;
 
-                if (length < (barrelPosition))
+                if (length < (barrelRangeSqr))
                 {
                     isFacingBarrel = CanSeeObject(Barrel);
                     return;
@@ -251,10 +251,10 @@ public class EnemyBaseScript : MonoBehaviour
         {
             var distance = 2.0f;
 
-            var currentSpeed = moveManager.movement.DistanceToPlayer();
-            if (currentSpeed < 3000.0f)
+            var distanceToPlayer = moveManager.movement.DistanceToPlayer();
+            if (distanceToPlayer < 3000.0f)
             {
-                distance = 2.0f + ((3000.0f - currentSpeed) / 300.0f);
+                distance = 2.0f + ((3000.0f - distanceToPlayer) / 300.0f);
             }
 
             if (this.transform.position != Vector3.zero && realAge > 2.0f)
