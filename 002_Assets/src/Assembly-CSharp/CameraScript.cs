@@ -400,9 +400,9 @@ public class CameraScript : CameraFadeBehavior {
 		EventManager.Instance.FireEvent(GameEvent.BonusChanged, (int)card.MainBonus);			
 	}
 
-	private void GoToLevel(int l)
+	private void GoToLevel(int level)
 	{
-		for (int i = 2; i <= l; i ++) {
+		for (int i = 2; i <= level; i ++) {
 			PlayerManager.Instance.ResetForLevel( i );
 			AddPowerup();
 		}
@@ -631,11 +631,11 @@ public class CameraScript : CameraFadeBehavior {
 			{
 				if (HudScript && HudScript.InfoText)
 				{
-					string color = "<color=\"" + LevelManager.Instance.InfoDataArray[curLine].color + "\">";
-					color += LevelManager.Instance.InfoDataArray[curLine].text;
-					color += "</color>";
-					color += "\n";
-					HudScript.InfoText.text += color;
+					string line = "<color=\"" + LevelManager.Instance.InfoDataArray[curLine].color + "\">";
+					line += LevelManager.Instance.InfoDataArray[curLine].text;
+					line += "</color>";
+					line += "\n";
+					HudScript.InfoText.text += line;
 				}
 				curLine ++;
 				if (curLine == 12)
