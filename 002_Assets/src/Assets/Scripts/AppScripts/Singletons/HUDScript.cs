@@ -494,11 +494,11 @@ public class HUDScript : MonoBehaviour
         animationState = HUDAnimationState.GoingOut;
     }
 
-    private string GetModString(AccuracyModifier primaryAccuracyModifier, SpeedModifier primarySpeedModifier, DamageModifier primaryDamageModifier)
+    private string GetModString(AccuracyModifier accuracyModifier, SpeedModifier speedModifier, DamageModifier damageModifier)
     {
         var sb = string.Empty;
 
-        switch (primaryAccuracyModifier)
+        switch (accuracyModifier)
         {
             case AccuracyModifier.Normal:
                 sb += ".";
@@ -514,7 +514,7 @@ public class HUDScript : MonoBehaviour
                 break;
         }
 
-        switch (primarySpeedModifier)
+        switch (speedModifier)
         {
             case SpeedModifier.Normal:
                 sb += " .";
@@ -529,7 +529,7 @@ public class HUDScript : MonoBehaviour
                 break;
         }
 
-        switch (primaryDamageModifier)
+        switch (damageModifier)
         {
             case DamageModifier.Normal:
                 sb += " .";
