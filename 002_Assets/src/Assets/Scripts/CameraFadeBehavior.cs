@@ -158,10 +158,10 @@ public class CameraFadeBehavior : MonoBehaviour {
     public virtual void Start()
     {
         curtain = GetComponent<CameraFilterPack_Colors_Brightness>();
-        var s = GameObject.Find("EventSystem");
-        if(s != null)
+        var go = GameObject.Find("EventSystem");
+        if(go != null)
         {
-            eventSystem = s.GetComponent<EventSystem>();
+            eventSystem = go.GetComponent<EventSystem>();
             if (eventSystem != null && PlayerManager.Instance.persistent.inputType != InputType.Controller)
             {
                 eventSystem.firstSelectedGameObject = null;
