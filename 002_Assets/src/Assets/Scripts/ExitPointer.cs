@@ -23,12 +23,12 @@ public class ExitPointer : MonoBehaviour
 
 	public void Update()
 	{
-		Vector3 lhs = Vector3.zero;
+		Vector3 toDoor = Vector3.zero;
 		if (doorObject != null)
 		{
-			lhs = doorObject.transform.position - base.transform.position;
+			toDoor = doorObject.transform.position - base.transform.position;
 		}
-		if (lhs.sqrMagnitude < 16f)
+		if (toDoor.sqrMagnitude < 16f)
 		{
 			myRenderer.enabled = false;
 		}
@@ -36,8 +36,8 @@ public class ExitPointer : MonoBehaviour
 		{
 			myRenderer.enabled = true;
 		}
-		lhs.Normalize();
-		float num = Mathf.Atan2(lhs.y, lhs.x) * 57.29578f;
-		base.transform.rotation = Quaternion.Euler(0f, 0f, num - 90f);
+		toDoor.Normalize();
+		float angle = Mathf.Atan2(toDoor.y, toDoor.x) * Mathf.Rad2Deg;
+		base.transform.rotation = Quaternion.Euler(0f, 0f, angle - 90f);
 	}
 }
