@@ -27,14 +27,14 @@ public class ExplosionDamage : MonoBehaviour
 		{
 			return;
 		}
-		float num = 0.4f * (float)PlayerManager.Instance.CurrentLevel;
-		string text = other.gameObject.name;
+		float levelScale = 0.4f * (float)PlayerManager.Instance.CurrentLevel;
+		string otherName = other.gameObject.name;
 		if (other.gameObject.CompareTag("Player") && !PlayerManager.Instance.ImmuneToExplosiveDamage)
 		{
-			PlayerHealthScript component = other.gameObject.GetComponent<PlayerHealthScript>();
-			if (component != null)
+			PlayerHealthScript playerHealth = other.gameObject.GetComponent<PlayerHealthScript>();
+			if (playerHealth != null)
 			{
-				component.ApplyDamage((float)Damage * num, EnemyFireType.Explosion);
+				playerHealth.ApplyDamage((float)Damage * levelScale, EnemyFireType.Explosion);
 			}
 			hitObjects.Add(other.gameObject);
 		}
@@ -42,47 +42,47 @@ public class ExplosionDamage : MonoBehaviour
 		{
 			if (!other.name.CustomStartsWith("shield"))
 			{
-				EnemyHealthScript component2 = other.gameObject.GetComponent<EnemyHealthScript>();
-				if (component2 != null)
+				EnemyHealthScript enemyHealth = other.gameObject.GetComponent<EnemyHealthScript>();
+				if (enemyHealth != null)
 				{
-					component2.ApplyEnemyDamage((float)Damage * num, FireType.PlayerExplosion);
+					enemyHealth.ApplyEnemyDamage((float)Damage * levelScale, FireType.PlayerExplosion);
 				}
 				hitObjects.Add(other.gameObject);
 			}
 		}
-		else if (text.CustomStartsWith("Red"))
+		else if (otherName.CustomStartsWith("Red"))
 		{
-			RedBarrelHealth component3 = other.gameObject.GetComponent<RedBarrelHealth>();
-			if (component3 != null)
+			RedBarrelHealth redBarrel = other.gameObject.GetComponent<RedBarrelHealth>();
+			if (redBarrel != null)
 			{
-				component3.ApplyDamage((float)Damage * num);
+				redBarrel.ApplyDamage((float)Damage * levelScale);
 			}
 			hitObjects.Add(other.gameObject);
 		}
-		else if (text.CustomStartsWith("Gre"))
+		else if (otherName.CustomStartsWith("Gre"))
 		{
-			GreenBarrelHealthScript component4 = other.gameObject.GetComponent<GreenBarrelHealthScript>();
-			if (component4 != null)
+			GreenBarrelHealthScript greenBarrel = other.gameObject.GetComponent<GreenBarrelHealthScript>();
+			if (greenBarrel != null)
 			{
-				component4.ApplyDamage((float)Damage * num);
+				greenBarrel.ApplyDamage((float)Damage * levelScale);
 			}
 			hitObjects.Add(other.gameObject);
 		}
-		else if (text.CustomStartsWith("Yel"))
+		else if (otherName.CustomStartsWith("Yel"))
 		{
-			YellowBarrelHealthScript component5 = other.gameObject.GetComponent<YellowBarrelHealthScript>();
-			if (component5 != null)
+			YellowBarrelHealthScript yellowBarrel = other.gameObject.GetComponent<YellowBarrelHealthScript>();
+			if (yellowBarrel != null)
 			{
-				component5.ApplyDamage((float)Damage * num);
+				yellowBarrel.ApplyDamage((float)Damage * levelScale);
 			}
 			hitObjects.Add(other.gameObject);
 		}
-		else if (text.CustomStartsWith("Cra"))
+		else if (otherName.CustomStartsWith("Cra"))
 		{
-			CrateHealth component6 = other.gameObject.GetComponent<CrateHealth>();
-			if (component6 != null)
+			CrateHealth crate = other.gameObject.GetComponent<CrateHealth>();
+			if (crate != null)
 			{
-				component6.ApplyDamage((float)Damage * num);
+				crate.ApplyDamage((float)Damage * levelScale);
 			}
 			hitObjects.Add(other.gameObject);
 		}
