@@ -35,15 +35,15 @@ public class GrabGunImprovementScript : MonoBehaviour
 
 	public void Update()
 	{
-		float num = 9f;
+		float showTextDistanceSqr = 9f;
 		if (PlayerManager.Instance.largerItemPickupDistance)
 		{
-			num = 18f;
+			showTextDistanceSqr = 18f;
 		}
 		if (PlayerManager.Instance.PlayerInstance != null)
 		{
 			distanceToPlayer = (PlayerManager.Instance.PlayerInstance.transform.position - base.transform.position).sqrMagnitude;
-			showText = distanceToPlayer < num;
+			showText = distanceToPlayer < showTextDistanceSqr;
 			if (showText)
 			{
 				showText = PlayerManager.Instance.CanIBeGrabbed(base.gameObject, distanceToPlayer, "gunimprovement");
