@@ -56,19 +56,19 @@ public class GreenBarrelHealthScript : MonoBehaviour
 		}
 		else
 		{
-			float num = 0f;
-			float num2 = health / originalHealth;
-			if (num2 < 1f)
+			float destroyedAmount = 0f;
+			float healthRate = health / originalHealth;
+			if (healthRate < 1f)
 			{
-				num = 0.2f + 0.2f * (1f - num2);
+				destroyedAmount = 0.2f + 0.2f * (1f - healthRate);
 			}
-			if (num2 > 0f)
+			if (healthRate > 0f)
 			{
-				Mathf.Clamp(num, 0f, 1f);
+				Mathf.Clamp(destroyedAmount, 0f, 1f);
 				if (DestroyedScript != null)
 				{
 					DestroyedScript.enabled = true;
-					DestroyedScript.Destroyed = num;
+					DestroyedScript.Destroyed = destroyedAmount;
 				}
 			}
 		}
