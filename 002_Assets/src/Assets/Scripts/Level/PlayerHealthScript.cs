@@ -226,13 +226,13 @@ public class PlayerHealthScript : MonoBehaviour
 			PlayerManager.Instance.Lives--;
 			if (PlayerManager.Instance.Lives > 0)
 			{
-				AudioClipInfo c = AudioManager.Instance.GetClipInfo();
+				AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 				
-				c.AlterPitch = false;
-				c.Origin = transform.position;
-				c.SoundEffect = SoundEffects.ExtraLife;
-				c.Category = AudioClipCategory.MustHear;
-				AudioManager.Instance.PlayClip(c);
+				clipInfo.AlterPitch = false;
+				clipInfo.Origin = transform.position;
+				clipInfo.SoundEffect = SoundEffects.ExtraLife;
+				clipInfo.Category = AudioClipCategory.MustHear;
+				AudioManager.Instance.PlayClip(clipInfo);
 
 
 				TagManager.Instance().AddFlashingTag(transform.position, "Extra life used!");
@@ -255,13 +255,13 @@ public class PlayerHealthScript : MonoBehaviour
             }
             else
             {
-                AudioClipInfo c = AudioManager.Instance.GetClipInfo();
+                AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 
-			    c.AlterPitch = false;
-			    c.Origin = transform.position;
-			    c.SoundEffect = SoundEffects.FireCrackleSound;
-			    c.Category = AudioClipCategory.Ambient;
-			    AudioManager.Instance.PlayClip(c);
+			    clipInfo.AlterPitch = false;
+			    clipInfo.Origin = transform.position;
+			    clipInfo.SoundEffect = SoundEffects.FireCrackleSound;
+			    clipInfo.Category = AudioClipCategory.Ambient;
+			    AudioManager.Instance.PlayClip(clipInfo);
 
 			    burnElapsedTime = Time.time;
             }
@@ -275,13 +275,13 @@ public class PlayerHealthScript : MonoBehaviour
 		if (PlayerManager.Instance.Mode != GameMode.Arena && PlayerManager.Instance.CurrentLevel != 0)
 			StatsManager.Instance.IncrementStat(StatType.Deaths, 1);
 		
-		AudioClipInfo a = AudioManager.Instance.GetClipInfo();
+		AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 		
-		a.AlterPitch = true;
-		a.Origin = transform.position;
-		a.SoundEffect = SoundEffects.ExplodeSound;
-		a.Category = AudioClipCategory.MustHear;
-		AudioManager.Instance.PlayClip(a);
+		clipInfo.AlterPitch = true;
+		clipInfo.Origin = transform.position;
+		clipInfo.SoundEffect = SoundEffects.ExplodeSound;
+		clipInfo.Category = AudioClipCategory.MustHear;
+		AudioManager.Instance.PlayClip(clipInfo);
 		
 		PlayerManager.Instance.Health = 0;
 		PlayerManager.Instance.SetShake(40, gameObject.GetComponent<SpriteRenderer>());
