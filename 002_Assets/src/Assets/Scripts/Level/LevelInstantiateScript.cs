@@ -132,8 +132,8 @@ public class LevelInstantiateScript : LevelBase
             SetPixel((int)pastLocation.x, (int)(mapGenerator.BoardHeight - 1 - pastLocation.y), Color.white);
         }
 
-        int kp = LevelManager.Instance.LevelEnemies.Count;
-        for (int k = 0; k < kp; k++)
+        int enemyCount = LevelManager.Instance.LevelEnemies.Count;
+        for (int k = 0; k < enemyCount; k++)
         {
             GameObject e = LevelManager.Instance.LevelEnemies[k];
             if (e && e.activeSelf)
@@ -859,7 +859,7 @@ public class LevelInstantiateScript : LevelBase
             }
     }
 
-    private void BuildSquadN(int count, List<GameObject> list, EnemyStrength es, int _idx=-1)
+    private void BuildSquadN(int count, List<GameObject> list, EnemyStrength es, int forcedIdx=-1)
     {
         if (count == 0 || list == null || list.Count == 0)
         {
@@ -874,9 +874,9 @@ public class LevelInstantiateScript : LevelBase
             {
                 fail++;
                 int idx = UnityEngine.Random.Range(0, list.Count);
-                if (_idx >= 0)
+                if (forcedIdx >= 0)
                 {
-                    idx = _idx;
+                    idx = forcedIdx;
                 }
                 g = list[idx];
             } while ((EnemyBaseScript.GetBaseScript(g).Strength != es) && ((EnemyBaseScript.GetBaseScript(g).Strength != EnemyStrength.Any) && fail < 500));
@@ -1519,18 +1519,18 @@ public class LevelInstantiateScript : LevelBase
             ammostr = LevelManager.Instance.YellowBarrels.Length;
         }
         int index;
-        GameObject enemy;
-        YellowBarrelHealthScript ehs;
+        GameObject barrel;
+        YellowBarrelHealthScript barrelHealth;
         do
         {
             index = UnityEngine.Random.Range(0, LevelManager.Instance.YellowBarrels.Length);
-            enemy = LevelManager.Instance.YellowBarrels[index];
-            if (enemy)
+            barrel = LevelManager.Instance.YellowBarrels[index];
+            if (barrel)
             {
-                ehs = enemy.GetComponent<YellowBarrelHealthScript>();
-                if ((!ehs.GivePickup))
+                barrelHealth = barrel.GetComponent<YellowBarrelHealthScript>();
+                if ((!barrelHealth.GivePickup))
                 {
-                    ehs.GivePickup = true;
+                    barrelHealth.GivePickup = true;
                     ammostr--;
                 }
             }
@@ -1555,18 +1555,18 @@ public class LevelInstantiateScript : LevelBase
             ammorate = LevelManager.Instance.RedBarrels.Length;
         }
         int index;
-        GameObject enemy;
-        RedBarrelHealth ehs;
+        GameObject barrel;
+        RedBarrelHealth barrelHealth;
         do
         {
             index = UnityEngine.Random.Range(0, LevelManager.Instance.RedBarrels.Length);
-            enemy = LevelManager.Instance.RedBarrels[index];
-            if (enemy)
+            barrel = LevelManager.Instance.RedBarrels[index];
+            if (barrel)
             {
-                ehs = enemy.GetComponent<RedBarrelHealth>();
-                if ((!ehs.GivePickup))
+                barrelHealth = barrel.GetComponent<RedBarrelHealth>();
+                if ((!barrelHealth.GivePickup))
                 {
-                    ehs.GivePickup = true;
+                    barrelHealth.GivePickup = true;
                     ammorate--;
                 }
             }
@@ -1585,8 +1585,8 @@ public class LevelInstantiateScript : LevelBase
         }
 
         int count = 500;
-        int num = System.Math.Min(min, max);
-        for (int x = 0; x < num; )
+        int propCount = System.Math.Min(min, max);
+        for (int x = 0; x < propCount; )
         {
             if (--count == 0)
             {
@@ -1620,8 +1620,8 @@ public class LevelInstantiateScript : LevelBase
         }
 
         int count = 500;
-        int num = System.Math.Min(min, max);
-        for (int x = 0; x < num; )
+        int propCount = System.Math.Min(min, max);
+        for (int x = 0; x < propCount; )
         {
             if (--count == 0)
             {
@@ -1655,8 +1655,8 @@ public class LevelInstantiateScript : LevelBase
         }
 
         int count = 500;
-        int num = System.Math.Min(min, max);
-        for (int x = 0; x < num; )
+        int propCount = System.Math.Min(min, max);
+        for (int x = 0; x < propCount; )
         {
             if (--count == 0)
             {
@@ -1690,8 +1690,8 @@ public class LevelInstantiateScript : LevelBase
         }
 
         int count = 500;
-        int num = System.Math.Min(min, max);
-        for (int x = 0; x < num; )
+        int propCount = System.Math.Min(min, max);
+        for (int x = 0; x < propCount; )
         {
             if (--count == 0)
             {
@@ -1857,10 +1857,10 @@ public class LevelInstantiateScript : LevelBase
 
 
             go.name = "Barrier";
-            MovingDoorScript dor = go.GetComponent<MovingDoorScript>();
-            dor.IsHorizontal = false;
-            dor.StartLocation = new Vector3(st_x, -st_y, 0);
-            dor.EndLocation = new Vector3(en_x, -en_y, 0);
+            MovingDoorScript door = go.GetComponent<MovingDoorScript>();
+            door.IsHorizontal = false;
+            door.StartLocation = new Vector3(st_x, -st_y, 0);
+            door.EndLocation = new Vector3(en_x, -en_y, 0);
 
 
             return 1;
@@ -1885,10 +1885,10 @@ public class LevelInstantiateScript : LevelBase
 
 
             go.name = "Barrier";
-            MovingDoorScript dor = go.GetComponent<MovingDoorScript>();
-            dor.IsHorizontal = true;
-            dor.StartLocation = new Vector3(st_x, -st_y, 0);
-            dor.EndLocation = new Vector3(en_x, -en_y, 0);
+            MovingDoorScript door = go.GetComponent<MovingDoorScript>();
+            door.IsHorizontal = true;
+            door.StartLocation = new Vector3(st_x, -st_y, 0);
+            door.EndLocation = new Vector3(en_x, -en_y, 0);
 
             return 1;
         }
