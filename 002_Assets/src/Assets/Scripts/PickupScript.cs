@@ -38,15 +38,15 @@ public class PickupScript : MonoBehaviour
 
 	public void Update()
 	{
-		float num = 9f;
+		float grabDistanceSqr = 9f;
 		if (PlayerManager.Instance.largerItemPickupDistance)
 		{
-			num = 18f;
+			grabDistanceSqr = 18f;
 		}
 		if (PlayerManager.Instance.PlayerInstance != null)
 		{
 			distanceToPlayer = (PlayerManager.Instance.PlayerInstance.transform.position - base.transform.position).sqrMagnitude;
-			showText = distanceToPlayer < num;
+			showText = distanceToPlayer < grabDistanceSqr;
 			if (showText)
 			{
 				showText = PlayerManager.Instance.CanIBeGrabbed(base.gameObject, distanceToPlayer, "pickup");
@@ -136,10 +136,10 @@ public class PickupScript : MonoBehaviour
 			return Strings.BombAdded;
 		case PickupType.Health:
 		{
-			string text = string.Format(Strings.HealthAdded, pm.RadiationDamage.ToString("F1"));
+			string tagText = string.Format(Strings.HealthAdded, pm.RadiationDamage.ToString("F1"));
 			pm.RadiationDamage = 0f;
 			pm.Health = pm.MaxHealth;
-			return text;
+			return tagText;
 		}
 		case PickupType.AmmoType:
 			// the first type taken adds the second slot; after that a type replaces the current one
