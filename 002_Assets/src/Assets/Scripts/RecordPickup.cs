@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RecordPickup : MonoBehaviour
 {
-    private bool improved = false;
+    private bool collected = false;
 
     private bool showText;
     private float distanceToPlayer = 0f;
@@ -36,16 +36,16 @@ public class RecordPickup : MonoBehaviour
     {
         PlayerManager.Instance.ShowText(Strings.Record, transform.position, showText, instanceID, false);
 
-        float mod = 9.0f;
+        float grabDistanceSqr = 9.0f;
         if (PlayerManager.Instance.largerItemPickupDistance)
         {
-            mod = 18.0f;
+            grabDistanceSqr = 18.0f;
         }
 
         if (PlayerManager.Instance.PlayerInstance != null)
         {
             distanceToPlayer = (PlayerManager.Instance.PlayerInstance.transform.position - transform.position).sqrMagnitude;
-            showText = distanceToPlayer < mod;
+            showText = distanceToPlayer < grabDistanceSqr;
 
             if (showText)
                 showText = PlayerManager.Instance.CanIBeGrabbed(this.gameObject, distanceToPlayer, "Record");
@@ -56,7 +56,7 @@ public class RecordPickup : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            if (!improved)
+            if (!collected)
             {
                 PlayerManager.Instance.persistent.RecordsUnlocked++;
                 StatsManager.Instance.SendRecordCount();
@@ -80,7 +80,7 @@ public class RecordPickup : MonoBehaviour
                 PlayerManager.Instance.ShowAchievement(PlayerManager.AchievementType.Record, 0);
                 PlayerManager.Instance.ClearGrabbed();
                 PlayerManager.Instance.ClearText(instanceID);
-                improved = true;
+                collected = true;
             }
             gameObject.SetActive(false);
         }
