@@ -56,19 +56,19 @@ public class RedBarrelHealth : MonoBehaviour
 		}
 		else
 		{
-			float num = 0f;
-			float num2 = health / originalHealth;
-			if (num2 < 1f)
+			float destroyedAmount = 0f;
+			float healthFraction = health / originalHealth;
+			if (healthFraction < 1f)
 			{
-				num = 0.2f + 0.2f * (1f - num2);
+				destroyedAmount = 0.2f + 0.2f * (1f - healthFraction);
 			}
-			if (num2 > 0f)
+			if (healthFraction > 0f)
 			{
-				Mathf.Clamp(num, 0f, 1f);
+				Mathf.Clamp(destroyedAmount, 0f, 1f);
 				if (DestroyedScript != null)
 				{
 					DestroyedScript.enabled = true;
-					DestroyedScript.Destroyed = num;
+					DestroyedScript.Destroyed = destroyedAmount;
 				}
 			}
 		}
@@ -88,11 +88,11 @@ public class RedBarrelHealth : MonoBehaviour
 		}
 	}
 
-	public void ApplyDamage(float d)
+	public void ApplyDamage(float damage)
 	{
 		if (!(health <= 0f))
 		{
-			health -= d;
+			health -= damage;
 			if (health <= 0f)
 			{
 				StatsManager.Instance.IncrementStat(StatType.Experience, 5);
