@@ -19,8 +19,8 @@ public class RadiationRingScript : MonoBehaviour
                 {
                     XBoxManager.Instance.Vibrate(VibrationStrength.Small);
 
-                    var ht = other.gameObject.GetComponent<PlayerHealthScript>();
-                    ht.ApplyDamage(baseScript.RamDamage, EnemyFireType.Radiation, null);
+                    var playerHealth = other.gameObject.GetComponent<PlayerHealthScript>();
+                    playerHealth.ApplyDamage(baseScript.RamDamage, EnemyFireType.Radiation, null);
                     PlayerManager.Instance.RadiationDamage++;
 
                     var clip = AudioManager.Instance.GetClipInfo();
