@@ -17,8 +17,7 @@ public class MoveSpiritToDestination : MonoBehaviour
         diff.Normalize();
 
         float rot_z = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
-        Quaternion rot = transform.rotation;
-        Vector3 eulerAngles = rot.eulerAngles;
+        Vector3 eulerAngles = transform.rotation.eulerAngles;
         transform.rotation = Quaternion.Euler(eulerAngles.x, eulerAngles.y, rot_z - 90);
 
         myRigidBody = GetComponent<Rigidbody2D>();
