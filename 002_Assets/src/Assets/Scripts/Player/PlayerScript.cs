@@ -53,7 +53,7 @@ public class PlayerScript : MonoBehaviour
     private bool fireLeft;
     private Rigidbody2D rigidBody;
     private PlayerHelperScript helperScript;
-    private PlayerHealthScript heathScript;
+    private PlayerHealthScript healthScript;
     private _2dxFX_DestroyedFX destroyScript;
     private _2dxFX_BlackHole blackholeScript;
     private _2dxFX_Teleportation teleportScript;
@@ -137,7 +137,7 @@ public class PlayerScript : MonoBehaviour
         leftInidicator.gameObject.SetActive(false);
         rightIndicator.gameObject.SetActive(false);
 
-        heathScript = GetComponent<PlayerHealthScript>();
+        healthScript = GetComponent<PlayerHealthScript>();
         destroyScript = GetComponent<_2dxFX_DestroyedFX>();
         blackholeScript = GetComponent<_2dxFX_BlackHole>();
         teleportScript = GetComponent<_2dxFX_Teleportation>();
@@ -243,8 +243,7 @@ public class PlayerScript : MonoBehaviour
         }
 
         LevelManager.Instance.CurrentStats.EndTime = Time.time;
-        float f = LevelManager.Instance.CurrentStats.EndTime - LevelManager.Instance.CurrentStats.StartTime;
-        PlayerManager.Instance.TimeSoFar += f;
+        PlayerManager.Instance.TimeSoFar += LevelManager.Instance.CurrentStats.EndTime - LevelManager.Instance.CurrentStats.StartTime;
 
         SaveLevelState();
         bool killedAll = (LevelManager.Instance.CurrentStats.EnemiesKilled == LevelManager.Instance.CurrentStats.EnemiesCreated);           
@@ -564,12 +563,12 @@ public class PlayerScript : MonoBehaviour
 
     void UpdateMovement()
     {
-        Vector2 v2 = InputManager.Current.StickValue(InputManager.StickType.MoveDirection);        
+        Vector2 moveInput = InputManager.Current.StickValue(InputManager.StickType.MoveDirection);        
         float adjustedSpeed = speed * PlayerManager.Instance.SpeedMultiplier;
         float minVolume = 0.1f * PlayerManager.Instance.persistent.SoundEffectVolume * PlayerManager.Instance.persistent.MasterVolume;
         float maxVolume = 0.6f * PlayerManager.Instance.persistent.SoundEffectVolume * PlayerManager.Instance.persistent.MasterVolume; ;
         
-        if (v2 != Vector2.zero)
+        if (moveInput != Vector2.zero)
         {
             engineAudio.volume += 0.01f;
             if (engineAudio.volume > maxVolume)
@@ -582,31 +581,31 @@ public class PlayerScript : MonoBehaviour
                 engineAudio.volume = minVolume;
         }
 
-        if (!hitTop && v2.y > 0)
-            rigidBody.AddForce(Vector3.up * adjustedSpeed * v2.y * Time.deltaTime * 100);            
+        if (!hitTop && moveInput.y > 0)
+            rigidBody.AddForce(Vector3.up * adjustedSpeed * moveInput.y * Time.deltaTime * 100);            
 
-        if (!hitBottom && v2.y < 0)            
-            rigidBody.AddForce(Vector3.up * adjustedSpeed * v2.y * Time.deltaTime * 100);            
+        if (!hitBottom && moveInput.y < 0)            
+            rigidBody.AddForce(Vector3.up * adjustedSpeed * moveInput.y * Time.deltaTime * 100);            
         
-        if (!hitRight && v2.x > 0)            
-            rigidBody.AddForce(Vector3.right * adjustedSpeed * v2.x * Time.deltaTime * 100);            
+        if (!hitRight && moveInput.x > 0)            
+            rigidBody.AddForce(Vector3.right * adjustedSpeed * moveInput.x * Time.deltaTime * 100);            
         
-        if (!hitLeft && v2.x < 0)            
-            rigidBody.AddForce(Vector3.right * adjustedSpeed * v2.x * Time.deltaTime * 100);            
+        if (!hitLeft && moveInput.x < 0)            
+            rigidBody.AddForce(Vector3.right * adjustedSpeed * moveInput.x * Time.deltaTime * 100);            
 
         if (PlayerManager.Instance.persistent.inputType == InputType.MouseKeyboardNoAim)
         {
-            if (v2 == Vector2.zero)
+            if (moveInput == Vector2.zero)
                 rigidBody.velocity *= 0.82f;
 
-            if (rigidBody.velocity.x > 0 && v2.x < 0)
+            if (rigidBody.velocity.x > 0 && moveInput.x < 0)
                 rigidBody.AddForce(-Vector3.right * adjustedSpeed * 2.0f * Time.deltaTime * 100);
-            else if (rigidBody.velocity.x < 0 && v2.x > 0)
+            else if (rigidBody.velocity.x < 0 && moveInput.x > 0)
                 rigidBody.AddForce(Vector3.right * adjustedSpeed * 2.0f * Time.deltaTime * 100);
 
-            if (rigidBody.velocity.y > 0 && v2.y < 0)
+            if (rigidBody.velocity.y > 0 && moveInput.y < 0)
                 rigidBody.AddForce(-Vector3.up * adjustedSpeed * 2.0f * Time.deltaTime * 100);
-            else if (rigidBody.velocity.y < 0 && v2.y > 0)
+            else if (rigidBody.velocity.y < 0 && moveInput.y > 0)
                 rigidBody.AddForce(Vector3.up * adjustedSpeed * 2.0f * Time.deltaTime * 100);
         }
     }
@@ -926,9 +925,9 @@ public class PlayerScript : MonoBehaviour
 
     CommonShotBase GetCommonShotBaseScript(GameObject go)
     {
-        PlayerSmartBulletScript pfs = go.GetComponent<PlayerSmartBulletScript>();
-        if (pfs != null)
-            return pfs;
+        PlayerSmartBulletScript smartBullet = go.GetComponent<PlayerSmartBulletScript>();
+        if (smartBullet != null)
+            return smartBullet;
 
         return null;
     }
@@ -1018,7 +1017,7 @@ public class PlayerScript : MonoBehaviour
             
         if (LevelManager.Instance.CurrentMap.Map[(int)newLocation.y, (int)newLocation.x].Type == '#')
         {
-            heathScript.ApplyDamage(float.MaxValue, EnemyFireType.Crushed);
+            healthScript.ApplyDamage(float.MaxValue, EnemyFireType.Crushed);
         }
 
         PlayerManager.Instance.CurrentRoom = (int)LevelManager.Instance.CurrentMap.Map[(int)newLocation.y, (int)newLocation.x].RoomNumber;     
@@ -1231,7 +1230,7 @@ public class PlayerScript : MonoBehaviour
 
         if (crushDamageCounter >= 15)
         {
-            heathScript.ApplyDamage(float.MaxValue, EnemyFireType.Crushed);
+            healthScript.ApplyDamage(float.MaxValue, EnemyFireType.Crushed);
         }            
     }
 
