@@ -615,7 +615,7 @@ class PlayerManager {
         PickupObject = null;
     }
 
-    public bool CanIBeGrabbed(GameObject obj, float dist, string tag) {
+    public bool CanIBeGrabbed(GameObject pickup, float dist, string tag) {
 
         if(PickupObject == null) {
             //arbitrary max distance
@@ -623,7 +623,7 @@ class PlayerManager {
         }
 
         // if this object was previosuly holding my tag, refresh times
-        if(PickupObject == obj) {
+        if(PickupObject == pickup) {
             if(dist > 50.0f) {                 
                 PickupDistanceToPlayer = 50.0f;  
                 PickupObject = null;                
@@ -638,7 +638,7 @@ class PlayerManager {
         if(dist < PickupDistanceToPlayer) {
             PickupTag = tag;
             PickupDistanceToPlayer = dist;
-            PickupObject = obj;
+            PickupObject = pickup;
             return true;
         }
         return false;
@@ -1493,9 +1493,9 @@ class PlayerManager {
             cameraScript = Camera.main.GetComponent<CameraScript>();
         }
         if (hudScript == null) {
-            GameObject tempHudScript = GameObject.Find("HealthHUD");
-            if (tempHudScript != null) {
-                hudScript = tempHudScript.GetComponent<HUDScript>();
+            GameObject hudObject = GameObject.Find("HealthHUD");
+            if (hudObject != null) {
+                hudScript = hudObject.GetComponent<HUDScript>();
             }
         }        
     }
@@ -1525,26 +1525,26 @@ class PlayerManager {
             UnlockedShip((AbilityType)idx);
         }
 
-        Achievement b = new Achievement();
-        b.type = type;
-        b.idx = idx;
+        Achievement achievement = new Achievement();
+        achievement.type = type;
+        achievement.idx = idx;
         if (type == AchievementType.Levelup) {
             if (idx == 4 || idx == 8 || idx == 12 || idx == 16 || idx == 20) {
-                Achievements.Add(b);
+                Achievements.Add(achievement);
             }
         }
         else {
-            Achievements.Add(b);
+            Achievements.Add(achievement);
         }        
     }
 
 
-    private void UnlockedShip(AbilityType idx) {
+    private void UnlockedShip(AbilityType ship) {
         if (XBoxManager.Instance.XboxGuest) {
             return;
         }
 
-        switch (idx) {
+        switch (ship) {
             case AbilityType.MF350:
             break;
             
@@ -1577,7 +1577,7 @@ class PlayerManager {
     {
         if (PlayerInstance)
         {
-            GameObject obj = null;
+            GameObject awardObject = null;
             AudioClipInfo info = AudioManager.Instance.GetClipInfo();
             info.AlterPitch = false;
             info.Origin = PlayerInstance.transform.position;
@@ -1589,29 +1589,29 @@ class PlayerManager {
             switch (award.type)
             {
                 case AchievementType.UnlockAvatar:
-                    obj = Object.Instantiate(helperScript.AvatarAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.AvatarAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
                 case AchievementType.UnlockReticle:
-                    obj = Object.Instantiate(helperScript.RetcileAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.RetcileAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
                 case AchievementType.UnlockUpgrade:
-                    obj = Object.Instantiate(helperScript.UpgradeAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.UpgradeAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
                 case AchievementType.Levelup:
-                    obj = Object.Instantiate(helperScript.LevelAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.LevelAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;                    
                 case AchievementType.UnlockInitialAmmo:
-                    obj = Object.Instantiate(helperScript.AmmoAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.AmmoAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
                 case AchievementType.UnlockShip:
-                    obj = Object.Instantiate(helperScript.ShipAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.ShipAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
                 case AchievementType.Record:
-                    obj = Object.Instantiate(helperScript.RecordAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    awardObject = Object.Instantiate(helperScript.RecordAwardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     break;
             }
 
-            obj.GetComponent<AwardPositionScript>().Index = award.idx;
+            awardObject.GetComponent<AwardPositionScript>().Index = award.idx;
         }
     }    
 
