@@ -8,11 +8,11 @@ public class SetFireToAmmo : MonoBehaviour
         {
             if (PlayerManager.Instance.FireCausesDamageToPlayer)
             {
-                PlayerHealthScript ps = other.gameObject.GetComponent<PlayerHealthScript>();
-                if (ps != null)
+                PlayerHealthScript playerHealth = other.gameObject.GetComponent<PlayerHealthScript>();
+                if (playerHealth != null)
                 {
-                    if (!ps.ImmuneToRedBarrels)
-                        ps.ApplyDamage(.5f, EnemyFireType.Fire, null);
+                    if (!playerHealth.ImmuneToRedBarrels)
+                        playerHealth.ApplyDamage(.5f, EnemyFireType.Fire, null);
                 }
             }
         }
