@@ -5,17 +5,17 @@ public class RandomFlipping : MonoBehaviour
 {
     public SpriteRenderer sr;
     private int updateCount;
-    private int count;
+    private int flipInterval;
 
     void Start()
     {
-        count = UnityEngine.Random.Range(8, 11);
+        flipInterval = UnityEngine.Random.Range(8, 11);
     }
 
     void Update()
     {
         updateCount++;
-        if (updateCount == count)
+        if (updateCount == flipInterval)
         {
             updateCount = 0;
             sr.flipY = false;
