@@ -24,7 +24,7 @@ public class TeslaTop : MonoBehaviour
     public void Awake()
     {
         if (UnityEngine.Random.value >= 0.5f)
-            diff *= -1.0f;
+            spinSpeed *= -1.0f;
     }
 
     public void Start()
@@ -34,16 +34,16 @@ public class TeslaTop : MonoBehaviour
 
         for (int i = 0; i < count; ++i)
         {
-            GameObject gnm = Lights[i];
+            GameObject lightDot = Lights[i];
 
-            var gdi = new GreenDotInfo();
-            gdi.Dot = gnm;
-            gdi.render = gnm.GetComponent<SpriteRenderer>();
-            gdi.NextChange = Time.time + UnityEngine.Random.Range(0.5f, 4.0f);
-            GreenDotsInfo[i] = gdi;
+            var dotInfo = new GreenDotInfo();
+            dotInfo.Dot = lightDot;
+            dotInfo.render = lightDot.GetComponent<SpriteRenderer>();
+            dotInfo.NextChange = Time.time + UnityEngine.Random.Range(0.5f, 4.0f);
+            GreenDotsInfo[i] = dotInfo;
 
             if (UnityEngine.Random.Range(0, 3) == 0)
-                gdi.active = false;
+                dotInfo.active = false;
         }
     }
 
@@ -63,7 +63,7 @@ public class TeslaTop : MonoBehaviour
 
 	private List<GameObject> CurrentEnemies = new List<GameObject> (8);
 	private GreenDotInfo[] GreenDotsInfo;
-	private float diff = 3.0f;
+	private float spinSpeed = 3.0f;
 	private float nextFire = 5.0f;
 
     public List<GameObject> Lights;
@@ -74,7 +74,7 @@ public class TeslaTop : MonoBehaviour
 	// Update is called once per frame
 	public void Update()
 	{
-		zRotation = zRotation + diff * Time.deltaTime * 100.0f;
+		zRotation = zRotation + spinSpeed * Time.deltaTime * 100.0f;
 		transform.rotation = Quaternion.Euler (0, 0, (zRotation - 90.0f));
 
 		nextFire -= Time.deltaTime;
@@ -83,19 +83,19 @@ public class TeslaTop : MonoBehaviour
 			nextFire = 16.0f;
 		}
 
-		int chgd = GreenDotsInfo.Length;
-		for (int i = 0; i < chgd; ++i) {
-			GreenDotInfo nm = GreenDotsInfo[i];
-			if (nm.NextChange <= Time.time) {
-				nm.active = !nm.active;
-				nm.render.color = nm.active ? Color.white : Color.clear;
-				nm.NextChange = Time.time + UnityEngine.Random.Range(0.5f, 2.0f);
+		int count = GreenDotsInfo.Length;
+		for (int i = 0; i < count; ++i) {
+			GreenDotInfo dot = GreenDotsInfo[i];
+			if (dot.NextChange <= Time.time) {
+				dot.active = !dot.active;
+				dot.render.color = dot.active ? Color.white : Color.clear;
+				dot.NextChange = Time.time + UnityEngine.Random.Range(0.5f, 2.0f);
 			}
 		}
 
-        chgd = LightsSR.Count;
+        count = LightsSR.Count;
 
-        for (int i = 0; i < chgd; ++i)
+        for (int i = 0; i < count; ++i)
         {
             SpriteRenderer sr = LightsSR[i];
             if (nextFire <= 0.1f)
@@ -120,9 +120,9 @@ public class TeslaTop : MonoBehaviour
 			bool anyCurr = false;
 
 
-			chgd = CurrentEnemies.Count;
+			count = CurrentEnemies.Count;
 
-			for (int i = 0; i < chgd; ++i) {
+			for (int i = 0; i < count; ++i) {
 				GameObject other = CurrentEnemies [i];
 				if (other != null) {
 					anyCurr = true;
