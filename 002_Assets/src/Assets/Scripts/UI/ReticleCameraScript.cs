@@ -55,27 +55,27 @@ public class ReticleCameraScript : CameraFadeBehavior
         tex.SetPixels(pix);
         tex.Apply();
 
-        Texture2D xxl = new Texture2D(64, 64);
+        Texture2D paddedTexture = new Texture2D(64, 64);
         for (int i = 0; i < 64; ++i)
         {
             for (int h = 0; h < 64; ++h)
             {
-                xxl.SetPixel(i, h, Color.clear);
+                paddedTexture.SetPixel(i, h, Color.clear);
             }
         }
         for (int i = 0; i < (int)currentSprite.textureRect.width; ++i)
         {
             for (int h = 0; h < (int)currentSprite.textureRect.height; ++h)
             {
-                xxl.SetPixel(i, h, tex.GetPixel(i, h));
+                paddedTexture.SetPixel(i, h, tex.GetPixel(i, h));
             }
         }
-        xxl.Apply();
+        paddedTexture.Apply();
         Destroy(tex);
 
-        Cursor.SetCursor(xxl, new Vector2(32, 32), CursorMode.Auto);
+        Cursor.SetCursor(paddedTexture, new Vector2(32, 32), CursorMode.Auto);
         Destroy(cursorTexture);
-        cursorTexture = xxl;
+        cursorTexture = paddedTexture;
     }
 
     public void SelectReticle(int i)
