@@ -15,7 +15,7 @@ public class TutorialManager
     double age;
 
     public LevelCreationHelper creationHelper;
-    LevelInstantiateScript lis;
+    LevelInstantiateScript levelScript;
     
     public static TutorialManager Instance
     {
@@ -37,7 +37,7 @@ public class TutorialManager
         waitingOnEvent = false;
         hudScript = null;
         creationHelper = null;
-        lis = null;
+        levelScript = null;
         age = 0;
     }
 
@@ -597,7 +597,7 @@ public class TutorialManager
 
     public void Update()
     {
-        bool z = InputManager.Current.IsButtonUp(InputManager.ButtonType.Interact);
+        bool interactReleased = InputManager.Current.IsButtonUp(InputManager.ButtonType.Interact);
 
         if (waitingOnEvent && eventWaitingOn == TutorialEventType.Button)
         {
@@ -618,7 +618,7 @@ public class TutorialManager
             GameObject creationObject = GameObject.Find("CreationObject");
             if (creationObject != null)
             {
-                lis = creationObject.GetComponent<LevelInstantiateScript>();
+                levelScript = creationObject.GetComponent<LevelInstantiateScript>();
                 creationHelper = creationObject.GetComponent<LevelInstantiateScript>().creationHelper;
                 age = 0;
             }
@@ -648,26 +648,26 @@ public class TutorialManager
             return;
         }
 
-        TutorialStageData t = Stages[(int)CurrentStage];
-        TutorialStepData s = t.Steps[CurrentStep];
+        TutorialStageData stage = Stages[(int)CurrentStage];
+        TutorialStepData step = stage.Steps[CurrentStep];
 
-        switch (s.Type)
+        switch (step.Type)
         {
             case TutorialStepType.Setup:
-                Setup(s.SetupType);
+                Setup(step.SetupType);
                 break;
 
             case TutorialStepType.Note:
                 if (hudScript)
                 {
                     hudScript.TutorialText.gameObject.SetActive(true);
-                    hudScript.TutorialText.text = s.Text;
+                    hudScript.TutorialText.text = step.Text;
                 }
                 break;
 
             case TutorialStepType.WaitForEvent:
                 waitingOnEvent = true;
-                eventWaitingOn = s.Event;
+                eventWaitingOn = step.Event;
                 return;
 
             case TutorialStepType.Indicator:
@@ -677,11 +677,11 @@ public class TutorialManager
         CurrentStep++;
     }
 
-    private void Setup(TutorialSetupType tst)
+    private void Setup(TutorialSetupType setupType)
     {
         Vector3 p = Vector3.zero;
 
-        switch (tst)
+        switch (setupType)
         {
             case TutorialSetupType.InfPlayer:
                 PlayerManager.Instance.InfiniteBullets = true;
@@ -764,13 +764,13 @@ public class TutorialManager
             case TutorialSetupType.DropFighter:
                 p.x = MapGenerator.MapUnitSize.x * 11;
                 p.y = -MapGenerator.MapUnitSize.x * 4;
-                UnityEngine.Object.Instantiate(lis.ShooterEnemy[3], p, Quaternion.identity);
+                UnityEngine.Object.Instantiate(levelScript.ShooterEnemy[3], p, Quaternion.identity);
                 break;
 
             case TutorialSetupType.DropRammer:
                 p.x = MapGenerator.MapUnitSize.x * 11;
                 p.y = -MapGenerator.MapUnitSize.x * 6;
-                UnityEngine.Object.Instantiate(lis.RammerEnemy[9], p, Quaternion.identity);
+                UnityEngine.Object.Instantiate(levelScript.RammerEnemy[9], p, Quaternion.identity);
                 break;
         }
     }
