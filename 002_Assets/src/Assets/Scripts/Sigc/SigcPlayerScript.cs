@@ -11,7 +11,7 @@ public class SigcPlayerScript : MonoBehaviour
     public GameObject Explosion;
     
     Rigidbody2D rigidBody;
-    float y;
+    float startY;
     int anim_Fired;
     bool dead;
     float XScale = 1.0f;
@@ -25,7 +25,7 @@ public class SigcPlayerScript : MonoBehaviour
     public void Start()
     {
         rigidBody = GetComponent<Rigidbody2D>();
-        y = transform.position.y;
+        startY = transform.position.y;
         anim_Fired = Animator.StringToHash("Fired");
     }
         
@@ -48,12 +48,12 @@ public class SigcPlayerScript : MonoBehaviour
     {
         if (!dead)
         {
-            AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-            a.AlterPitch = true;
-            a.Origin = transform.position;
-            a.SoundEffect = SoundEffects.ExplodeSound;
-            a.Category = AudioClipCategory.Explosion;
-            AudioManager.Instance.PlayClip(a);
+            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+            clip.AlterPitch = true;
+            clip.Origin = transform.position;
+            clip.SoundEffect = SoundEffects.ExplodeSound;
+            clip.Category = AudioClipCategory.Explosion;
+            AudioManager.Instance.PlayClip(clip);
 
             dead = true;
 
@@ -69,24 +69,24 @@ public class SigcPlayerScript : MonoBehaviour
     
     protected virtual void UpdateThrobbing()
     {
-        float EnemyScale = 1.0f;
+        float baseScale = 1.0f;
 
-        if (YScale > EnemyScale + YScaleOffset)
+        if (YScale > baseScale + YScaleOffset)
         {
             YScaleDelta = -ScaleDelta;
         }
-        else if (YScale < EnemyScale - YScaleOffset)
+        else if (YScale < baseScale - YScaleOffset)
         {
             YScaleDelta = ScaleDelta;
         }
 
         YScale += (YScaleDelta * Time.deltaTime * 100);
 
-        if (XScale > EnemyScale + XScaleOffset)
+        if (XScale > baseScale + XScaleOffset)
         {
             XScaleDelta = -ScaleDelta;
         }
-        else if (XScale < EnemyScale - XScaleOffset)
+        else if (XScale < baseScale - XScaleOffset)
         {
             XScaleDelta = ScaleDelta;
         }
@@ -103,9 +103,9 @@ public class SigcPlayerScript : MonoBehaviour
         rigidBody.AddForce(Vector3.right * moveDelta.x * Time.deltaTime * 3000);
         
         transform.rotation = Quaternion.identity;
-        Vector3 temp = transform.position;
-        temp.y = y;
-        transform.position = temp;
+        Vector3 pos = transform.position;
+        pos.y = startY;
+        transform.position = pos;
     }
 
     void UpdateFire()
@@ -118,12 +118,12 @@ public class SigcPlayerScript : MonoBehaviour
 
         if ( fireDown )
         {
-            AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-            a.AlterPitch = true;
-            a.Origin = transform.position;
-            a.SoundEffect = SoundEffects.PlayerFireBasic;
-            a.Category = AudioClipCategory.MustHear;
-            AudioManager.Instance.PlayClip(a);
+            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+            clip.AlterPitch = true;
+            clip.Origin = transform.position;
+            clip.SoundEffect = SoundEffects.PlayerFireBasic;
+            clip.Category = AudioClipCategory.MustHear;
+            AudioManager.Instance.PlayClip(clip);
 
             LeftMuzzleBlast.SetTrigger(anim_Fired);
             RightMuzzleBlast.SetTrigger(anim_Fired);
