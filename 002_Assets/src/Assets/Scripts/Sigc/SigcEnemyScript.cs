@@ -53,12 +53,12 @@ public class SigcEnemyScript : MonoBehaviour
     {
         if (!dead)
         {
-            AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-            a.AlterPitch = false;
-            a.Origin = transform.position;
-            a.SoundEffect = SoundEffects.SmallEnemyExplodeSound;
-            a.Category = AudioClipCategory.Explosion;
-            AudioManager.Instance.PlayClip(a);
+            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+            clip.AlterPitch = false;
+            clip.Origin = transform.position;
+            clip.SoundEffect = SoundEffects.SmallEnemyExplodeSound;
+            clip.Category = AudioClipCategory.Explosion;
+            AudioManager.Instance.PlayClip(clip);
 
             dead = true;
 
@@ -81,12 +81,12 @@ public class SigcEnemyScript : MonoBehaviour
             if (!playedSound)
             {
                 playedSound = true;
-                AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-                a.AlterPitch = false;
-                a.Origin = transform.position;
-                a.SoundEffect = SoundEffects.ButtonClick;
-                a.Category = AudioClipCategory.MustHear;
-                AudioManager.Instance.PlayClip(a);
+                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+                clip.AlterPitch = false;
+                clip.Origin = transform.position;
+                clip.SoundEffect = SoundEffects.ButtonClick;
+                clip.Category = AudioClipCategory.MustHear;
+                AudioManager.Instance.PlayClip(clip);
 
             }
         }
@@ -164,12 +164,12 @@ public class SigcEnemyScript : MonoBehaviour
                 {
                     if (age >= 4)
                     {
-                        AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-                        a.AlterPitch = true;
-                        a.Origin = transform.position;
-                        a.SoundEffect = SoundEffects.EnemyMediumFireSound;
-                        a.Category = AudioClipCategory.GunShot;
-                        AudioManager.Instance.PlayClip(a);
+                        AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+                        clip.AlterPitch = true;
+                        clip.Origin = transform.position;
+                        clip.SoundEffect = SoundEffects.EnemyMediumFireSound;
+                        clip.Category = AudioClipCategory.GunShot;
+                        AudioManager.Instance.PlayClip(clip);
                         Instantiate(AmmoPrefab, Turret.transform.position, Turret.transform.rotation);
                     }
                 }
