@@ -31,12 +31,12 @@ public class SigcCameraScript : CameraFadeBehavior
         StatsManager.Instance.SendSIGCMaxLevel();
         levelText.text = "LEVEL " + PlayerManager.Instance.SigcWave;
         
-        AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-        a.AlterPitch = true;
-        a.Origin = transform.position;
-        a.SoundEffect = SoundEffects.AigcStart;
-        a.Category = AudioClipCategory.Interaction;
-        AudioManager.Instance.PlayClip(a);
+        AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+        clip.AlterPitch = true;
+        clip.Origin = transform.position;
+        clip.SoundEffect = SoundEffects.AigcStart;
+        clip.Category = AudioClipCategory.Interaction;
+        AudioManager.Instance.PlayClip(clip);
 
         Enemies = new GameObject[Rows + 1, Columns];
 
@@ -132,12 +132,12 @@ public class SigcCameraScript : CameraFadeBehavior
             {
                 overText.gameObject.SetActive(true);
                 Clear();
-                AudioClipInfo a = AudioManager.Instance.GetClipInfo();
-                a.AlterPitch = true;
-                a.Origin = transform.position;
-                a.SoundEffect = SoundEffects.AigcEnd;
-                a.Category = AudioClipCategory.Interaction;
-                AudioManager.Instance.PlayClip(a);
+                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+                clip.AlterPitch = true;
+                clip.Origin = transform.position;
+                clip.SoundEffect = SoundEffects.AigcEnd;
+                clip.Category = AudioClipCategory.Interaction;
+                AudioManager.Instance.PlayClip(clip);
                 Invoke("MainMenu", 3);
                 levelStarted = false;
             }
@@ -148,11 +148,11 @@ public class SigcCameraScript : CameraFadeBehavior
     {
         for (int i = 0; i < Columns; ++i)
         {
-            for (int b = Rows; b >= 0; --b)
+            for (int row = Rows; row >= 0; --row)
             {
-                if (Enemies[b, i] != null)
+                if (Enemies[row, i] != null)
                 {
-                    Enemies[b, i].GetComponent<SigcEnemyScript>().CanFire = true;
+                    Enemies[row, i].GetComponent<SigcEnemyScript>().CanFire = true;
                     break;
                 }
             }
@@ -164,13 +164,13 @@ public class SigcCameraScript : CameraFadeBehavior
     {
         for (int i = 0; i < Columns; ++i)
         {
-            for (int b = Rows; b >= 0; --b)
+            for (int row = Rows; row >= 0; --row)
             {
-                if (Enemies[b, i] != null)
+                if (Enemies[row, i] != null)
                 {
-                    Enemies[b, i].SetActive(false);
-                    Destroy(Enemies[b, i]);
-                    Enemies[b, i] = null;
+                    Enemies[row, i].SetActive(false);
+                    Destroy(Enemies[row, i]);
+                    Enemies[row, i] = null;
                 }
             }
         }
