@@ -38,16 +38,16 @@ public class ShipUnlockConsole : ConsoleScript
         base.Deinteracted();
         if (state == ConsoleState.Open)
         {
-            AudioClipInfo c = AudioManager.Instance.GetClipInfo();
-            c.AlterPitch = false;
-            c.Origin = transform.position;
-            c.SoundEffect = SoundEffects.ConsoleClose;
-            c.Category = AudioClipCategory.Interaction;
-            AudioManager.Instance.PlayClip(c);
+            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+            clip.AlterPitch = false;
+            clip.Origin = transform.position;
+            clip.SoundEffect = SoundEffects.ConsoleClose;
+            clip.Category = AudioClipCategory.Interaction;
+            AudioManager.Instance.PlayClip(clip);
 
-            Vector3 v3 = gameObject.transform.position;
-            v3.y += 1;
-            gameObject.transform.position = v3;
+            Vector3 pos = gameObject.transform.position;
+            pos.y += 1;
+            gameObject.transform.position = pos;
             ProcessState();
         }
     }
@@ -63,9 +63,9 @@ public class ShipUnlockConsole : ConsoleScript
         {
             if (state == ConsoleState.Closed)
             {
-                Vector3 v3 = gameObject.transform.position;
-                v3.y -= 1;
-                gameObject.transform.position = v3;
+                Vector3 pos = gameObject.transform.position;
+                pos.y -= 1;
+                gameObject.transform.position = pos;
             }
 
             base.Interacted();
@@ -81,26 +81,26 @@ public class ShipUnlockConsole : ConsoleScript
         }
         if (state == ConsoleState.Open && showText)
         {
-            Vector3 v3 = transform.position;
-            v3.y += 1;
+            Vector3 pos = transform.position;
+            pos.y += 1;
             if (PlayerManager.Instance.persistent.inputType == InputType.Controller)
             {
-                PlayerManager.Instance.ShowText(Strings.ConsoleControls, v3, showText, instanceID + 1, true);
+                PlayerManager.Instance.ShowText(Strings.ConsoleControls, pos, showText, instanceID + 1, true);
             }
             else
             {
-                PlayerManager.Instance.ShowText(Strings.ConsoleControlsKeyboard, v3, showText, instanceID + 1, true);
+                PlayerManager.Instance.ShowText(Strings.ConsoleControlsKeyboard, pos, showText, instanceID + 1, true);
             }
 
             if (InputManager.Current.IsButtonDown(InputManager.ButtonType.Ability))
             {
-                AudioClipInfo c = AudioManager.Instance.GetClipInfo();
-                c.AlterPitch = false;
-                c.Origin = transform.position;
-                c.SoundEffect = SoundEffects.ValueChange;
-                c.Category = AudioClipCategory.Interaction;
-                c.VolumeAdjust = 1.0f;
-                AudioManager.Instance.PlayClip(c);
+                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
+                clip.AlterPitch = false;
+                clip.Origin = transform.position;
+                clip.SoundEffect = SoundEffects.ValueChange;
+                clip.Category = AudioClipCategory.Interaction;
+                clip.VolumeAdjust = 1.0f;
+                AudioManager.Instance.PlayClip(clip);
 
                 switch(currentOption)
                 {
