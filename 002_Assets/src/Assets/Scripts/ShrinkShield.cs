@@ -33,8 +33,7 @@ public class ShrinkShield : MonoBehaviour
         gameObject.transform.localScale = new Vector3(scale, scale, scale);
         if (Rotate)
         {
-            Quaternion euler = Quaternion.Euler(0.0f, 0.0f, UnityEngine.Random.Range(0, 360));
-            gameObject.transform.localRotation = euler;
+            gameObject.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, UnityEngine.Random.Range(0, 360));
         }
     }
 }
