@@ -57,24 +57,24 @@ public class WallDoorSwitch : MonoBehaviour
         if (doorState != DoorState.Opened)
         {
             doorState = DoorState.Opened;
-            Vector3 newLoc = TopDoor.transform.position;
-            Vector3 newLoc1 = BottomDoor.transform.position;
-            newLoc.y += 3.0f;
-            newLoc1.y -= 3.0f;
-            TopDoor.transform.position = newLoc;
-            BottomDoor.transform.position = newLoc1;
+            Vector3 topPos = TopDoor.transform.position;
+            Vector3 bottomPos = BottomDoor.transform.position;
+            topPos.y += 3.0f;
+            bottomPos.y -= 3.0f;
+            TopDoor.transform.position = topPos;
+            BottomDoor.transform.position = bottomPos;
         }
     }
 
     private void Close()
     {
         doorState = DoorState.Closed;
-        Vector3 newLoc = TopDoor.transform.position;
-        Vector3 newLoc1 = BottomDoor.transform.position;
-        newLoc.y -= 3.0f;
-        newLoc1.y += 3.0f;
-        TopDoor.transform.position = newLoc;
-        BottomDoor.transform.position = newLoc1;
+        Vector3 topPos = TopDoor.transform.position;
+        Vector3 bottomPos = BottomDoor.transform.position;
+        topPos.y -= 3.0f;
+        bottomPos.y += 3.0f;
+        TopDoor.transform.position = topPos;
+        BottomDoor.transform.position = bottomPos;
 
         var clip = AudioManager.Instance.GetClipInfo();
         clip.AlterPitch = false;
