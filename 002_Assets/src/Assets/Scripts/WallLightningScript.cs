@@ -39,8 +39,8 @@ public class WallLightningScript : MonoBehaviour
             if (!playerDamaged)
             {
                 Invoke("Reset", 3.0f);
-                var ht = other.gameObject.GetComponent<PlayerHealthScript>();
-                ht.Stun(2.0f);
+                var playerHealth = other.gameObject.GetComponent<PlayerHealthScript>();
+                playerHealth.Stun(2.0f);
                 playerDamaged = true;
             }    
         }
