@@ -24,9 +24,9 @@ public class WallPlateScript : MonoBehaviour
 
     void FindDestination()
     {
-        float newD = 0f;
+        float newCoord = 0f;
 
-        Vector2 v = Vector2.zero;
+        Vector2 mapPos = Vector2.zero;
 
         moveHorizontal = UnityEngine.Random.Range(0, 2) == 0 ? true : false;
 
@@ -34,13 +34,13 @@ public class WallPlateScript : MonoBehaviour
 
         while (true)
         {
-            v = MapGenerator.WorldSpaceToMapSpace(transform.position);
+            mapPos = MapGenerator.WorldSpaceToMapSpace(transform.position);
             if (moveHorizontal == true)
-                newD = v.x = UnityEngine.Random.Range(0, LevelManager.Instance.CurrentMap.BoardWidth);
+                newCoord = mapPos.x = UnityEngine.Random.Range(0, LevelManager.Instance.CurrentMap.BoardWidth);
             else
-                newD = v.y = UnityEngine.Random.Range(0, LevelManager.Instance.CurrentMap.BoardHeight);
+                newCoord = mapPos.y = UnityEngine.Random.Range(0, LevelManager.Instance.CurrentMap.BoardHeight);
 
-            var cell = LevelManager.Instance.CurrentMap.Map[(int)v.y, (int)v.x];
+            var cell = LevelManager.Instance.CurrentMap.Map[(int)mapPos.y, (int)mapPos.x];
             bool onFloor = cell.FloorLevel == 1 || cell.FloorLevel == 2;
 
             if (onFloor && cell.Type == '#')
@@ -50,12 +50,12 @@ public class WallPlateScript : MonoBehaviour
                 break;
         }
 
-        newD *= MapGenerator.MapUnitSize.y;
+        newCoord *= MapGenerator.MapUnitSize.y;
 
         if (moveHorizontal == true)
-            destination = new Vector3(newD, startLocation.y, transform.position.z);
+            destination = new Vector3(newCoord, startLocation.y, transform.position.z);
         else
-            destination = new Vector3(startLocation.x, -newD, transform.position.z);
+            destination = new Vector3(startLocation.x, -newCoord, transform.position.z);
 
         MoveTime = UnityEngine.Random.Range(10, 15);
     }
