@@ -17,10 +17,10 @@ public class BossStage3Script : MonoBehaviour
 	private Vector3 leftLocation;
 	private Vector3 rightLocation;
 	private Vector3 bottomLocation;
-	private Vector2 topLocation2 = new Vector2(10.5f, 5);
-	private Vector2 leftLocation2 = new Vector2(6f, 7);
-	private Vector2 rightLocation2 = new Vector2(15, 7f);
-	private Vector2 bottomLocation2 = new Vector2(10.5f, 10);
+	private Vector2 topMapLocation = new Vector2(10.5f, 5);
+	private Vector2 leftMapLocation = new Vector2(6f, 7);
+	private Vector2 rightMapLocation = new Vector2(15, 7f);
+	private Vector2 bottomMapLocation = new Vector2(10.5f, 10);
 	private Stage stage;
 	private Vector3 destination;
 	private double pauseTime;
@@ -29,17 +29,17 @@ public class BossStage3Script : MonoBehaviour
 
 	public void Start()
 	{
-		topLocation = new Vector3(topLocation2.x * MapGenerator.MapUnitSize.x,
-			-topLocation2.y * MapGenerator.MapUnitSize.x, 0);
+		topLocation = new Vector3(topMapLocation.x * MapGenerator.MapUnitSize.x,
+			-topMapLocation.y * MapGenerator.MapUnitSize.x, 0);
 
-		leftLocation = new Vector3(leftLocation2.x * MapGenerator.MapUnitSize.x,
-			-leftLocation2.y * MapGenerator.MapUnitSize.x, 0);
+		leftLocation = new Vector3(leftMapLocation.x * MapGenerator.MapUnitSize.x,
+			-leftMapLocation.y * MapGenerator.MapUnitSize.x, 0);
 		
-		rightLocation = new Vector3(rightLocation2.x * MapGenerator.MapUnitSize.x,
-			-rightLocation2.y * MapGenerator.MapUnitSize.x, 0);
+		rightLocation = new Vector3(rightMapLocation.x * MapGenerator.MapUnitSize.x,
+			-rightMapLocation.y * MapGenerator.MapUnitSize.x, 0);
 
-		bottomLocation = new Vector3(bottomLocation2.x * MapGenerator.MapUnitSize.x,
-			-bottomLocation2.y * MapGenerator.MapUnitSize.x, 0);
+		bottomLocation = new Vector3(bottomMapLocation.x * MapGenerator.MapUnitSize.x,
+			-bottomMapLocation.y * MapGenerator.MapUnitSize.x, 0);
 		
 		myRigidBody = this.GetComponent<Rigidbody2D>();
 
@@ -65,9 +65,7 @@ public class BossStage3Script : MonoBehaviour
 		
 		float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 		
-		Quaternion rotation;
-		rotation = transform.rotation;
-		Vector3 orig = rotation.eulerAngles;
+		Vector3 orig = transform.rotation.eulerAngles;
 		transform.rotation = Quaternion.Euler(orig.x, orig.y, angle - 90);
 		myRigidBody.AddForce(gameObject.transform.up * 10500);
 	}
@@ -194,7 +192,7 @@ public class BossStage3Script : MonoBehaviour
 	{
 		if(pauseTime > StayTime)
 		{
-			AddShooter(bottomLocation2);
+			AddShooter(bottomMapLocation);
 			FlyTo(rightLocation);
 			stage = Stage.MoveRight;
 		}
@@ -204,7 +202,7 @@ public class BossStage3Script : MonoBehaviour
 	{
 		if(pauseTime > StayTime)
 		{
-			AddShooter(rightLocation2);
+			AddShooter(rightMapLocation);
 			FlyTo(topLocation);
 			stage = Stage.MoveTop;
 		}
@@ -214,7 +212,7 @@ public class BossStage3Script : MonoBehaviour
 	{
 		if(pauseTime > StayTime)
 		{
-			AddShooter(leftLocation2);
+			AddShooter(leftMapLocation);
 			FlyTo(bottomLocation);
 			stage = Stage.MoveBottom;
 		}
