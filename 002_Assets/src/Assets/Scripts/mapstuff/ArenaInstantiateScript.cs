@@ -18,10 +18,10 @@ public class ArenaInstantiateScript : LevelBase
 	private Vector2 location2 = new Vector2(5, 13);
 	private Vector2 location3 = new Vector2(13, 5);
 	private Vector2 location4 = new Vector2(13, 13);
-	private Vector3 screenlocation1;
-	private Vector3 screenlocation2;
-	private Vector3 screenlocation3;
-	private Vector3 screenlocation4;
+	private Vector3 worldLocation1;
+	private Vector3 worldLocation2;
+	private Vector3 worldLocation3;
+	private Vector3 worldLocation4;
 	private double nextEnemy = NextEnemyTime;
 	private double nextBarrel;
 	private double nextCrate;
@@ -68,10 +68,10 @@ public class ArenaInstantiateScript : LevelBase
 			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location3); 
 			AddEnemyOfTypeAtLocation(Phase1Enemies[UnityEngine.Random.Range(0, Phase1Enemies.Count)], location4); 
 
-			screenlocation1 = new Vector3(MapGenerator.MapUnitSize.x * location1.x, -MapGenerator.MapUnitSize.y * location1.y, 0);
-			screenlocation2 = new Vector3(MapGenerator.MapUnitSize.x * location2.x, -MapGenerator.MapUnitSize.y * location2.y, 0);
-			screenlocation3 = new Vector3(MapGenerator.MapUnitSize.x * location3.x, -MapGenerator.MapUnitSize.y * location3.y, 0);
-			screenlocation4 = new Vector3(MapGenerator.MapUnitSize.x * location4.x, -MapGenerator.MapUnitSize.y * location4.y, 0);
+			worldLocation1 = new Vector3(MapGenerator.MapUnitSize.x * location1.x, -MapGenerator.MapUnitSize.y * location1.y, 0);
+			worldLocation2 = new Vector3(MapGenerator.MapUnitSize.x * location2.x, -MapGenerator.MapUnitSize.y * location2.y, 0);
+			worldLocation3 = new Vector3(MapGenerator.MapUnitSize.x * location3.x, -MapGenerator.MapUnitSize.y * location3.y, 0);
+			worldLocation4 = new Vector3(MapGenerator.MapUnitSize.x * location4.x, -MapGenerator.MapUnitSize.y * location4.y, 0);
 		}
 
 		ParticleManager.Instance().Update();
@@ -150,7 +150,7 @@ public class ArenaInstantiateScript : LevelBase
 		return true;
 	}
 	
-	private bool PopulateEnemiesForPhase(int level)
+	private bool PopulateEnemiesForPhase(int phase)
 	{
 		if(LevelManager.Instance.CurrentStats.EnemiesCreated - LevelManager.Instance.CurrentStats.EnemiesKilled >= 30)
 		{
@@ -204,28 +204,28 @@ public class ArenaInstantiateScript : LevelBase
 		
 		Vector3 playerPos = PlayerManager.Instance.PlayerInstance.transform.position;
 		
-		if((playerPos - screenlocation1).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
+		if((playerPos - worldLocation1).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
 		{
 			location = 1;
-			distanceFromPlayer = (playerPos - screenlocation1).sqrMagnitude;
+			distanceFromPlayer = (playerPos - worldLocation1).sqrMagnitude;
 		}
 		
-		if((playerPos - screenlocation2).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
+		if((playerPos - worldLocation2).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
 		{
 			location = 2;
-			distanceFromPlayer = (playerPos - screenlocation2).sqrMagnitude;
+			distanceFromPlayer = (playerPos - worldLocation2).sqrMagnitude;
 		}
 		
-		if((playerPos - screenlocation3).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
+		if((playerPos - worldLocation3).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
 		{
 			location = 3;
-			distanceFromPlayer = (playerPos - screenlocation3).sqrMagnitude;
+			distanceFromPlayer = (playerPos - worldLocation3).sqrMagnitude;
 		}
 		
-		if((playerPos - screenlocation4).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
+		if((playerPos - worldLocation4).sqrMagnitude > distanceFromPlayer && UnityEngine.Random.Range(0, 3) == 0)
 		{
 			location = 4;
-			distanceFromPlayer = (playerPos - screenlocation4).sqrMagnitude;
+			distanceFromPlayer = (playerPos - worldLocation4).sqrMagnitude;
 		}
 
 		if(distanceFromPlayer < 20 * 20)
