@@ -96,8 +96,8 @@ public class LevelWonCameraScript : CameraFadeBehavior {
         NextButton.SetActive(false);
         LevelStatus.SetActive(false);
 
-        DisableForStage2.ForEach(gameObject => {
-            gameObject.SetActive(false);
+        DisableForStage2.ForEach(go => {
+            go.SetActive(false);
         });
 
         if(PlayerManager.Instance.Mode == GameMode.Daily || !killedAll) {
@@ -118,9 +118,9 @@ public class LevelWonCameraScript : CameraFadeBehavior {
         }
     }
 
-	Sprite GetSprite (LevelBonus lb)
+	Sprite GetSprite (LevelBonus bonus)
 	{
-		string fileName = "Pickups/" + lb.ToString();
+		string fileName = "Pickups/" + bonus.ToString();
 		Sprite sprite = Resources.Load<Sprite>(fileName);
 		if(sprite == null)
 		{
