@@ -55,8 +55,8 @@ public class ViewUIScript : MonoBehaviour
         {
             if (index < PickupImages.Count)
             {
-                string s = "Pickups/" + PlayerManager.Instance.CurrentBonuses2[i].ToString();
-                PickupImages[index].sprite = Resources.Load<Sprite>(s);
+                string spritePath = "Pickups/" + PlayerManager.Instance.CurrentBonuses2[i].ToString();
+                PickupImages[index].sprite = Resources.Load<Sprite>(spritePath);
                 PickupImages[index].color = UnityEngine.Color.white;
                 PickupDescriptions[index].text = PlayerManager.Instance.BonusListDescriptions2[(int)PlayerManager.Instance.CurrentBonuses2[i]];
 
