@@ -135,23 +135,23 @@ public class LevelBase : MonoBehaviour
 					floorSr.color = DarkWallColor;  // Darken Floor Cell if the cell is an orphan.
 				}
 				
-				FloorEdge leftWall = FloorEdge.None;
-				FloorEdge upWall = FloorEdge.None;
+				FloorEdge upEdge = FloorEdge.None;
+				FloorEdge leftEdge = FloorEdge.None;
 
 				if (yyy > 0)
 				{
-					leftWall = mapGenerator.Map[yyy-1,xxx].BottomEdgeColor;
+					upEdge = mapGenerator.Map[yyy-1,xxx].BottomEdgeColor;
 				}
 
 				if(xxx > 0)
 				{
-					upWall = mapGenerator.Map[yyy,xxx-1].RightEdgeColor;
+					leftEdge = mapGenerator.Map[yyy,xxx-1].RightEdgeColor;
 				}
 
 				int texCoord = 0;
 				string tex = GetFloorTextureName(mapGenerator.settings.FloorPrefix,
-					leftWall,
-					upWall,
+					upEdge,
+					leftEdge,
 					out mapGenerator.Map[yyy,xxx].BottomEdgeColor,
 					out mapGenerator.Map[yyy, xxx].RightEdgeColor,
 					out texCoord
@@ -218,9 +218,9 @@ public class LevelBase : MonoBehaviour
 					mapGenerator.Map[yyy, xxx + 1].Used = true;
 					mapGenerator.Map[yyy + 1, xxx].Used = true;
 					mapGenerator.Map[yyy + 1, xxx + 1].Used = true;
-					float xxxx = xx2 + MapGenerator.MapUnitSize.x * 0.5f;
-					float yyyy = yy2 + MapGenerator.MapUnitSize.y * 0.5f;
-					UnityEngine.Object.Instantiate(creationHelper.FloorHole2A, new Vector3(xxxx,-yyyy,0f), Quaternion.identity);
+					float holeX = xx2 + MapGenerator.MapUnitSize.x * 0.5f;
+					float holeY = yy2 + MapGenerator.MapUnitSize.y * 0.5f;
+					UnityEngine.Object.Instantiate(creationHelper.FloorHole2A, new Vector3(holeX,-holeY,0f), Quaternion.identity);
 				}
 			}
 		}
@@ -504,7 +504,7 @@ public class LevelBase : MonoBehaviour
 			if(LevelManager.Instance.CurrentMap.Map[iy,ix].FloorLevel == 2 || LevelManager.Instance.CurrentMap.Map[iy,ix].FloorLevel == 1)
 			{
 				GameObject go = UnityEngine.Object.Instantiate(creationHelper.WallPlate,new Vector3(x,-y,0),Quaternion.identity) as GameObject;
-				(go.GetComponent<SpriteRenderer>() as Renderer).sortingOrder = wallPlateOrder;
+				go.GetComponent<SpriteRenderer>().sortingOrder = wallPlateOrder;
 				wallPlateOrder = wallPlateOrder + 2;
 				LevelManager.Instance.CurrentMap.Map[iy,ix].Parts.Add(go);
 			}
@@ -939,23 +939,23 @@ public class LevelBase : MonoBehaviour
 			sr.color = Color.red;
 		}
 		
-		FloorEdge leftWall = FloorEdge.None;
-		FloorEdge upWall = FloorEdge.None;
+		FloorEdge upEdge = FloorEdge.None;
+		FloorEdge leftEdge = FloorEdge.None;
 
 		if (y > 0)
 		{
-			leftWall = mapGenerator.Map[y-1,x].BottomEdgeColor;
+			upEdge = mapGenerator.Map[y-1,x].BottomEdgeColor;
 		}
 
 		if(x > 0)
 		{
-			upWall = mapGenerator.Map[y,x-1].RightEdgeColor;
+			leftEdge = mapGenerator.Map[y,x-1].RightEdgeColor;
 		}
 
 		int texCoord = 0;
 		string tex = GetFloorTextureName(wallType,
-			leftWall,
-			upWall,
+			upEdge,
+			leftEdge,
 			out mapGenerator.Map[y,x].BottomEdgeColor,
 			out mapGenerator.Map[y, x].RightEdgeColor,
 			out texCoord
@@ -1138,18 +1138,18 @@ public class LevelBase : MonoBehaviour
 			return;
 		}
 
-		int idx = 1000;
+		int tries = 1000;
 		bool cantBlock = false;
 
-		GameObject obj = UnityEngine.Object.Instantiate(enemy, Vector3.zero, Quaternion.identity);
-		EnemyBaseScript script = EnemyBaseScript.GetBaseScript(obj);
+		GameObject spawned = UnityEngine.Object.Instantiate(enemy, Vector3.zero, Quaternion.identity);
+		EnemyBaseScript script = EnemyBaseScript.GetBaseScript(spawned);
 
 		if (script.Personality == EnemyPersonality.BobAndWeave)
 		{
 			cantBlock = true;
 		}
 
-		while (--idx > 0)
+		while (--tries > 0)
 		{
 			MapCell cell = mapGenerator.AllMapCellsList[UnityEngine.Random.Range(0, mapGenerator.AllMapCellsList.Count)];
 			int x = cell.X;
@@ -1183,15 +1183,15 @@ public class LevelBase : MonoBehaviour
 				vec.x = MapGenerator.MapUnitSize.x * x;
 				vec.y = -MapGenerator.MapUnitSize.x * y;
 
-				obj.transform.position = vec;
+				spawned.transform.position = vec;
 
 				LevelManager.Instance.CurrentStats.EnemiesCreated++;
-				LevelManager.Instance.LevelEnemies.Add(obj);
+				LevelManager.Instance.LevelEnemies.Add(spawned);
 				return;
 			}
 		}
 
-		UnityEngine.Object.Destroy(obj);   // Failed to place enemy - destroy the object to prevent memory leaks
+		UnityEngine.Object.Destroy(spawned);   // Failed to place enemy - destroy the object to prevent memory leaks
 	}
 
 	protected void AddGreenBarrel()
@@ -1211,9 +1211,9 @@ public class LevelBase : MonoBehaviour
 
 	protected void AddBarrel(GameObject prefab, GameObject[] list = null, int idx = 0, bool rotate = true, int clusterCount = 1, string name = null)
 	{
-		int barrelIndex = 500;
+		int tries = 500;
 
-		while (--barrelIndex > 0)
+		while (--tries > 0)
 		{
 			int xCell = UnityEngine.Random.Range(mapGenerator.EdgeSize, mapGenerator.BoardWidth - mapGenerator.EdgeSize);
 			int yCell = UnityEngine.Random.Range(mapGenerator.EdgeSize, mapGenerator.BoardHeight - mapGenerator.EdgeSize);
@@ -1257,9 +1257,9 @@ public class LevelBase : MonoBehaviour
 
 	protected void AddBarrelAgainstWall(GameObject prefab, int clusterCount = 1)
 	{
-		int barrelIndex = 50;
+		int tries = 50;
 
-		while (--barrelIndex > 0)
+		while (--tries > 0)
 		{
 			int xCell = UnityEngine.Random.Range(mapGenerator.EdgeSize, mapGenerator.BoardWidth - mapGenerator.EdgeSize);
 			int yCell = UnityEngine.Random.Range(mapGenerator.EdgeSize, mapGenerator.BoardHeight - mapGenerator.EdgeSize);
@@ -1950,11 +1950,11 @@ public class LevelBase : MonoBehaviour
 		}
 	}
 	
-	protected void SetFloorTexture(MapCell cell, string tex, float hue = -1)
+	protected void SetFloorTexture(MapCell cell, string tex, float brightness = -1)
 	{
-		if (hue < 0)
+		if (brightness < 0)
 		{
-			hue = UnityEngine.Random.Range(0.75f, 0.85f);
+			brightness = UnityEngine.Random.Range(0.75f, 0.85f);
 		}
 
 		int length = PlayerManager.Instance.all.Length;
@@ -1974,6 +1974,6 @@ public class LevelBase : MonoBehaviour
 
 		SpriteRenderer sr = cell.FloorGameObject.GetComponent<SpriteRenderer>();
 		sr.sprite = sp;
-		cell.FloorGameObject.GetComponent<_2dxFX_ColorChange>()._ValueBrightness = hue;
+		cell.FloorGameObject.GetComponent<_2dxFX_ColorChange>()._ValueBrightness = brightness;
 	}
 }
