@@ -124,8 +124,7 @@ public class AmmoManager {
 			enemyAmmoPrefabs[(int)EnemyFireType.Boss3] = enemyHelper.Boss3;
 		}
 
-		GameObject go = enemyAmmoPrefabs[(int)ft];
-		return go;
+		return enemyAmmoPrefabs[(int)ft];
 	}
 
 	GameObject GetBulletPrefab(GameObject turret, FireType ft, FireClass fc){
@@ -301,31 +300,31 @@ public class AmmoManager {
 		if (FPSDisplay.FPS < 45)
 			return null;
 
-		GameObject gameObject = null;
+		GameObject explosion = null;
 
 		if(scatterCount >= MaxSystems){
-			gameObject = scatterExplosion[scatterIdx];
-			if(gameObject != null){
-				gameObject.transform.position = pos;
-				gameObject.transform.rotation = q;
-				gameObject.GetComponent<ReleaseScatter>().Start();
-				gameObject.SetActive(true);
+			explosion = scatterExplosion[scatterIdx];
+			if(explosion != null){
+				explosion.transform.position = pos;
+				explosion.transform.rotation = q;
+				explosion.GetComponent<ReleaseScatter>().Start();
+				explosion.SetActive(true);
 			}else{
 				scatterCount++;
-				gameObject = (GameObject) GameObject.Instantiate(helperScript.scatterExplosion, pos, q);
-				scatterExplosion[scatterIdx] = gameObject;
+				explosion = (GameObject) GameObject.Instantiate(helperScript.scatterExplosion, pos, q);
+				scatterExplosion[scatterIdx] = explosion;
 			}
 		}else{
 			scatterCount++;
-			gameObject = (GameObject)GameObject.Instantiate(helperScript.scatterExplosion, pos, q);
-			scatterExplosion[scatterIdx] = gameObject;
+			explosion = (GameObject)GameObject.Instantiate(helperScript.scatterExplosion, pos, q);
+			scatterExplosion[scatterIdx] = explosion;
 		}
 		
 		scatterIdx++;
 		if(scatterIdx == MaxSystems)
 			scatterIdx = 0;
 		
-		return gameObject;
+		return explosion;
 	}
 
 	public GameObject GetSplashRing(Vector3 pos, 
