@@ -70,8 +70,7 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 
 	public void SelectUpgrade(int i)
 	{
-		var deleting = upgradeList.Contains (i);
-		SelectUpgradeInternal(i, deleting);
+		SelectUpgradeInternal(i, upgradeList.Contains (i));
 	}
 
 	public void SelectUpgradeInternal(int i, bool isDeleting)
@@ -129,9 +128,9 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 		}
 	}
 
-	public static void ApplyUpgrade_Remove(int item)
+	public static void ApplyUpgrade_Remove(int upgrade)
 	{
-		switch ((AbilityType)item)
+		switch ((AbilityType)upgrade)
 		{
 			case AbilityType.Radar:
 				PlayerManager.Instance.EnableRadar = false;
@@ -227,9 +226,9 @@ public class UpgradeSelectorScript : CameraFadeBehavior
 		}
 	}
 
-	public static void ApplyUpgrade_Add(int item)
+	public static void ApplyUpgrade_Add(int upgrade)
 	{
-		switch ((AbilityType)item)
+		switch ((AbilityType)upgrade)
 		{
 		case AbilityType.Radar:
 			PlayerManager.Instance.EnableRadar = true;
