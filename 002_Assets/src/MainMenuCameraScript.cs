@@ -122,9 +122,9 @@ public class MainMenuCameraScript : CameraFadeBehavior {
 
 
                 eventSystem.SetSelectedGameObject(startButton);
-                var bip = startButton.GetComponent<ButtonInteractionScript>();
-                if (bip)
-                    bip.OnSelect(null);
+                var interaction = startButton.GetComponent<ButtonInteractionScript>();
+                if (interaction)
+                    interaction.OnSelect(null);
                 break;
 		}
 	}
