@@ -25,7 +25,7 @@ public class EnemyBlockerScript : EnemyBaseScript
         float vel = 0;
         var quat = transform.localRotation;
         var eu = quat.eulerAngles;
-        var test = Mathf.SmoothDampAngle(eu.z, rot_z, ref vel, RotationSpeed * Time.deltaTime * 100);
-        transform.localRotation = Quaternion.Euler(eu.x, eu.y, test);
+        var newAngle = Mathf.SmoothDampAngle(eu.z, rot_z, ref vel, RotationSpeed * Time.deltaTime * 100);
+        transform.localRotation = Quaternion.Euler(eu.x, eu.y, newAngle);
     }
 }

@@ -10,8 +10,8 @@ public class BasicComputerScript : MonoBehaviour
 		sr = GetComponent<SpriteRenderer>();
 		if(Random.Range(0, 2) == 0) // 50% 
 		{
-			Vector3 test = transform.rotation.eulerAngles;
-			transform.rotation = Quaternion.Euler(test.x, test.y, test.z - 180.0f); // flip it vertically (pretty much)
+			Vector3 euler = transform.rotation.eulerAngles;
+			transform.rotation = Quaternion.Euler(euler.x, euler.y, euler.z - 180.0f); // flip it vertically (pretty much)
 		}
 		
 		if(FlipTexture)

@@ -16,9 +16,9 @@ class RunFromPlayerMovement: BaseMovement
 		//rotate based on the last known position of the player
 		float refVelocity = 0;
         Quaternion rotation = enemyObject.transform.localRotation;
-        Vector3 test = rotation.eulerAngles;
-        float test2 = Mathf.SmoothDampAngle (test.z, GetAngleToLastKnownPositionWithSound(), ref refVelocity, enemyScript.RotationSpeed * Time.deltaTime * 100);
-        enemyObject.transform.localRotation = Quaternion.Euler (test.x, test.y, test2);
+        Vector3 euler = rotation.eulerAngles;
+        float newAngle = Mathf.SmoothDampAngle (euler.z, GetAngleToLastKnownPositionWithSound(), ref refVelocity, enemyScript.RotationSpeed * Time.deltaTime * 100);
+        enemyObject.transform.localRotation = Quaternion.Euler (euler.x, euler.y, newAngle);
         
 		//move forward
 		enemyRigidBody.AddForce (enemyObject.gameObject.transform.up * ActualSpeed());

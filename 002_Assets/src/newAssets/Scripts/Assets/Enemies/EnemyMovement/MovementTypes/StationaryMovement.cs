@@ -24,9 +24,9 @@ class StationaryMovement: BaseMovement
 		{
 			float refVelocity = 0;
         	Quaternion rotation = enemyObject.transform.localRotation;
-        	Vector3 test = rotation.eulerAngles;
-        	float test2 = Mathf.SmoothDampAngle (test.z, GetAngleToPlayer(), ref refVelocity, enemyScript.RotationSpeed * Time.deltaTime * 100);
-        	enemyObject.transform.localRotation = Quaternion.Euler (test.x, test.y, test2);
+        	Vector3 euler = rotation.eulerAngles;
+        	float newAngle = Mathf.SmoothDampAngle (euler.z, GetAngleToPlayer(), ref refVelocity, enemyScript.RotationSpeed * Time.deltaTime * 100);
+        	enemyObject.transform.localRotation = Quaternion.Euler (euler.x, euler.y, newAngle);
 		}
 	}
 }
