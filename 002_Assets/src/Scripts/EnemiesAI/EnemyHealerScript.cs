@@ -8,8 +8,8 @@ public class EnemyHealerScript : EnemyBaseScript
     public GameObject Beam;
     public GameObject HealPrefab;
     float HealDistance = 7f;
-    float lastLookTime = -1;
-    float lastHealTime = -1;
+    float lookCountdown = -1;
+    float healCountdown = -1;
 
     List<GameObject> nearMe = new List<GameObject>(64);
     List<GameObject> nearMeAndNearPlayer = new List<GameObject>(64);
@@ -60,16 +60,16 @@ public class EnemyHealerScript : EnemyBaseScript
             nearMeAndNearPlayer.AddRange(nearMe);
         }
 
-        var minDistance = float.MaxValue;
+        var lowestHealth = float.MaxValue;
         GameObject ret = null;
         for (var i = 0; i < nearMeAndNearPlayer.Count; i++)
         {
             if (nearMeAndNearPlayer[i] != null)
             {
-                var healthScript = nearMeAndNearPlayer[i].GetComponent<EnemyHealthScript>();
-                if (healthScript && healthScript.HealthPercentage() < minDistance && HealableSquad(healthScript.Squad))
+                var enemyHealth = nearMeAndNearPlayer[i].GetComponent<EnemyHealthScript>();
+                if (enemyHealth && enemyHealth.HealthPercentage() < lowestHealth && HealableSquad(enemyHealth.Squad))
                 {
-                    minDistance = healthScript.HealthPercentage();
+                    lowestHealth = enemyHealth.HealthPercentage();
                     ret = nearMeAndNearPlayer[i];
                 }
             }
@@ -94,14 +94,14 @@ public class EnemyHealerScript : EnemyBaseScript
     {
         base.Update();
 
-        lastLookTime -= Time.deltaTime;
+        lookCountdown -= Time.deltaTime;
 
         if (moveManager.targetEnemy && !moveManager.targetEnemy.activeSelf)
         {
             moveManager.targetEnemy = null;
         }
 
-        if (lastLookTime <= 0)
+        if (lookCountdown <= 0)
         {
             if (moveManager.targetEnemy == null)
             {
@@ -109,7 +109,7 @@ public class EnemyHealerScript : EnemyBaseScript
                 if (moveManager.targetEnemy != null)
                 {
                     Beam.SetActive(true);
-                    lastLookTime = 5;
+                    lookCountdown = 5;
 
                     moveManager.StayStill = true;
                     moveManager.movement.SetPlayer(moveManager.targetEnemy);
@@ -118,9 +118,9 @@ public class EnemyHealerScript : EnemyBaseScript
             else
             {
                 moveManager.targetEnemy = null;
-                lastHealTime = -1f;
+                healCountdown = -1f;
                 Beam.SetActive(false);
-                lastLookTime += 0.1f;
+                lookCountdown += 0.1f;
 
                 moveManager.StayStill = false;
             }
@@ -128,10 +128,10 @@ public class EnemyHealerScript : EnemyBaseScript
 
         if (moveManager.targetEnemy != null)
         {
-            lastHealTime -= Time.deltaTime;
-            if (lastHealTime <= 0)
+            healCountdown -= Time.deltaTime;
+            if (healCountdown <= 0)
             {
-                lastHealTime++;
+                healCountdown++;
                 var health = moveManager.targetEnemy.GetComponent<EnemyHealthScript>();
                 if (health)
                 {
@@ -152,7 +152,7 @@ public class EnemyHealerScript : EnemyBaseScript
 
         if (Beam.activeSelf && moveManager.targetEnemy == null)
         {
-            lastLookTime = -1;
+            lookCountdown = -1;
             moveManager.StayStill = false;
             Beam.SetActive(false);
         }
