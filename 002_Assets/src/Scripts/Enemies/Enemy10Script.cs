@@ -3,12 +3,12 @@ using UnityEngine;
 public class Enemy10Script : EnemyBlockerScript
 {
 	float rot_z;
-	float diff = 300f;
+	float spinSpeed = 300f;
 
 	public override void Update()
 	{
 		base.Update ();
-		rot_z = rot_z - (diff) * Time.deltaTime;
+		rot_z = rot_z - (spinSpeed) * Time.deltaTime;
 		float tempSmooth = 0f;
 		Quaternion localRotation = transform.localRotation;
 		Vector3 euler = localRotation.eulerAngles;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class EnemyBlockerScript : EnemyBaseScript
 {
     float rot_z;
-    float diff = 300;
+    float spinSpeed = 300;
 
     public EnemyBlockerScript()
     {
@@ -21,7 +21,7 @@ public class EnemyBlockerScript : EnemyBaseScript
 
     public override void Update()
     {
-        rot_z -= diff * Time.deltaTime;
+        rot_z -= spinSpeed * Time.deltaTime;
         float vel = 0;
         var quat = transform.localRotation;
         var eu = quat.eulerAngles;
