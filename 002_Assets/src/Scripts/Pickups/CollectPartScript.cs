@@ -6,7 +6,7 @@ public class CollectPartScript : MonoBehaviour
 	public	GameObject	CollectEffect;
 
 	public Font			myFont;
-	private bool 		improved = false; 
+	private bool 		collected = false; 
 	private float 		distanceToPlayer;
 	private bool 		showText;
 	int 				instanceID;
@@ -50,7 +50,7 @@ public class CollectPartScript : MonoBehaviour
 	{
 		if (other.gameObject.CompareTag ("Player"))
 		{
-			if (!improved)
+			if (!collected)
 			{
 
 				Instantiate(CollectEffect, transform.position, Quaternion.identity);
@@ -65,7 +65,7 @@ public class CollectPartScript : MonoBehaviour
 				info.Category = AudioClipCategory.Interaction;
 				AudioManager.Instance.PlayClip (info);
 
-				improved = true;
+				collected = true;
 
 				PlayerManager.Instance.ClearGrabbed ();
 				PlayerManager.Instance.ClearText (instanceID);

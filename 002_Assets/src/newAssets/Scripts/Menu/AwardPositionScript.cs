@@ -7,7 +7,7 @@ public class AwardPositionScript : MonoBehaviour {
 	public int Index;
 	public SpriteRenderer Image;
 	double startTime;
-	double startTime2 = -1;
+	double shrinkStartTime = -1;
 	
 	public void Start () {
 		Invoke("Die", 5.0f);
@@ -20,14 +20,14 @@ public class AwardPositionScript : MonoBehaviour {
 	}
 	
 	public void Update () {
-		if(startTime2 < 0)
+		if(shrinkStartTime < 0)
 		{
 			float scale = (float)Easing.ElasticEaseOut(Time.time - startTime ,0, 1, 1);
 			transform.localScale = new Vector3(scale, scale, scale);
 		}
 		else
 		{
-			float scale = (float)Easing.ElasticEaseIn(Time.time - startTime2, 1, -1, 0.5);
+			float scale = (float)Easing.ElasticEaseIn(Time.time - shrinkStartTime, 1, -1, 0.5);
 			transform.localScale = new Vector3(scale, scale, scale);
 		}
 		Vector3 pos = new Vector3(Screen.width/2,150,0);
@@ -38,9 +38,9 @@ public class AwardPositionScript : MonoBehaviour {
 	
 	public void Shrink()
 	{
-		if(startTime2 < 0)
+		if(shrinkStartTime < 0)
 		{
-			startTime2 = Time.time;	
+			shrinkStartTime = Time.time;	
 		}
 	}
 	

@@ -101,7 +101,7 @@ internal class FollowWaypointMovement : BaseMovement
     else
     {
       // Find closest waypoint
-      MapCell velocityWayPoint = null;
+      MapCell closestWayPoint = null;
       float minDistance = float.MaxValue;
 
       foreach (var wp in LevelManager.Instance.CurrentMap.WayPoints)
@@ -116,16 +116,16 @@ internal class FollowWaypointMovement : BaseMovement
                   1 << LayerMask.NameToLayer("PlayerClone") |
                   1 << LayerMask.NameToLayer("Wall")).collider == null)
           {
-            velocityWayPoint = wp;
+            closestWayPoint = wp;
             minDistance = distance;
           }
         }
       }
 
-      if (velocityWayPoint != null)
+      if (closestWayPoint != null)
       {
         distanceToWayPoint = minDistance;
-        wayPointPosition = velocityWayPoint.Position;
+        wayPointPosition = closestWayPoint.Position;
         previousWayPoints.Add(wayPointPosition);
       }
       else
