@@ -264,8 +264,8 @@ public class SettingsScript : CameraFadeBehavior
     }
     
 
-    Sprite IntToSprite(int inInt)
+    Sprite IntToSprite(int level)
     {
-        return FiveImages[inInt];
+        return FiveImages[level];
     }
 }

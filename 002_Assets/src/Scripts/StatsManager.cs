@@ -21,24 +21,24 @@ public class StatsManager
 
     private float ScaleXP(int value)
     {
-        float math = 1f;
+        float multiplier = 1f;
 
         switch (PlayerManager.Instance.persistent.Difficulty)
         {
             case Difficulty.Easy:
-                math = .5f;
+                multiplier = .5f;
                 break;
             case Difficulty.Normal:
-                math = 1f;
+                multiplier = 1f;
                 break;
             case Difficulty.Hard:
-                math = 2f;
+                multiplier = 2f;
                 break;
         }
         if (PlayerManager.Instance.CurrentLevel < 50)
-            math += ((float)PlayerManager.Instance.CurrentLevel * 0.3f);
+            multiplier += ((float)PlayerManager.Instance.CurrentLevel * 0.3f);
 
-        return math * (float)value;
+        return multiplier * (float)value;
     }
 
     public void IncrementStat(StatType type, int value)

@@ -30,8 +30,8 @@ public class Enemy1Script : EnemyBaseScript
 	{
 		if (SpiritPrefab != null && otherBoss != null)
 		{
-			var temp = Instantiate (SpiritPrefab, transform.position, Quaternion.identity) as GameObject;
-			var moveToDest = temp.GetComponent<MoveSpiritToDestination> ();
+			var spirit = Instantiate (SpiritPrefab, transform.position, Quaternion.identity) as GameObject;
+			var moveToDest = spirit.GetComponent<MoveSpiritToDestination> ();
 			if (moveToDest != null)
 			{
 				moveToDest.Destination = otherBoss.transform.position;

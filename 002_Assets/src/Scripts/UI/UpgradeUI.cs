@@ -39,11 +39,11 @@ public class UpgradeUI : MonoBehaviour
 				bonus2 = PlayerManager.Instance.MasterDeck.Cards [0];
 				bonus3 = PlayerManager.Instance.MasterDeck.Cards [1];
 			} else {
-				Card SecondOne = new Card () { MainBonus = LevelBonus.HUD };
-				Card Empty = new Card () { IsEmpty = true };
-				bonus1 = Empty;
-				bonus2 = SecondOne;
-				bonus3 = Empty;
+				Card hudCard = new Card () { MainBonus = LevelBonus.HUD };
+				Card emptyCard = new Card () { IsEmpty = true };
+				bonus1 = emptyCard;
+				bonus2 = hudCard;
+				bonus3 = emptyCard;
 			}
 		}
 		else if (PlayerManager.Instance.ShipChangerIsSuper)
@@ -101,8 +101,8 @@ public class UpgradeUI : MonoBehaviour
 
 	Sprite GetSprite(LevelBonus lb)
 	{
-		string name = "Pickups/" + lb.ToString();
-		Sprite s = Resources.Load<Sprite>(name);
+		string path = "Pickups/" + lb.ToString();
+		Sprite s = Resources.Load<Sprite>(path);
 		if (s == null)
 		{
 			s = Resources.Load<Sprite>("Pickups/Missing");

@@ -218,8 +218,8 @@ public class MovementManager
 		
 		if(clone != null)
 		{
-			RaycastHit2D ray = Physics2D.Linecast(enemyBaseScript.gameObject.transform.position, clone.transform.position,originalLayerMask);
-			if (ray.collider != null && ray.collider.gameObject.CompareTag("PlayerClone")) 
+			RaycastHit2D hit = Physics2D.Linecast(enemyBaseScript.gameObject.transform.position, clone.transform.position,originalLayerMask);
+			if (hit.collider != null && hit.collider.gameObject.CompareTag("PlayerClone")) 
 			{
 		    	playerLocation = clone;	
 			}
