@@ -53,7 +53,6 @@ public class BossStage1Script : EnemyBaseScript
 		if (IsStunned || healthScript != null && healthScript.IsDead())
 			return;
 
-		var l = this.DotsInfo.Length;
 		for (int i = 0; i < DotsInfo.Length; i++)
 		{
 			var nfo = DotsInfo [i];

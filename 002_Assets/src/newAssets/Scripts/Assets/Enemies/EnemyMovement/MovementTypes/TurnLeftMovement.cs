@@ -40,8 +40,7 @@ public class TurnLeftMovement: BaseMovement
 			
 			if(LevelManager.Instance.CurrentMap.Map[newCellRow,newCellColumn].Type == '.' && LevelManager.Instance.CurrentMap.Map[newCellRow,newCellColumn].EnemyCount == 0)
 			{
-				Vector3 newDest = new Vector3(newCellColumn*MapGenerator.MapUnitSize.x, -newCellRow*MapGenerator.MapUnitSize.y, enemyZPos);
-				nextDestination = newDest;
+				nextDestination = new Vector3(newCellColumn*MapGenerator.MapUnitSize.x, -newCellRow*MapGenerator.MapUnitSize.y, enemyZPos);
 				return true; // Turn left!
 			}
 		}
@@ -67,8 +66,7 @@ public class TurnLeftMovement: BaseMovement
 			
 			if(LevelManager.Instance.CurrentMap.Map[newCellRow,newCellColumn].Type == '.' && LevelManager.Instance.CurrentMap.Map[newCellRow,newCellColumn].EnemyCount == 0)
 			{
-				Vector3 newDest = new Vector3(newCellColumn*MapGenerator.MapUnitSize.x, -newCellRow*MapGenerator.MapUnitSize.y, enemyZPos);
-				nextDestination = newDest;
+				nextDestination = new Vector3(newCellColumn*MapGenerator.MapUnitSize.x, -newCellRow*MapGenerator.MapUnitSize.y, enemyZPos);
 				return true;
 			}
 		}
