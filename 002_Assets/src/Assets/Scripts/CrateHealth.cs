@@ -40,7 +40,7 @@ public class CrateHealth : MonoBehaviour
 		}
 		DestroyedScript = GetComponent<_2dxFX_DestroyedFX>();
 		sr = GetComponent<SpriteRenderer>();
-		if ((bool)sr)
+		if (sr)
 		{
 			float shade = UnityEngine.Random.Range(0.7f, 1f);
 			sr.color = new Color(shade, shade, shade);
@@ -60,13 +60,13 @@ public class CrateHealth : MonoBehaviour
 		clipInfo.Category = AudioClipCategory.Explosion;
 		AudioManager.Instance.PlayClip(clipInfo);
 		PlayerManager.Instance.SetShake(20, sr);
-		if ((bool)sr && sr.isVisible)
+		if (sr && sr.isVisible)
 		{
 			UnityEngine.Object.Instantiate(CrateDebrisPrefab, base.transform.position, Quaternion.identity);
 			UnityEngine.Object.Instantiate(ExplosionPrefab, base.transform.position, Quaternion.identity);
 		}
 		UnityEngine.Object.Instantiate(ScorchPrefab, base.transform.position, Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-180, 180)));
-		if ((bool)DropPrefab)
+		if (DropPrefab)
 		{
 			UnityEngine.Object.Instantiate(DropPrefab, base.transform.position, Quaternion.identity);
 		}
@@ -136,7 +136,7 @@ public class CrateHealth : MonoBehaviour
 			health -= d;
 			if (health <= 0f)
 			{
-				if ((bool)sr && sr.isVisible)
+				if (sr && sr.isVisible)
 				{
 					AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 					clipInfo.AlterPitch = false;
@@ -160,7 +160,7 @@ public class CrateHealth : MonoBehaviour
 		{
 			if (Time.time < burnElapsedTime + 0.6f)
 			{
-				if ((bool)DestroyedScript)
+				if (DestroyedScript)
 				{
 					DestroyedScript.Destroyed += 0.02f * Time.deltaTime * 25f;
 					if (DestroyedScript.Destroyed > 1f)

@@ -194,14 +194,14 @@ public class DoorUnlockedScript : MonoBehaviour
 			NextLevel = PlayerManager.Instance.CurrentLevel + 1;
 		}
 		Rigidbody2D body = other.gameObject.GetComponent<Rigidbody2D>();
-		if ((bool)body)
+		if (body)
 		{
 			body.velocity = Vector3.zero;
 			body.angularVelocity = 0f;
 		}
 		PlayerManager.Instance.Save();
 		PlayerScript playerScript = other.gameObject.GetComponent<PlayerScript>();
-		if ((bool)playerScript)
+		if (playerScript)
 		{
 			playerScript.ChangeToLevelState(PlayerLevelState.Exiting, NextLevel);
 		}

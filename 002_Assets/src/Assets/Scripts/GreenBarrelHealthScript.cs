@@ -40,7 +40,7 @@ public class GreenBarrelHealthScript : MonoBehaviour
 		{
 			if (Time.time < burnElapsedTime + 0.6f)
 			{
-				if ((bool)DestroyedScript)
+				if (DestroyedScript)
 				{
 					DestroyedScript.Destroyed += 0.02f * Time.deltaTime * 50f;
 					if (DestroyedScript.Destroyed > 1f)
@@ -98,7 +98,7 @@ public class GreenBarrelHealthScript : MonoBehaviour
 			{
 				StatsManager.Instance.IncrementStat(StatType.Experience, 5);
 				StatsManager.Instance.IncrementStat(StatType.Barrels, 1);
-				if ((bool)sr && sr.isVisible)
+				if (sr && sr.isVisible)
 				{
 					AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 					clipInfo.AlterPitch = false;
@@ -114,7 +114,7 @@ public class GreenBarrelHealthScript : MonoBehaviour
 
 	public void Die()
 	{
-		if ((bool)sr && sr.isVisible)
+		if (sr && sr.isVisible)
 		{
 			AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 			clipInfo.AlterPitch = true;

@@ -40,7 +40,7 @@ public class RedBarrelHealth : MonoBehaviour
 		{
 			if (Time.time < burnElapsedTime + 0.6f)
 			{
-				if ((bool)DestroyedScript)
+				if (DestroyedScript)
 				{
 					DestroyedScript.Destroyed += 0.02f * Time.deltaTime * 50f;
 					if (DestroyedScript.Destroyed > 1f)
@@ -97,7 +97,7 @@ public class RedBarrelHealth : MonoBehaviour
 			{
 				StatsManager.Instance.IncrementStat(StatType.Experience, 5);
 				StatsManager.Instance.IncrementStat(StatType.Barrels, 1);
-				if ((bool)sr && sr.isVisible)
+				if (sr && sr.isVisible)
 				{
 					AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 					clipInfo.AlterPitch = false;
@@ -113,7 +113,7 @@ public class RedBarrelHealth : MonoBehaviour
 
 	public void Die()
 	{
-		if ((bool)sr && sr.isVisible)
+		if (sr && sr.isVisible)
 		{
 			AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
 			clipInfo.AlterPitch = true;
