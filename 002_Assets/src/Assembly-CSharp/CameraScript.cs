@@ -109,7 +109,7 @@ public class CameraScript : CameraFadeBehavior {
 			ammoInfoScreen.GetComponent<NewAmmoScript>().Initialize(ammoEventArgs);
 			ammoInfoScreen.SetActive(true);
 		}
-		Update2 ();
+		UpdateScreens ();
 		UpdateCamera();
 		AmbientSounds();
 		CreateBonusChanged ();
@@ -488,7 +488,7 @@ public class CameraScript : CameraFadeBehavior {
 		}
 	}
 
-	public void Update2()
+	public void UpdateScreens()
 	{
 		if (PlayerManager.Instance.ShowShipChanger)
 		{

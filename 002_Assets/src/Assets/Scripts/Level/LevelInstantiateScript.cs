@@ -656,13 +656,13 @@ public class LevelInstantiateScript : LevelBase
         else if (createMapStage == 2)
         {
 
-            GenerateWallGameObjects1();
+            GenerateWallGameObjectsOnFloors();
             createMapStage++;
             return true;
         }
         else if (createMapStage == 3)
         {
-            if (GenerateWallGameObjects2(wallx))
+            if (GenerateWallGameObjectsInColumn(wallx))
             {
                 createMapStage++;
                 return true;
@@ -675,7 +675,7 @@ public class LevelInstantiateScript : LevelBase
         else if (createMapStage == 4)
         {
 
-            GenerateWallGameObjects3();
+            GenerateHangarDoors();
             createMapStage++;
             return true;
         }
@@ -773,25 +773,25 @@ public class LevelInstantiateScript : LevelBase
         }
         else if (createMapStage == 11)
         {
-            AmmoManager.Instance.PrePopulate1();
+            AmmoManager.Instance.PrePopulateLight();
             createMapStage++;
             return true;
         }
         else if (createMapStage == 12)
         {
-            AmmoManager.Instance.PrePopulate2();
+            AmmoManager.Instance.PrePopulateMedium();
             createMapStage++;
             return true;
         }
         else if (createMapStage == 13)
         {
-            AmmoManager.Instance.PrePopulate3();
+            AmmoManager.Instance.PrePopulateHeavy();
             createMapStage++;
             return true;
         }
         else if (createMapStage == 14)
         {
-            AmmoManager.Instance.PrePopulate4();
+            AmmoManager.Instance.PrePopulatePellets();
             System.GC.Collect();
             mapGenerated = true;
             GameSettings.GeneratingMap = false;

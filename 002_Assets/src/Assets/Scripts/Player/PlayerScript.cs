@@ -948,7 +948,7 @@ public class PlayerScript : MonoBehaviour
         rigidBody.angularVelocity = 0;
     }
 
-    public void Update2()
+    public void UpdateShip()
     {
         if (PlayerManager.Instance.ShowShipChanger)
             return;
@@ -1074,7 +1074,7 @@ public class PlayerScript : MonoBehaviour
             return;
         
         age += Time.deltaTime;
-        Update2();
+        UpdateShip();
 
         if (PlayerManager.Instance.CurrentLevel == 0)
             Level0Update();

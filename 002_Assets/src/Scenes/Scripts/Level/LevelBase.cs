@@ -1024,17 +1024,17 @@ public class LevelBase : MonoBehaviour
 
 	protected void GenerateWallGameObjects()
 	{
-		GenerateWallGameObjects1();
+		GenerateWallGameObjectsOnFloors();
 
 		for (int xxx = 0; xxx < mapGenerator.BoardWidth; xxx ++)
 		{
-			GenerateWallGameObjects2(xxx);
+			GenerateWallGameObjectsInColumn(xxx);
 		}
 
-		GenerateWallGameObjects3();
+		GenerateHangarDoors();
 	}
 
-	protected void GenerateWallGameObjects1()
+	protected void GenerateWallGameObjectsOnFloors()
 	{
 		wallCellRender = creationHelper.WallCellPrefab.gameObject.GetComponent<Renderer>();
 		if( PlayerManager.Instance.all == null ) {
@@ -1061,7 +1061,7 @@ public class LevelBase : MonoBehaviour
 	}
 
     // Returns TRUE if got to the end of the map on x axis
-	protected bool GenerateWallGameObjects2(int x)
+	protected bool GenerateWallGameObjectsInColumn(int x)
 	{
 		if (x == mapGenerator.BoardWidth)
 		{
@@ -1092,7 +1092,7 @@ public class LevelBase : MonoBehaviour
 		return false;
 	}
 
-	protected void GenerateWallGameObjects3()
+	protected void GenerateHangarDoors()
 	{
 		wallCellRender = creationHelper.WallCellPrefab.gameObject.GetComponent<Renderer>();
 		if( PlayerManager.Instance.all == null ) {

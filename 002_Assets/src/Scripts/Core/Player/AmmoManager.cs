@@ -66,7 +66,7 @@ public class AmmoManager {
 	public void InitializePlayerAmmo(){
 		//do not reload during gamplay
 		int nFireTypes = 41;
-		int nFireClasses = 3;
+		int nFireClasses = (int)FireClass.Count;
 
 		if(playerAmmo == null){
 			playerAmmo = new Dictionary<FireType, Dictionary<FireClass, GameObject[]>>();
@@ -86,7 +86,7 @@ public class AmmoManager {
 
 	public void InitializeEnemyAmmo(){
 		int nFireTypes = (int) EnemyFireType.SuperShot;
-		int nFireClasses = 3;
+		int nFireClasses = (int)FireClass.Count;
 
 		if(enemyAmmo == null){
 			enemyAmmo = new Dictionary<EnemyFireType, GameObject[]>();
@@ -131,7 +131,7 @@ public class AmmoManager {
 
 		if(playerAmmoPrefabs == null){
 			int nFireTypes = 41;
-			int nFireClasses = 3;
+			int nFireClasses = (int)FireClass.Count;
 			playerAmmoPrefabs = new GameObject[nFireTypes, nFireClasses];
 
 			playerAmmoPrefabs[(int)FireType.Basic, 	(int)FireClass.Light] = 		helperScript.LightBasicPrefab;
@@ -235,8 +235,8 @@ public class AmmoManager {
 		}
 	}
 
-	public void PrePopulate1(){
-		for(int i = 0; i < 12; i++){
+	public void PrePopulateLight(){
+		for(int i = 0; i < (int)FireType.Count; i++){
 			currentPlayerAmmoCache = 0;
 			for(int j = 0; j < 128; j++){
 				GameObject go = (GameObject) GameObject.Instantiate(GetBulletPrefab(null, (FireType)i, FireClass.Light), Vector3.zero, Quaternion.identity);
@@ -248,8 +248,8 @@ public class AmmoManager {
 			}
 		}
 	}
-	public void PrePopulate2(){
-		for(int i = 0; i < 12; i++){
+	public void PrePopulateMedium(){
+		for(int i = 0; i < (int)FireType.Count; i++){
 			currentPlayerAmmoCache = 0;
 			for(int j = 0; j < 128; j++){
 				GameObject go = (GameObject) GameObject.Instantiate(GetBulletPrefab(null, (FireType)i, FireClass.Medium), Vector3.zero, Quaternion.identity);
@@ -261,8 +261,8 @@ public class AmmoManager {
 			}
 		}
 	}
-	public void PrePopulate3(){
-		for(int i = 0; i < 12; i++){
+	public void PrePopulateHeavy(){
+		for(int i = 0; i < (int)FireType.Count; i++){
 			currentPlayerAmmoCache = 0;
 			for(int j = 0; j < 128; j++){
 				GameObject go = (GameObject) GameObject.Instantiate(GetBulletPrefab(null, (FireType)i, FireClass.Heavy), Vector3.zero, Quaternion.identity);
@@ -274,7 +274,7 @@ public class AmmoManager {
 			}
 		}
 	}
-	public void PrePopulate4(){
+	public void PrePopulatePellets(){
 		currentPlayerAmmoCache = 0;
 		for(int j = 0; j < 128; j++){
 			GameObject go = (GameObject) GameObject.Instantiate(GetBulletPrefab(null, FireType.ScatterPellet, FireClass.Light), Vector3.zero, Quaternion.identity);

@@ -190,7 +190,7 @@ public class HUDScript : MonoBehaviour
             AudioManager.Instance.PlayClip(clipInfo);
             randomText.gameObject.SetActive(true);
             randomText.SetText(Strings.EnemiesCleared);
-            randomText.AnimationManager.PlayAnimation(AnimationFinished3);
+            randomText.AnimationManager.PlayAnimation(RandomTextFinished);
         }
         if (enemyCount)
         {
@@ -340,7 +340,7 @@ public class HUDScript : MonoBehaviour
                 healthNoteText.gameObject.SetActive(true);
                 healthNoteText.SetText(Strings.Dead);
                 healthNoteText.color = OutColor;
-                healthNoteText.AnimationManager.PlayAnimation(AnimationFinished2);
+                healthNoteText.AnimationManager.PlayAnimation(HealthNoteFinished);
             }
         }
         else if (health <= 0.50)
@@ -358,7 +358,7 @@ public class HUDScript : MonoBehaviour
                 healthNoteText.gameObject.SetActive(true);
                 healthNoteText.SetText(Strings.LowHealth);
                 healthNoteText.color = LowColor;
-                healthNoteText.AnimationManager.PlayAnimation(AnimationFinished2);
+                healthNoteText.AnimationManager.PlayAnimation(HealthNoteFinished);
             }
         }
         else
@@ -392,7 +392,7 @@ public class HUDScript : MonoBehaviour
                 ammoNoteText.SetText(Strings.NoAmmo);
                 ammoNoteText.color = OutColor;
                 ammoNoteText.AnimationManager.PrepareAnimationData(ANIMATION_DATA_TYPE.COLOUR);
-                ammoNoteText.AnimationManager.PlayAnimation(AnimationFinished);
+                ammoNoteText.AnimationManager.PlayAnimation(AmmoNoteFinished);
             }
         }
         else if (ammoCheck < 0.40f)
@@ -408,7 +408,7 @@ public class HUDScript : MonoBehaviour
                 ammoNoteText.gameObject.SetActive(true);
                 ammoNoteText.SetText(Strings.LowAmmo);
                 ammoNoteText.color = LowColor;
-                ammoNoteText.AnimationManager.PlayAnimation(AnimationFinished);
+                ammoNoteText.AnimationManager.PlayAnimation(AmmoNoteFinished);
             }
             Ammo.m_effect_colour = LowColor;
         }
@@ -428,7 +428,7 @@ public class HUDScript : MonoBehaviour
                 ammoNoteText.gameObject.SetActive(true);
                 ammoNoteText.SetText(Strings.MaxAmmo);
                 ammoNoteText.color = NormalColor;
-                ammoNoteText.AnimationManager.PlayAnimation(AnimationFinished);
+                ammoNoteText.AnimationManager.PlayAnimation(AmmoNoteFinished);
             }
             else if (PlayerManager.Instance.GetCurrentAmmoCount() < PlayerManager.Instance.MaxAmmoCount && ammoNoteText.text != string.Empty)
                 ammoNoteText.SetText(string.Empty);
@@ -469,21 +469,21 @@ public class HUDScript : MonoBehaviour
             canUseRandom = false;
             randomText.gameObject.SetActive(true);
             randomText.SetText(note);
-            randomText.AnimationManager.PlayAnimation(AnimationFinished3);
+            randomText.AnimationManager.PlayAnimation(RandomTextFinished);
         }
     }
 
-    public void AnimationFinished()
+    public void AmmoNoteFinished()
     {
         ammoNoteText.gameObject.SetActive(false);
     }
 
-    public void AnimationFinished2()
+    public void HealthNoteFinished()
     {
         healthNoteText.gameObject.SetActive(false);
     }
 
-    public void AnimationFinished3()
+    public void RandomTextFinished()
     {
         randomText.gameObject.SetActive(false);
         canUseRandom = true;
