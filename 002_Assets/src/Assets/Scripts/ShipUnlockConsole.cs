@@ -38,12 +38,12 @@ public class ShipUnlockConsole : ConsoleScript
         base.Deinteracted();
         if (state == ConsoleState.Open)
         {
-            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-            clip.AlterPitch = false;
-            clip.Origin = transform.position;
-            clip.SoundEffect = SoundEffects.ConsoleClose;
-            clip.Category = AudioClipCategory.Interaction;
-            AudioManager.Instance.PlayClip(clip);
+            AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+            clipInfo.AlterPitch = false;
+            clipInfo.Origin = transform.position;
+            clipInfo.SoundEffect = SoundEffects.ConsoleClose;
+            clipInfo.Category = AudioClipCategory.Interaction;
+            AudioManager.Instance.PlayClip(clipInfo);
 
             Vector3 pos = gameObject.transform.position;
             pos.y += 1;
@@ -94,13 +94,13 @@ public class ShipUnlockConsole : ConsoleScript
 
             if (InputManager.Current.IsButtonDown(InputManager.ButtonType.Ability))
             {
-                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-                clip.AlterPitch = false;
-                clip.Origin = transform.position;
-                clip.SoundEffect = SoundEffects.ValueChange;
-                clip.Category = AudioClipCategory.Interaction;
-                clip.VolumeAdjust = 1.0f;
-                AudioManager.Instance.PlayClip(clip);
+                AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+                clipInfo.AlterPitch = false;
+                clipInfo.Origin = transform.position;
+                clipInfo.SoundEffect = SoundEffects.ValueChange;
+                clipInfo.Category = AudioClipCategory.Interaction;
+                clipInfo.VolumeAdjust = 1.0f;
+                AudioManager.Instance.PlayClip(clipInfo);
 
                 switch(currentOption)
                 {

@@ -31,12 +31,12 @@ public class SigcCameraScript : CameraFadeBehavior
         StatsManager.Instance.SendSIGCMaxLevel();
         levelText.text = "LEVEL " + PlayerManager.Instance.SigcWave;
         
-        AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-        clip.AlterPitch = true;
-        clip.Origin = transform.position;
-        clip.SoundEffect = SoundEffects.AigcStart;
-        clip.Category = AudioClipCategory.Interaction;
-        AudioManager.Instance.PlayClip(clip);
+        AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+        clipInfo.AlterPitch = true;
+        clipInfo.Origin = transform.position;
+        clipInfo.SoundEffect = SoundEffects.AigcStart;
+        clipInfo.Category = AudioClipCategory.Interaction;
+        AudioManager.Instance.PlayClip(clipInfo);
 
         Enemies = new GameObject[Rows + 1, Columns];
 
@@ -132,12 +132,12 @@ public class SigcCameraScript : CameraFadeBehavior
             {
                 overText.gameObject.SetActive(true);
                 Clear();
-                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-                clip.AlterPitch = true;
-                clip.Origin = transform.position;
-                clip.SoundEffect = SoundEffects.AigcEnd;
-                clip.Category = AudioClipCategory.Interaction;
-                AudioManager.Instance.PlayClip(clip);
+                AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+                clipInfo.AlterPitch = true;
+                clipInfo.Origin = transform.position;
+                clipInfo.SoundEffect = SoundEffects.AigcEnd;
+                clipInfo.Category = AudioClipCategory.Interaction;
+                AudioManager.Instance.PlayClip(clipInfo);
                 Invoke("MainMenu", 3);
                 levelStarted = false;
             }

@@ -53,12 +53,12 @@ public class SigcEnemyScript : MonoBehaviour
     {
         if (!dead)
         {
-            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-            clip.AlterPitch = false;
-            clip.Origin = transform.position;
-            clip.SoundEffect = SoundEffects.SmallEnemyExplodeSound;
-            clip.Category = AudioClipCategory.Explosion;
-            AudioManager.Instance.PlayClip(clip);
+            AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+            clipInfo.AlterPitch = false;
+            clipInfo.Origin = transform.position;
+            clipInfo.SoundEffect = SoundEffects.SmallEnemyExplodeSound;
+            clipInfo.Category = AudioClipCategory.Explosion;
+            AudioManager.Instance.PlayClip(clipInfo);
 
             dead = true;
 
@@ -81,12 +81,12 @@ public class SigcEnemyScript : MonoBehaviour
             if (!playedSound)
             {
                 playedSound = true;
-                AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-                clip.AlterPitch = false;
-                clip.Origin = transform.position;
-                clip.SoundEffect = SoundEffects.ButtonClick;
-                clip.Category = AudioClipCategory.MustHear;
-                AudioManager.Instance.PlayClip(clip);
+                AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+                clipInfo.AlterPitch = false;
+                clipInfo.Origin = transform.position;
+                clipInfo.SoundEffect = SoundEffects.ButtonClick;
+                clipInfo.Category = AudioClipCategory.MustHear;
+                AudioManager.Instance.PlayClip(clipInfo);
 
             }
         }
@@ -164,12 +164,12 @@ public class SigcEnemyScript : MonoBehaviour
                 {
                     if (age >= 4)
                     {
-                        AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-                        clip.AlterPitch = true;
-                        clip.Origin = transform.position;
-                        clip.SoundEffect = SoundEffects.EnemyMediumFireSound;
-                        clip.Category = AudioClipCategory.GunShot;
-                        AudioManager.Instance.PlayClip(clip);
+                        AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+                        clipInfo.AlterPitch = true;
+                        clipInfo.Origin = transform.position;
+                        clipInfo.SoundEffect = SoundEffects.EnemyMediumFireSound;
+                        clipInfo.Category = AudioClipCategory.GunShot;
+                        AudioManager.Instance.PlayClip(clipInfo);
                         Instantiate(AmmoPrefab, Turret.transform.position, Turret.transform.rotation);
                     }
                 }

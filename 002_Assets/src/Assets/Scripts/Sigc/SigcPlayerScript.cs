@@ -48,12 +48,12 @@ public class SigcPlayerScript : MonoBehaviour
     {
         if (!dead)
         {
-            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-            clip.AlterPitch = true;
-            clip.Origin = transform.position;
-            clip.SoundEffect = SoundEffects.ExplodeSound;
-            clip.Category = AudioClipCategory.Explosion;
-            AudioManager.Instance.PlayClip(clip);
+            AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+            clipInfo.AlterPitch = true;
+            clipInfo.Origin = transform.position;
+            clipInfo.SoundEffect = SoundEffects.ExplodeSound;
+            clipInfo.Category = AudioClipCategory.Explosion;
+            AudioManager.Instance.PlayClip(clipInfo);
 
             dead = true;
 
@@ -118,12 +118,12 @@ public class SigcPlayerScript : MonoBehaviour
 
         if ( fireDown )
         {
-            AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-            clip.AlterPitch = true;
-            clip.Origin = transform.position;
-            clip.SoundEffect = SoundEffects.PlayerFireBasic;
-            clip.Category = AudioClipCategory.MustHear;
-            AudioManager.Instance.PlayClip(clip);
+            AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+            clipInfo.AlterPitch = true;
+            clipInfo.Origin = transform.position;
+            clipInfo.SoundEffect = SoundEffects.PlayerFireBasic;
+            clipInfo.Category = AudioClipCategory.MustHear;
+            AudioManager.Instance.PlayClip(clipInfo);
 
             LeftMuzzleBlast.SetTrigger(anim_Fired);
             RightMuzzleBlast.SetTrigger(anim_Fired);

@@ -61,12 +61,12 @@ public class BrokenTransferPadScript : MonoBehaviour
 					unlockedAmount++;
 					if(unlockedAmount % 10 == 0)
 					{
-						AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-						clip.AlterPitch = true;
-						clip.Origin = transform.position;
-						clip.SoundEffect = SoundEffects.ButtonEnter;
-						clip.Category = AudioClipCategory.Interaction;
-						AudioManager.Instance.PlayClip(clip);
+						AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+						clipInfo.AlterPitch = true;
+						clipInfo.Origin = transform.position;
+						clipInfo.SoundEffect = SoundEffects.ButtonEnter;
+						clipInfo.Category = AudioClipCategory.Interaction;
+						AudioManager.Instance.PlayClip(clipInfo);
 					}
 				}
 			}
@@ -85,12 +85,12 @@ public class BrokenTransferPadScript : MonoBehaviour
 		{
 			PlayerManager.Instance.ClearGrabbed();
             PlayerManager.Instance.ClearText(instanceID);
-			AudioClipInfo clip = AudioManager.Instance.GetClipInfo();
-			clip.AlterPitch = false;
-			clip.Origin = transform.position;
-			clip.SoundEffect = SoundEffects.UnlockDoorSound;
-			clip.Category = AudioClipCategory.Interaction;
-			AudioManager.Instance.PlayClip(clip);
+			AudioClipInfo clipInfo = AudioManager.Instance.GetClipInfo();
+			clipInfo.AlterPitch = false;
+			clipInfo.Origin = transform.position;
+			clipInfo.SoundEffect = SoundEffects.UnlockDoorSound;
+			clipInfo.Category = AudioClipCategory.Interaction;
+			AudioManager.Instance.PlayClip(clipInfo);
 
 			if(PlayerManager.Instance.TransferPadPartCount >= 3)
 			{
